@@ -1,0 +1,907 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using BestHTTP;
+using Newtonsoft.Json;
+using UI.Dialogs;
+using I2.Loc;
+#pragma warning disable CS1591 // Missing XML comment for publicly visible type or member
+
+#pragma warning disable 1591
+
+
+
+public class Disallow : MonoBehaviour
+{
+    public ToggleGroup licenseToggleGroup;
+    public Toggle standardToggle;
+    public Toggle businessToggle;
+    public Toggle  oneEmail;
+    public Toggle  oneContact;
+    public Toggle  roleMails;
+    public Toggle  catchallEmails;
+    public Toggle  geo;
+    public Toggle  removenowebsite;
+    public Toggle  removenoemail;
+    public Toggle  targetedcity;	
+	public Toggle  peopleeverify;	
+	
+	
+	
+    private string gcDisallow;
+    private string gcDisallow1;
+    private string gcContactsDisallow;
+    private string gcContactsDisallow1;
+    private string gcSettings;
+    private string gcSettings1;
+    private string gcSettingsPath;
+    private string gcDisallowPath;
+    private string gcContactsDisallowPath;
+	
+	public Text Cname;
+	
+
+    public Text vers;
+	
+    private string vers2;
+
+    public InputField mainInputField;
+
+	private string riInstallFolder = string.Empty;
+	
+    // Use this for initialization
+
+    void Start()
+    {
+        standardToggle.isOn = true;
+		businessToggle.isOn = false;
+		oneEmail.isOn = false;
+		oneContact.isOn = false;
+		roleMails.isOn = false;
+		catchallEmails.isOn = false;
+		geo.isOn = false;
+		
+		
+		Cname.text = AppConfig.apg;
+		
+		roleMails.onValueChanged.AddListener(Rolemailsclick);
+		
+		
+		
+		
+		
+		
+
+        riInstallFolder = AppConfig.atf();
+        gcSettings = riInstallFolder + StringTable.boa(177144409);
+        gcSettings1 = riInstallFolder + StringTable.boa(177144383);
+        gcDisallow = riInstallFolder + StringTable.boa(177144349);
+        gcDisallow1 = riInstallFolder + StringTable.boa(177144811);
+
+        gcContactsDisallow = riInstallFolder + StringTable.boa(177144817);
+        gcContactsDisallow1 = riInstallFolder + StringTable.boa(177144794);
+        gcSettingsPath = gcSettings;
+        gcDisallowPath = gcDisallow;
+        gcContactsDisallowPath = gcContactsDisallow;
+
+        
+
+        if (!File.Exists(gcSettingsPath))
+        {
+            oneEmail.isOn = true;
+            oneContact.isOn = true;
+            roleMails.isOn = false;
+        }
+        else
+        {
+
+            LoadOpt();
+
+        }
+
+        
+        LoadDisallowedMail();
+
+
+        LoadDisallowedContacts();
+
+        DynamicInvoker.a().lcd(DynamicInvoker.amf(), "^kdo+NJro." , new object[] { this });
+    }
+
+    private void Rolemailsclick(Toggle value)
+    {
+        if (roleMails.isOn)
+        {
+
+            InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+
+            gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+            curInputField.text = File.ReadAllText(gcDisallowPath);
+        }
+
+        if (roleMails.isOn == false)
+        {
+
+            InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+
+            gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+            curInputField.text = File.ReadAllText(gcDisallowPath);
+        }
+
+
+    }
+
+
+
+    void setversion()
+    {
+        if (vers2 == StringTable.boa(177160118))
+        {
+
+            vers.text = StringTable.boa(177160072);
+            
+			standardToggle.isOn = true;
+			return;
+        }
+
+        if (vers2 == StringTable.boa(177160095))
+        {
+            vers.text = StringTable.boa(177160081);
+            
+			businessToggle.isOn = true;
+            return;
+        }
+
+        vers.text = StringTable.boa(177160032);
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (AppConfig.aso.azs() == 0x06 && vers.text != StringTable.boa(177160032))
+        {
+            vers.text = StringTable.boa(177160032);
+       
+		AppConfig.apg = StringTable.boa(177160010);
+		}
+    }
+
+    public void LoadDisallowedMail()
+    {
+		
+		InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+		
+		
+		if (roleMails.isOn)
+        {
+			
+			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+			
+		}
+		
+		if (roleMails.isOn == false)
+        {
+					
+			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+			
+		}
+			
+			
+		curInputField.text = File.ReadAllText(gcDisallowPath);
+
+        
+    }
+
+    public void LoadDisallowedContacts()
+    {
+        InputField curInputField = GameObject.Find(StringTable.boa(177144664)).GetComponent<InputField>();
+
+        curInputField.text = File.ReadAllText(gcContactsDisallowPath);
+    }
+
+    public void SaveDisallowedMail()
+    {
+		InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+		
+		
+		if (roleMails.isOn)
+        {
+			
+			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+			
+		}
+		
+		if (roleMails.isOn == false)
+        {
+					
+			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+			
+		}
+		
+        if (File.Exists(gcDisallowPath))
+        {
+            File.Delete(gcDisallowPath);
+        }
+
+        using (StreamWriter outputFile = new StreamWriter(gcDisallowPath, true))
+        {
+            foreach (var txtLine in curInputField.text.Split(Environment.NewLine.ToCharArray()))
+            {
+                if (txtLine != string.Empty)
+                {
+                    outputFile.WriteLine(txtLine);
+                }
+            }
+        }
+    }
+
+    public void SaveDisallowedContacts()
+    {
+        InputField curInputField = GameObject.Find(StringTable.boa(177144664)).GetComponent<InputField>();
+
+        if (File.Exists(gcContactsDisallowPath))
+        {
+            File.Delete(gcContactsDisallowPath);
+        }
+
+        using (StreamWriter outputFile = new StreamWriter(gcContactsDisallowPath, true))
+        {
+            foreach (var txtLine in curInputField.text.Split(Environment.NewLine.ToCharArray()))
+            {
+                if (txtLine != string.Empty)
+                {
+                    outputFile.WriteLine(txtLine);
+                }
+            }
+        }
+    }
+
+    public void LoadOpt()
+    {
+        int YorN1;
+        int YorN2;
+        int YorN3;
+        int YorN4;
+        int YorN5;
+        int YorN6;
+        int YorN7;
+        int YorN8;
+        int YorN9;
+		
+        YorN1 = PlayerPrefs.GetInt(StringTable.boa(177144613));
+        if (YorN1 == 0)
+        {
+            YorN1 = 1;
+            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+        }
+        YorN2 = PlayerPrefs.GetInt(StringTable.boa(177144628));
+        if (YorN2 == 0)
+        {
+            YorN2 = 1;
+            PlayerPrefs.SetInt(StringTable.boa(177144628), 1);
+        }
+        YorN3 = PlayerPrefs.GetInt(StringTable.boa(177144581));
+        if (YorN3 == 0)
+        {
+            YorN3 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144581), 2);
+        }
+        YorN4 = PlayerPrefs.GetInt(StringTable.boa(177144596));
+        if (YorN4 == 0)
+        {
+            YorN4 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144596), 2);
+        }
+        YorN5 = PlayerPrefs.GetInt(StringTable.boa(177144043));
+        if (YorN5 == 0)
+        {
+            YorN5 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144043), 2);
+        }
+        YorN6 = PlayerPrefs.GetInt(StringTable.boa(177144061));
+        if (YorN6 == 0)
+        {
+            YorN6 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144061), 2);
+        }
+        YorN7 = PlayerPrefs.GetInt(StringTable.boa(177144011));
+        if (YorN7 == 0)
+        {
+            YorN7 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144011), 2);
+        }
+        YorN8 = PlayerPrefs.GetInt(StringTable.boa(177144023));
+        if (YorN8 == 0)
+        {
+            YorN8 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177144023), 2);
+        }
+        YorN9 = PlayerPrefs.GetInt(StringTable.boa(177143970));
+        if (YorN9 == 0)
+        {
+            YorN9 = 2;
+            PlayerPrefs.SetInt(StringTable.boa(177143970), 2);
+        }
+		
+		
+        if (YorN1 == 0x01)
+        {
+            oneEmail.isOn = true;
+        }
+        if (YorN2 == 0x01)
+        {
+            oneContact.isOn = true;
+        }
+        if (YorN3 == 0x01)
+        {
+            roleMails.isOn = true;
+        }
+        if (YorN4 == 0x01)
+        {
+            catchallEmails.isOn = true;
+        }
+        if (YorN5 == 0x01)
+        {
+            geo.isOn = true;
+        }
+        if (YorN6 == 0x01)
+        {
+            removenowebsite.isOn = true;
+        }
+        if (YorN7 == 0x01)
+        {
+            removenoemail.isOn = true;
+        }
+        if (YorN8 == 0x01)
+        {
+            targetedcity.isOn = true;
+        }
+        if (YorN9 == 0x01)
+        {
+            peopleeverify.isOn = true;
+        }
+    }
+
+    public void SaveOpt()
+    {
+        if (roleMails.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144581), 1);
+            AppConfig.anx = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144581), 2);
+            AppConfig.anx = false;
+        }
+
+        if (oneContact.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144628), 1);
+            AppConfig.anv = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144628), 2);
+            AppConfig.anv = false;
+        }
+
+        if (oneEmail.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+            AppConfig.anw = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144613), 2);
+            AppConfig.anw = false;
+        }
+
+        if (catchallEmails.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144596), 1);
+            AppConfig.any = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144596), 2);
+            AppConfig.any = false;
+        }
+        if (geo.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144043), 1);
+            AppConfig.anz = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144043), 2);
+            AppConfig.anz = false;
+        }
+        if (removenowebsite.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144061), 1);
+            AppConfig.aob = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144061), 2);
+            AppConfig.aob = false;
+        }
+        if (removenoemail.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144011), 1);
+            AppConfig.aoc = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144011), 2);
+            AppConfig.aoc = false;
+        }
+        if (targetedcity.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144023), 1);
+            AppConfig.aod = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144023), 2);
+            AppConfig.aod = false;
+        }
+        if (peopleeverify.isOn)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177143970), 1);
+            AppConfig.aoe = true;
+        }
+        else
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177143970), 2);
+            AppConfig.aoe = false;
+        }
+		
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143950)))
+        {
+            AppConfig.ary = false;
+        }
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143963)))
+        {
+            AppConfig.aru = false;
+        }
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143910)))
+        {
+            AppConfig.arw = false;
+        }
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143923)))
+        {
+            AppConfig.arq = false;
+        }
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143895)))
+        {
+            AppConfig.aro = false;
+        }
+        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143865)))
+        {
+            AppConfig.arm = false;
+        }
+
+        if (AppConfig.arm || AppConfig.aro || AppConfig.arq)
+        {
+            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+            AppConfig.anw = true;
+        }
+
+        if (AppConfig.arm)
+        {
+            AppConfig.aro = false;
+            AppConfig.arq = false;
+        }
+        if (AppConfig.aro)
+        {
+            AppConfig.arm = false;
+            AppConfig.arq = false;
+        }
+        if (AppConfig.arq)
+        {
+            AppConfig.arm = false;
+            AppConfig.aro = false;
+        }
+		
+		
+		
+    }
+
+
+    public void OnBackBtn()
+    {
+        SaveDisallowedMail();
+        SaveDisallowedContacts();
+        SaveOpt();
+        
+
+        SceneManager.LoadScene(StringTable.boa(177143810));
+    }
+	
+	
+	public void OnBackBtn2()
+    {
+        
+        SceneManager.LoadScene(StringTable.boa(177158998));
+    }
+	
+	
+	public void OnForwardBtn()
+    {
+       
+        SceneManager.LoadScene(StringTable.boa(177143829));
+    }
+	
+	
+	public void OnGoApi()
+    {
+        SaveOpt();
+        SceneManager.LoadScene(StringTable.boa(177160124));
+    }
+	
+	
+	
+	
+	
+	
+	
+	
+    public void lslog(string sXRef)
+    {
+        string ivmnevFile;
+        ivmnevFile = string.Empty;
+        ivmnevFile = AppConfig.atf() + StringTable.boa(177144394);
+
+        try
+        {
+            sXRef = sXRef.Replace(StringTable.boa(177144299), string.Empty);
+            using (StreamWriter outputLslog = new StreamWriter(ivmnevFile, true))
+            {
+                outputLslog.WriteLine(sXRef);
+            }
+
+        }
+
+        catch (Exception)
+        {
+        }
+    }
+
+	
+	public void RemoveLicense()
+    {
+	     DynamicInvoker.a().lcd(DynamicInvoker.amf(), "T88D_NJrp\\", new object[] { this });	
+	}
+	
+	
+	public void Lsread()
+	{		   		
+		   		
+		   		
+           
+           DynamicInvoker.a().lcd(DynamicInvoker.amf(), ">_n;qNJrq8", new object[] { this });   		
+		   		
+		  }
+		
+		
+	private IEnumerator  SendSupportMail()
+	{
+		using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.boa(177145723)).SetSubject(StringTable.boa(177144896)).SetBody(StringTable.boa(177144875) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true))
+		{
+		
+
+			UT.Mail.Send(
+				curMail,
+				StringTable.boa(177145085),
+				StringTable.boa(177145034),
+				StringTable.boa(177145005),
+				false,
+				null
+				);
+		}
+		
+		
+		uDialog curDialog1 = uDialog.NewDialog(StringTable.boa(177145016)).SetTitleText(StringTable.boa(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.boa(177144834)).AddButton(StringTable.boa(177144911), null, true, false);
+			
+			yield return null;
+			
+            Localize[] componentsInChildren = curDialog1.GetComponentsInChildren<Localize>();
+
+            for (int j = 0; j < componentsInChildren.Length; j++)
+            {
+                Localize localize = componentsInChildren[j];
+                localize.Term = localize.GetComponent<Text>().text;  
+				
+				
+            }
+	}
+	
+	
+	private IEnumerator  SendLogMail()
+	{
+		
+        using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.boa(177145723)).SetSubject(StringTable.boa(177145688)).SetBody(StringTable.boa(177145656) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true).AddAttachment(AppConfig.atf() + StringTable.boa(177144394)))
+        {
+			UT.Mail.Send(
+				curMail,
+				StringTable.boa(177145085),
+				StringTable.boa(177145034),
+				StringTable.boa(177145005),
+				false,
+				null
+				);
+		}
+		
+		
+		uDialog curDialog1 = uDialog.NewDialog(StringTable.boa(177145016)).SetTitleText(StringTable.boa(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.boa(177144977)).AddButton(StringTable.boa(177144911), null, true, false);
+			
+			yield return null;
+			
+            Localize[] componentsInChildren = curDialog1.GetComponentsInChildren<Localize>();
+
+            for (int j = 0; j < componentsInChildren.Length; j++)
+            {
+                Localize localize = componentsInChildren[j];
+                localize.Term = localize.GetComponent<Text>().text;  
+				
+				
+            }
+	}
+		
+		
+		
+	void OnApplicationQuit()
+	{
+		
+	}
+	
+	
+	public void ResetDefault()
+	{
+		riInstallFolder = AppConfig.atf();
+        File.Copy(AppConfig.atg() + StringTable.boa(177144685), riInstallFolder + StringTable.boa(177144685), overwrite: true);
+
+        File.Copy(AppConfig.atg() + StringTable.boa(177144714), riInstallFolder + StringTable.boa(177144714), overwrite: true);
+        LoadDisallowedMail();
+        File.Copy(AppConfig.atg() + StringTable.boa(177144817), riInstallFolder + StringTable.boa(177144817), overwrite: true);
+        LoadDisallowedContacts();
+	}
+
+    private void Rolemailsclick(bool value)
+    {
+        Rolemailsclick(roleMails);
+    }
+} //	end of class
+
+ 
+
+
+
+public class Domdetailerdetails: MonoBehaviour
+{
+	public InputField mainInputField;
+	public Text rowsleft;
+	
+	public Text domdetailerwrongk;
+	
+	public Toggle domdetailerActive;
+
+    public Text vers;
+
+    private string vers2;
+	
+	void Start ()
+	{
+		DynamicInvoker.a().lcd(DynamicInvoker.amf(), "%u?.$NJro&", new object[] { this });
+	
+		domdetailerwrongk.text = string.Empty;
+		
+		ReadActive();
+
+        LoadSavedKey();
+	}
+	
+	
+	public void UpdateKey()
+	{
+		String mysoft = mainInputField.text.Trim();
+		AppConfig.ark = mysoft;
+
+        string url1 = StringTable.boa(177144198);
+		url1 = url1 + mysoft;
+		
+		HTTPRequest request = new HTTPRequest(new Uri(url1), HTTPRequest_OnRequestFinished);
+		request.Send();
+    }
+	
+	public void RequestToken()
+	{
+		Application.OpenURL(StringTable.boa(177152025));
+	}
+	
+	void HTTPRequest_OnRequestFinished(HTTPRequest req, HTTPResponse resp)
+    {
+        switch (req.State)
+        {
+            // The request finished without any problem.
+            case HTTPRequestStates.Finished:
+                if (resp.IsSuccess)// If the response arrived with a status code of 200 - OK, than no error occured
+                {
+                
+					SaveTokenResponse(resp.DataAsText);
+                }
+                else
+                {
+                  Debug.LogWarning(string.Format(StringTable.boa(177152320),
+						                                resp.StatusCode, resp.Message, resp.DataAsText));
+					
+                }
+
+				if(resp.DataAsText.Contains(StringTable.boa(177159933)))
+				{
+					ShowInvalidKey();
+					return;
+				}
+                break;
+
+            // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
+            case HTTPRequestStates.Error:
+                Debug.LogError(StringTable.boa(177159873) + (req.Exception != null ?
+                                    (req.Exception.Message + StringTable.boa(177159816) + req.Exception.StackTrace) :
+                                    StringTable.boa(177159869)));
+                break;
+
+            // The request aborted, initiated by the user.
+            case HTTPRequestStates.Aborted:
+                Debug.LogWarning(StringTable.boa(177159808));
+                break;
+
+            // Connecting to the server is timed out.
+            case HTTPRequestStates.ConnectionTimedOut:
+                Debug.LogError(StringTable.boa(177159791));
+                break;
+
+            // The request didn't finished in the given time.
+            case HTTPRequestStates.TimedOut:
+                Debug.LogError(StringTable.boa(177159795));
+                break;
+        }
+    }
+	
+	internal void SaveTokenResponse(string a){
+	
+	var JSONresultObject = JsonConvert.DeserializeObject<List<string>>(a);
+			
+			
+			
+		rowsleft.text = JSONresultObject[1];
+			
+			
+		string filePathk;	
+		
+		filePathk=string.Empty;
+		
+		string stringToEncrypt1 = AppConfig.ark;
+		
+		filePathk =  AppConfig.atf() + StringTable.boa(177144136);
+		
+		try {
+			
+			string key1 = StringTable.boa(177159728);	
+				
+				
+			byte[] data = (byte[])DynamicInvoker.a().emj(DynamicInvoker.amf(), string.Empty, new object[] { stringToEncrypt1, key1, false });				
+					
+					
+			using(FileStream fs = File.OpenWrite(filePathk))
+			{
+				fs.Write(data, 0, data.Length);
+			}	
+					
+					
+		} catch(System.Exception){
+				}
+			
+	}
+	
+	
+	
+	internal void ShowInvalidKey(){
+		
+		domdetailerwrongk.text = StringTable.boa(177159685);
+		
+			rowsleft.text = string.Empty;
+		    File.Delete(AppConfig.atf() + StringTable.boa(177144136));
+			
+		
+	}
+	
+	internal void LoadSavedKey(){
+			
+			string path;
+			path =  AppConfig.atf() + StringTable.boa(177144136) ;	
+						
+			
+			if (File.Exists(path))
+			{ 
+				 string key2 = StringTable.boa(177159728);
+				
+				var curDecrypted0 =(string) DynamicInvoker.a().emj(DynamicInvoker.amf(), string.Empty, new object[] { path, key2 });
+		mainInputField.text = curDecrypted0;
+			   
+			 AppConfig.ark =  curDecrypted0;
+			 UpdateKey();   
+
+			}
+		
+	}
+		
+		
+		
+		
+	public void GoOptions()
+	{
+		
+		if(domdetailerActive.isOn)
+		 {
+			 PlayerPrefs.SetInt(StringTable.boa(177144146), 1);
+			 AppConfig.asg = true;
+		 }
+		 
+		 else
+		{
+			 PlayerPrefs.SetInt(StringTable.boa(177144146), 0);
+			 AppConfig.asg = false;
+		}
+				
+        SceneManager.LoadScene(StringTable.boa(177160124));
+    }
+	
+	
+	
+	public void ReadActive()
+	{
+		if(PlayerPrefs.GetInt(StringTable.boa(177144146)) == 1)
+		{
+			domdetailerActive.isOn = true;
+			AppConfig.asg = true;
+		}
+		else
+		{
+			domdetailerActive.isOn = false;
+			AppConfig.asg = false;
+		}
+	}
+
+    private void setversion()
+    {
+        if (vers2 == StringTable.boa(177160118))
+        {
+            vers.text = StringTable.boa(177160072);
+            return;
+        }
+        if (vers2 == StringTable.boa(177160095))
+        {
+            vers.text = StringTable.boa(177160081);
+            return;
+        }
+        vers.text = StringTable.boa(177160032);
+    }
+	
+	
+	
+	[Serializable]
+    public class domdetailer0
+    {
+        public string UnitsLeft;
+        public string UnitsLeftData;
+    }
+	
+} ///	end of class

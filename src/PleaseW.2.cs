@@ -1,0 +1,676 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using AiToolbox;
+using BestHTTP;
+using BestHTTP.Authentication;
+using Fastenshtein;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json.Linq;
+using PhoneNumbers;
+using UnityEngine;
+using Debug = UnityEngine.Debug;
+using TMPro;
+using AngleSharp.Html.Dom;
+using AngleSharp.Html.Parser;
+using System.Web;
+using AngleSharp.Dom;
+using AngleSharp.XPath;
+
+public partial class PleaseW : MonoBehaviour
+{
+    private SqliteConnection sqliteConnection;
+    public Parameters parameters;
+    public void SendPostTest()
+    {
+        string Url = "https://maps.search.naver.com/set";
+        HTTPMethods method = HTTPMethods.Post;
+        HTTPRequest request = new HTTPRequest(new Uri(Url), method, OnRequestFinished)
+        {
+            Proxy = new HTTPProxy(new Uri("PROXY ADRESS GOES HERE, IP:PORT"),
+                new Credentials(AuthenticationTypes.Basic, "USERNAME GOES HERE", "PASSWORD GOES HERE"))
+        };
+        request.AddField("authority", "maps.search.naver.com");
+        request.AddField("cache-control", "no-cache");
+        request.AddField("key", string.Empty);
+        request.AddField("auth_key", string.Empty);
+        request.AddField("version", string.Empty);
+        request.AddField("rr", "5");
+        request.AddField("wr", "5");
+        request.AddField("ix", "5");
+        request.AddField("ix2", "5");
+        request.AddField("mcd", "5");
+        request.AddField("sl", "5");
+        request.AddField("la", "37.3518219");
+        request.AddField("lo", "127.1076437");
+        request.AddField("uq", "37.3518219;127.1076437;4;20;1743599309749");
+        request.AddField("svc", "html");
+        request.AddField("vm", Url);
+        // Cookies stay enabled so that any session cookies set by the reply are stored.
+        request.IsCookiesEnabled = true;
+        request.SetHeader("origin", "https://m.search.naver.com");
+        request.SetHeader("referer", "https://m.search.naver.com/");
+        request.UseAlternateSSL = false;
+        request.Send();
+    }
+
+    public void TestGm()
+    {
+        JArray sa = JArray.Parse(File.ReadAllText("s.json"));
+        int count = sa.Count();
+        // Each element is reparsed from its string form, so every element must be a JSON object
+        // with "place_id".
+        for (int i = 0; i < count; i++)
+        {
+            var aa = sa[i].ToString();
+            dynamic d = JObject.Parse(aa);
+            Debug.Log((string)d["place_id"]);
+        }
+    }
+
+    void HandleGmResponse(HTTPRequest req, HTTPResponse res)
+    {
+        Debug.Log("Response:               " + res.DataAsText);
+        // This assumes the body is a JSON array with at least one object; otherwise parsing
+        // throws.
+        JArray s = JArray.Parse(res.DataAsText);
+        JObject sq = JObject.Parse(s[0].ToString());
+    }
+    public void ReadGmString(string g)
+    {
+        Debug.Log(DecryptString("ENCRYPTED_PAYLOAD_PLACEHOLDER"));
+    }
+    public void Gmaps()
+    {
+
+        HTTPRequest r = new HTTPRequest(new Uri("https://maps.search.naver.com/set"), HandleGmResponse)
+        {
+            UseAlternateSSL = false,
+            ConnectTimeout = TimeSpan.FromSeconds(100),
+            Timeout = TimeSpan.FromSeconds(500)
+        }.Send();
+    }
+    internal string DecryptString(string cipherText)
+    {
+        // The ASCII key must be exactly 32 characters (AES-256) and the IV exactly 16, or the
+        // assignments throw.
+        string al = "REPLACE_WITH_32_CHARACTER_KEY___";
+        string il = "REPLACE_16_CH_IV";
+        byte[] fkeyt = Encoding.ASCII.GetBytes(al);
+        byte[] pitUot = Encoding.ASCII.GetBytes(il);
+        using (var rijAlg = new RijndaelManaged())
+        {
+            // Key and IV are assigned before BlockSize and KeySize are set. In this library,
+            // setting KeySize afterwards can replace the assigned key. The decryptor is built with
+            // the explicit key and IV, so the values used for decryption come from fkeyt and
+            // pitUot either way.
+            rijAlg.Key = fkeyt;
+            rijAlg.IV = pitUot;
+            rijAlg.Mode = CipherMode.CBC;
+            rijAlg.BlockSize = 128;
+            rijAlg.KeySize = 256;
+            using (var mem = new MemoryStream(Convert.FromBase64String(cipherText)))
+            {
+                using (var dp = new CryptoStream(mem, rijAlg.CreateDecryptor(fkeyt, pitUot), CryptoStreamMode.Read))
+                {
+                    // The input must be valid Base64 and must decrypt with correct padding, or
+                    // FromBase64String or ReadToEnd throws.
+                    return new StreamReader(dp).ReadToEnd();
+                }
+            }
+        }
+    }
+
+    public void GeoCode()
+    {
+
+        HTTPRequest r = new HTTPRequest(new Uri("https://dapi.kakao.com/v2/local/geo/coord2address?x=127.2981872345131&y=37.46427641024777&input_coord=WGS84"), HandleGeoCodeResponse)
+        {
+            UseAlternateSSL = false
+        }.Send();
+
+    }
+
+    void HandleGeoCodeResponse(HTTPRequest req, HTTPResponse res)
+    {
+        string dataAsText = res.DataAsText;
+
+        Debug.Log("Response:               " + dataAsText);
+    }
+    public void PostCode()
+    {
+
+        HTTPRequest r = new HTTPRequest(new Uri("https://scraping-practice.example/practice/2-5-1-css-sel-query"), ParseHtmlResults)
+        {
+            UseAlternateSSL = false
+        }.Send();
+
+    }
+    void ParseHtmlResults(HTTPRequest req, HTTPResponse res)
+    {
+        string html = res.DataAsText;
+
+        //Pass the source to the parser, so we can work with it
+        IHtmlParser parser = new HtmlParser();
+        IHtmlDocument document = parser.ParseDocument(html);
+
+        string ds1 = string.Empty;
+        string ds2 = string.Empty;
+        string ds3 = string.Empty;
+        string value = "Texto";
+
+        int i = 0;
+        int dag = 2;
+        var buscar = new List<string>(5);
+        for (; i < 5; i++)
+        {
+            // The XPath starts at body and steps through every second div (2, 4, 6, 8, 10), so
+            // five rows are checked.
+            var div1 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[1]", true);
+            // ds2 and ds3 are not cleared between rows, so when a span is missing, the previous
+            // row's text is checked again.
+            if (div1 is not null)
+            {
+                ds1 = div1.Text();
+
+
+                var div2 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[2]", true);
+                if (div2 is not null)
+                {
+                    ds2 = div2.Text();
+                }
+                var div3 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[4]", true);
+                if (div3 is not null)
+                {
+                    ds3 = div3.Text();
+                }
+
+                // A row is kept when span 2 or span 4 contains the value. Span 3 is never read.
+                if (ds2.Contains(value) || ds3.Contains(value))
+                {
+                    buscar.Add(ds1);
+                }
+            }
+            dag = dag + 2;
+        }
+        int m = buscar.Count;
+        // Entries are logged in insertion order. Each RemoveAt(0) shifts the rest of the list,
+        // which is acceptable for five items at most.
+        while (m > 0)
+        {
+
+            //get the first line of table and remove it
+            Debug.Log(buscar[0]);
+            buscar.RemoveAt(0);
+            m = buscar.Count;
+
+
+        }
+    }
+    public void TwoLetterCountry()
+    {
+        // FirstOrDefault returns null when no culture has the region, and then ToString throws.
+        // Note that new RegionInfo(LCID) can also throw for custom cultures.
+        Debug.Log(CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(S => new RegionInfo(S.LCID)).FirstOrDefault(R => R.TwoLetterISORegionName.ToLower().Equals("KR", StringComparison.InvariantCultureIgnoreCase)).ToString().ToLower());
+
+
+    }
+    public void Revenue()
+    {
+
+        SendRevenue();
+    }
+    public void SendRevenue()
+    {
+        var resource = "parallel/count.aspx?w=place";
+        var username = string.Empty;
+
+        HTTPRequest request = new HTTPRequest(new Uri("https://revenue.example/f.aspx"),
+            HTTPMethods.Post, (Req, resp) => HandleJsonResponse(Req, resp, username));
+
+        request.AddHeader("origin", "https://revenue.example");
+        request.AddHeader("accept-language", "en-GB,en-US;q=0.9,en;q=0.8");
+        request.AddHeader("content-type", "application/json");
+        request.AddHeader("user-agent", "okhttp/3.2.0");
+        request.AddHeader("referer", "https://revenue.example:/tdg/f.aspx");
+        var un = "loadRevenueEndpoint";
+
+
+        // The placeholders TPS and PST are replaced only if the template contains them; otherwise
+        // the literal string is sent as the JSON body.
+        un = un.Replace("TPS", username);
+        un = un.Replace("PST", resource);
+        request.RawData = Encoding.UTF8.GetBytes(un);
+        request.Send();
+    }
+    void HandleJsonResponse(HTTPRequest req, HTTPResponse res, string uname)
+    {
+        // This expects a JSON object with a "token" field. A non-JSON body throws, and a missing
+        // token produces a URL ending in "/".
+        var result = (string)JObject.Parse(res.DataAsText)["token"];
+        var dResult = "https://revenue.example/" + result;
+        Debug.Log(dResult);
+        SendRevenue2(dResult, uname);
+    }
+    public void SendRevenue2(string lr, string nq)
+    {
+        new HTTPRequest(new Uri(lr), (req, res) => ExtractMatchingNodes(req, res, nq))
+            .Send();
+
+    }
+    public void FastenshteinTest()
+    {
+        Debug.Log(Levenshtein.Distance("ab1c", "abc"));
+    }
+    public void PhoneFormatter()
+    {
+        var regionCode = "KR";
+        // Parse with region "KR" turns the leading trunk 0 into country code 82, so the
+        // international form starts with "+82".
+        var phone = PhoneNumberUtil.GetInstance().Parse("01012345678", regionCode);
+        var phoneUtil = PhoneNumberUtil.GetInstance();
+        var isValid = phoneUtil.IsValidNumber(phone);
+        Debug.Log("ISVALID " + isValid.ToString());
+        var phoneType = phoneUtil.GetNumberType(phone);
+        Debug.Log("Number type " + phoneType.ToString());
+
+        var nF = phoneUtil.Format(phone, PhoneNumberFormat.NATIONAL);
+        Debug.Log("NATIONAL " + nF);
+        var iF = phoneUtil.Format(phone, PhoneNumberFormat.INTERNATIONAL);
+        Debug.Log("INTERNATIONAL " + iF);
+        var rF = phoneUtil.Format(phone, PhoneNumberFormat.RFC3966);
+        Debug.Log("RFC3966 " + rF);
+
+    }
+    void ExtractMatchingNodes(HTTPRequest req, HTTPResponse res, string uname)
+    {
+        Debug.Log("Response:               " + res.DataAsText);
+        var dataAsText = res.DataAsText;
+        IHtmlParser parser = new HtmlParser();
+        IHtmlDocument document = parser.ParseDocument(dataAsText);
+        var selector = "loadRevenueUsernameSelector";
+        foreach (IElement div in document.Body.SelectNodes(".vc-archive-table", true))
+        {
+
+            var texto0 = div.TextContent;
+
+            // Only tables whose text contains both the username and "SD" are inspected. With an
+            // empty username, the first check is always true.
+            if (texto0.Contains(uname) && texto0.Contains("SD"))
+            {
+                var tetser = div.SelectSingleNode(selector, true);
+                if (tetser is not null)
+                {
+                    string dr = tetser.TextContent;
+                    // Newlines are removed so the amount and currency read as one line, for
+                    // example "1,234 USD" splits into "1,234".
+                    dr = System.Text.RegularExpressions.Regex.Replace(dr, "\n", "");
+                    if (dr.Contains(" USD"))
+                    {
+                        var rmcomma = dr.Split(' ')[0];
+                    }
+
+                }
+
+            }
+        }
+    }
+    public void EncryptAndEncode()
+    {
+        var String = "01012345678";
+        string pass = AppConfig.KeyProvider.GetPass();
+
+        byte[] key = new byte[16];
+        SHA256 sha = SHA256.Create();
+        byte[] hash = sha.ComputeHash(Encoding.ASCII.GetBytes(pass));
+
+
+
+        string text = String;
+        byte[] hashie = hash;
+        string cipherText;
+        // The IV is a fresh 16-byte zero array, so the same pass and plaintext always give the
+        // same ciphertext.
+        byte[] iv = key;
+        Aes aesAlg = null;
+        MemoryStream msEncrypt = null;
+        byte[] aesIV = null;
+        byte[] aesKey = null;
+        byte[] encrypted = null;
+        ICryptoTransform encryptor = null;
+        aesAlg = Aes.Create();
+        aesAlg.Mode = CipherMode.CBC;
+        aesIV = iv;
+        aesKey = new byte[32];
+        // The key is the full 32-byte SHA-256 of the pass, which makes this AES-256. Taking the
+        // first 32 bytes of a shorter hash would throw.
+        Array.Copy(hashie, 0, aesKey, 0, 32);
+        aesAlg.Key = aesKey;
+        aesAlg.IV = aesIV;
+        msEncrypt = new MemoryStream();
+        encryptor = aesAlg.CreateEncryptor();
+        CryptoStream cs = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
+        encrypted = Encoding.UTF8.GetBytes(text);
+        cs.Write(encrypted, 0, encrypted.Length);
+
+        // FlushFinalBlock writes the PKCS7 padding block. The stream must be read with ToArray
+        // after it, or the last block is missing. For example, 11 UTF-8 bytes pad to one 16-byte
+        // block, which becomes 24 Base64 characters.
+        cs.FlushFinalBlock();
+        encrypted = msEncrypt.ToArray();
+        msEncrypt.Close();
+        cs.Close();
+
+        cipherText = Convert.ToBase64String(encrypted, 0, encrypted.Length);
+
+        // The Base64 output can contain '+', '/' and '=', so it is URL-encoded before it goes into
+        // a query string.
+        Debug.Log(HttpUtility.UrlEncode(cipherText));
+
+    }
+
+    /// <summary>
+    /// hashie must be at least 32 bytes long and iv exactly 16; any other length throws. The
+    /// transform and Aes instance are not disposed here.
+    /// </summary>
+    public static string EncryptStringContact(string text, byte[] hashie, byte[] iv)
+    {
+        string cipherText;
+
+        Aes aesAlg = null;
+        MemoryStream msEncrypt = null;
+        byte[] aesIV = null;
+        byte[] aesKey = null;
+        byte[] encrypted = null;
+        ICryptoTransform encryptor = null;
+        aesAlg = Aes.Create();
+        aesAlg.Mode = CipherMode.CBC;
+        aesIV = iv;
+        aesKey = new byte[32];
+        Array.Copy(hashie, 0, aesKey, 0, 32);
+        aesAlg.Key = aesKey;
+        aesAlg.IV = aesIV;
+        msEncrypt = new MemoryStream();
+        encryptor = aesAlg.CreateEncryptor();
+        CryptoStream cs = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
+        encrypted = Encoding.UTF8.GetBytes(text);
+        cs.Write(encrypted, 0, encrypted.Length);
+
+        cs.FlushFinalBlock();
+        encrypted = msEncrypt.ToArray();
+        msEncrypt.Close();
+        cs.Close();
+
+        cipherText = Convert.ToBase64String(encrypted, 0, encrypted.Length);
+        return cipherText;
+
+    }
+    public void CallLuminati()
+    {
+        SendLuminatiRequest();
+    }
+    private void SendLuminatiRequest()
+    {
+        //This uses BestHTTP 
+        HTTPRequest r = new HTTPRequest(new Uri("https://ip.oxylabs.io/location"), HandleLuminatiState)
+        {
+            Proxy = new HTTPProxy(new Uri("http://pr.oxylabs.io:7777"), new Credentials(AuthenticationTypes.Basic, "PROXY_USERNAME", "PROXY_PASSWORD"), true, false)
+        }.Send();
+    }
+    void HandleLuminatiState(HTTPRequest req, HTTPResponse res)
+    {
+        switch (req.State)
+        {
+            // The request finished without any problem.
+            case HTTPRequestStates.Finished:
+                // Finished only means a response arrived; a non-2xx status is still reported here
+                // as an error.
+                if (!res.IsSuccess)
+                    Debug.LogWarning(string.Format("Request finished with an error! Code: {0}\n{1}    {2}", res.StatusCode, res.Message, res.DataAsText));
+                break;
+
+            case HTTPRequestStates.Error:
+                Debug.LogError("Request Finished with Error! " + (req.Exception != null ? (req.Exception.Message + "\n" + req.Exception.StackTrace) : "No Exception"));
+                break;
+
+            case HTTPRequestStates.Aborted:
+                Debug.LogWarning("Request Aborted!");
+                break;
+
+            case HTTPRequestStates.ConnectionTimedOut:
+                Debug.LogError("Connection Timed Out!");
+                break;
+
+            case HTTPRequestStates.TimedOut:
+                Debug.LogError("Processing the request Timed Out!");
+                break;
+        }
+    }
+    public void Pipedrive()
+    {
+
+        sqliteConnection = new SqliteConnection(
+        "loadRevenuePipe");
+        sqliteConnection.Open();
+
+        // At most 100 rows are taken per run. Because matched rows are set to state 4, they drop
+        // out of "state < 4" on the next run.
+        SqliteCommand se = new SqliteCommand("select * from table1 where state < 4 limit 100", sqliteConnection);
+
+        SqliteDataReader re = se.ExecuteReader();
+        string gt = string.Empty;
+        string to = string.Empty;
+        // Each row is updated to state 4 while the reader is still open, so the updates share the
+        // connection with the pending select.
+        while (re.Read())
+        {
+
+            gt = re["id"].ToString();
+            to = re["server"].ToString();
+            var ld = "update table1 set state = 4 where id = @id and server = @server";
+            using SqliteCommand command = sqliteConnection.CreateCommand();
+            command.CommandText = ld;
+            command.Parameters.AddWithValue("@id", gt);
+            command.Parameters.AddWithValue("@server", to);
+            command.ExecuteNonQuery();
+        }
+        // The reader and select command are never disposed; closing the connection here is what
+        // releases them.
+        sqliteConnection.Close();
+        sqliteConnection.Dispose();
+    }
+    public void ChatGPT()
+    {
+        ChatGPT2OLD("zero pad issue", "smaple text");
+    }
+    public void ChatGPT2OLD(string Issue, string apikey)
+    {
+        string content = "To fix the javascript issue below return the whole code with minimal changes:" + Issue + " Code as follows: " + apikey + "";
+        parameters.apiKey = "YOUR_OPENAI_API_KEY";
+        AiToolbox.ChatGpt.Request(content, parameters, (v) => Debug.LogFormat(v),
+                         (e, v) => Debug.LogErrorFormat(v),
+                         null);
+
+    }
+    private void OnDestroy()
+    {
+        // Pending AI requests are cancelled so their callbacks do not run after this object is
+        // destroyed.
+        AiToolbox.ChatGpt.CancelAllRequests();
+    }
+    public void CityTranlate()
+    {
+        // The task is discarded, so exceptions from the translation calls are not observed here.
+        _ = CityTranslateAsync();
+    }
+    public async Task CityTranslateAsync()
+    {
+        string language = "KR";
+
+        string aParam = "HELLO";
+        string topic = await StartTranslation(aParam, language);
+        Debug.Log("topic " + topic);
+
+    }
+
+    public async Task<string> StartTranslation(string modifiedText, string language)
+    {
+
+        string q = HttpUtility.UrlEncode(modifiedText);
+
+        // The language goes into the URL unencoded, so it must be a plain code such as "KR" or
+        // "zh-CN".
+        string url = $"https://translate.googleapis.com/translate_a/t?client=dict-chrome-ex&sl=en&tl={language}&q={q}";
+
+        string value = "";
+
+        using (HttpClient httpClient = new HttpClient())
+        {
+            HttpResponseMessage response = await httpClient.GetAsync(url);
+            if (response.IsSuccessStatusCode)
+            {
+                string text = await response.Content.ReadAsStringAsync();
+                // Quotes and square brackets are removed from the JSON array reply, leaving the
+                // bare translated text.
+                value = System.Text.RegularExpressions.Regex.Replace(text, "[\"\"\\[\\]]", "");
+                // A second request is sent in every case. Only zh-CN and pt change the target
+                // code; for any other language, the same URL is fetched again.
+                if (language == "zh-CN")
+                {
+                    url = $"https://translate.googleapis.com/translate_a/t?client=dict-chrome-ex&sl=en&tl=zh&q={q}";
+                }
+                else if (language == "pt")
+                {
+                    url = $"https://translate.googleapis.com/translate_a/t?client=dict-chrome-ex&sl=en&tl=pt-BR&q={q}";
+                }
+
+                HttpResponseMessage bc = await httpClient.GetAsync(url);
+                if (bc.IsSuccessStatusCode)
+                {
+                    string sd = await bc.Content.ReadAsStringAsync();
+                    var a3 = System.Text.RegularExpressions.Regex.Replace(sd, "[\"\"\\[\\]]", "");
+                    if (value != a3)
+                    {
+                        // When the alternative code returns this "not available" message, only the
+                        // first translation is logged.
+                        if (a3 == $"{language} translations are not available for 'HELLO'.")
+                        {
+                            Debug.Log(value);
+                        }
+                        else
+                        {
+
+                            Debug.Log($"{value} -- {a3}");
+
+                        }
+                    }
+                }
+            }
+            // The first translation is returned. It stays empty if the first request fails.
+            return value;
+
+        }
+    }
+    public async Task<string> ChatGPT2(string cont, string parm)
+    {
+        string content = $"To fix the javascript issue below return the whole code with minimal changes:{cont} Code as follows: {parm}";
+        parameters.apiKey = "YOUR_OPENAI_API_KEY";
+
+        string result1 = await Task.Run(() =>
+        {
+            string result = null;
+
+            AiToolbox.ChatGpt.Request(content, parameters, v => result = v, (e, v) => Debug.LogErrorFormat(v), null);
+
+            // This worker thread polls every 100 ms until the success callback sets a result. If
+            // the request fails, only the error callback runs, result stays null and the loop
+            // never ends.
+            while (result == null)
+            {
+                Thread.Sleep(100);
+            }
+
+            return result;
+        });
+
+        return result1;
+    }
+    public void UpdateFullnames()
+    {
+        using (var connection = new SqliteConnection(
+        "loadRevenuePipe"))
+        {
+            try
+            {
+                connection.Open();
+                // If Open succeeds the state is Open, so this branch only guards against an
+                // unexpected state; the finally block still closes the connection.
+                if (connection.State != System.Data.ConnectionState.Open)
+                {
+                    Debug.LogError("Connection is closed and we could not reopen");
+                    return;
+                }
+                // Every update runs inside one transaction, so if any row fails, none of this
+                // batch's name changes or state resets are committed.
+                using (var transaction = connection.BeginTransaction())
+                {
+                    using (var command1 = new SqliteCommand(
+                        "select * from table1 where state < 3 limit 250",
+                        connection, transaction))
+                    {
+                        using (var reader = command1.ExecuteReader())
+                        {
+                            // The reader stays open while updates run on the same connection and
+                            // transaction; columns are read by position, so column 0 must be an
+                            // integer id and column 1 a non-null text name.
+                            while (reader.Read())
+                            {
+                                long id = reader.GetInt64(0);
+                                var name = reader.GetString(1);
+                                // The helper is looked up by name through reflection with both
+                                // Instance and Static flags, but Invoke receives a null target, so
+                                // it only works if that method is static; otherwise Invoke throws
+                                // and the catch below logs the error and the transaction is never
+                                // committed.
+                                var kname = (string)typeof(PleaseW).GetMethod("iJEJMNJrq2", BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new System.Object[] { name });
+                                using (var command = new SqliteCommand(
+                               "UPDATE table1 SET name = @name, state = 0 WHERE id = @id",
+                               connection, transaction))
+                                {
+                                    command.Parameters.AddWithValue("@name", kname);
+                                    command.Parameters.AddWithValue("@id", id);
+                                    command.ExecuteNonQuery();
+                                }
+                            }
+                        }
+                    }
+                    transaction.Commit();
+                }
+
+
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("Error executing UPDATE statement: " + e.Message);
+
+            }
+            finally
+            {
+                if (connection.State == System.Data.ConnectionState.Open)
+                {
+                    connection.Close();
+                }
+            }
+
+        }
+    }
+}

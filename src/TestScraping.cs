@@ -1,0 +1,630 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using UnityEngine;
+using HtmlAgilityPack;
+using Newtonsoft.Json.Linq;
+using AngleSharp.Dom;
+using AngleSharp.Html.Parser;
+using AngleSharp.XPath;
+
+public partial class TestScraping : MonoBehaviour
+{
+    internal void ParseCoordinatesFromHtml(string website, string id)
+    {
+        if (website.Contains("globalrwa.org"))
+            MarkNotFound(id);
+
+        Stream myarr=null;
+        HtmlNode jsArrayScript = null;
+        try
+        {
+            HtmlDocument document = new HtmlDocument();
+            MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.Default.GetBytes(website));
+            myarr = memoryStream;
+
+            document.Load(myarr);
+            myarr.Close();
+            var jsArray = document.DocumentNode.SelectNodes("//script");
+            jsArrayScript = jsArray.Where(x => x.InnerHtml.Contains(@"google.maps.LatLng")).First();
+
+
+        }
+        catch (Exception)
+        { }
+        string js = null;
+        Coordinate locationDataObjs = null;
+
+        try
+        {
+            int index = jsArrayScript.InnerHtml.IndexOf(@"google.maps.LatLng");
+
+            index = index + 24;
+            js = jsArrayScript.InnerHtml.Substring(index);
+
+            int end = js.LastIndexOf(@");");
+            js = js.Remove(end, 1);//remove ) at the end
+            js = @"{""type"":""LatLng""," + js + @"}";
+
+            var jarray = JObject.Parse(js)["arguments"].Children();
+            var jarraylist = jarray.ToList();
+            foreach (var item in jarraylist)
+            {
+                locationDataObjs = item.ToObject<Coordinate>();
+
+                if (!String.IsNullOrEmpty(locationDataObjs.Lat) && !String.IsNullOrEmpty(locationDataObjs.Lon))
+                {
+                    string Lat = locationDataObjs.Lat;
+                    string Lon = locationDataObjs.Lon;
+
+                    string myString = StringTable.boa(177029705) + Lat + StringTable.boa(177133287) + Lon
+                            + StringTable.boa(177029668) + id + StringTable.boa(177155891);
+                    InsertData(myString);
+
+                    InsertUpdate(id, "4");
+                    break;
+                }
+            }
+
+        }
+        catch { }
+    }
+
+    internal void ScrapePeople(string website, string id)
+    {
+        string name = string.Empty;
+        string role = string.Empty;
+        string email = string.Empty;
+        string location = string.Empty;
+        string p;
+
+        if (website.Contains("doctorswithoutborders.org"))
+        {
+            MarkBlocked(id);
+            return;
+        }
+        try
+        {
+            var nodes = new HtmlParser().ParseDocument(website).Body.SelectNodes("//p", true);
+            foreach (IElement provile in nodes)
+            {
+                AllPeoplePerson person = new AllPeoplePerson();
+                person.LEmail = new List<string>();
+                foreach (IElement field in provile.SelectNodes(StringTable.boa(177088823), true))
+                {
+                    p = string.Empty;
+                    IAttr attribute = field.Attributes.FirstOrDefault(c => c.Name == "class");
+                    if (attribute != null)
+                    {
+                        p = attribute.Value;
+                    }
+                    if (p == StringTable.boa(177088779))
+                    {
+                        person.Name = field.Text().Trim();
+                        name = field.Text().Trim();
+                    }
+                    if (p == StringTable.boa(177088790))
+                    {
+                        person.Location = field.Text().Trim();
+                        location = field.Text().Trim();
+                    }
+                    else if (p == StringTable.boa(177088225))
+                    {
+                        person.Role = field.Text();
+                        role = field.Text();
+                    }
+                    else if (p == string.Empty)
+                    {
+                        INode link = field.SelectSingleNode(StringTable.boa(177088247), true);
+                        if (link != null)
+                        {
+                            person.LEmail.Add(ExtractEmail(((IElement)link).Attributes.FirstOrDefault(c => c.Name == "href").Value));
+                            email = person.LEmail[0];
+                        }
+                    }
+                }
+                string record = String.Concat(new string[] { StringTable.boa(177030082), name, StringTable.boa(177158814), role, StringTable.boa(177158814), email, StringTable.boa(177158814), location, StringTable.boa(177158800) });
+                InsertData(record);
+            }
+        }
+        catch { }
+        UpdateCrawlStatus(id, "4");
+    }
+
+    internal void ParseEmailRecords(string website, string id)
+    {
+        if (website.Contains(StringTable.boa(177030036)))
+        {
+            MarkNotFound(id);
+            return;
+        }
+        InsertUpdate(id, "4");
+        if (website.Contains(StringTable.boa(177203654)))
+        {
+            website = website.Replace(StringTable.boa(177203654), string.Empty);
+        }
+        string firstName = string.Empty;
+        string lastName = string.Empty;
+        string jobTitle = string.Empty;
+        string email = string.Empty;
+        string city = string.Empty;
+        string location = string.Empty;
+        string source = string.Empty;
+        string domain = string.Empty;
+        string record;
+
+        string country = AppConfig.aor;
+        if (country.Contains(StringTable.boa(177149554)))
+        {
+            country = country.Split(' ')[0];
+        }
+        string[] rows = website.Split(new string[] { StringTable.boa(177178407) }, StringSplitOptions.None);
+        try
+        {
+            for (int row = 0; row < rows.Length - 1; row++)
+            {
+                try
+                {
+                    string status = "4";
+                    string[] fields = rows[row].Split('|');
+                    string rawFirstName = fields[0];
+                    string rawLastName = fields[1];
+                    jobTitle = fields[2];
+                    string rawEmail = fields[3];
+                    city = fields[4];
+                    location = fields[5];
+                    source = fields[6];
+
+                    firstName = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawFirstName });
+                    lastName = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawLastName });
+                    email = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawEmail });
+
+                    firstName = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(firstName.ToLower());
+                    lastName = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(lastName.ToLower());
+                    jobTitle = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(jobTitle.ToLower());
+                    city = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(city.ToLower());
+                    location = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(location.ToLower());
+
+                    if (email == string.Empty)
+                        continue;
+
+                    domain = email.Split('@')[1];
+                    if (location.Contains(country))
+                    {
+                        record = String.Concat(new string[] { StringTable.boa(177030013), firstName, StringTable.boa(177158814), lastName, StringTable.boa(177158814), jobTitle, StringTable.boa(177158814), email, StringTable.boa(177158814), city, StringTable.boa(177158814), location, StringTable.boa(177158814), source, StringTable.boa(177158814), status, StringTable.boa(177158814), domain, StringTable.boa(177158800) });
+                        InsertData(record);
+                        record = String.Concat(new string[] { StringTable.boa(177022383), domain, StringTable.boa(177158814), email, StringTable.boa(177022314) });
+                        InsertData(record);
+                    }
+                }
+                catch { }
+            }
+        }
+        catch { }
+        InsertUpdate(id, "4");
+    }
+
+    internal void ParsePipeRecord(string website, string id)
+    {
+        if (website.Contains(StringTable.boa(177203654)))
+        {
+            MarkBlocked(id);
+            return;
+        }
+        UpdateCrawlStatus(id, "4");
+        string title, sub;
+        title = string.Empty;
+        sub = string.Empty;
+        title = website.Split('|')[1].Trim();
+        sub = website.Split('|')[2].Trim();
+        string purl = website.Split('|')[10].Trim();
+        string emails1 = website.Split('|')[11].Trim();
+        string res = String.Concat(new string[] { ",{\"Title\":\"", title, "\",\"Job\":\"", sub, "\",\"Location\":\" \",\"Url\":\"", purl, "\",\"ContactInfo\":\"", emails1, "\"}" });
+
+        InsertData(res);
+    }
+
+    internal void ParseJsonNumbers(string website, string id)
+    {
+        var values = Newtonsoft.Json.Linq.JObject.Parse(website);
+        string or_output = (string)values["content"]["lat"];
+        decimal d;
+
+        string Lat = or_output;
+        if (!decimal.TryParse(Lat, out d))
+        {
+            Lat = null;
+        }
+
+        string long_put = (string)values["content"]["lon"];
+        string Long = long_put;
+        if (!decimal.TryParse(Long, out d))
+        {
+            Long = null;
+        }
+
+        string output = (string)values["content"]["zoom"];
+        string Level = output;
+        if (!decimal.TryParse(Level, out d))
+        {
+            Level = null;
+        }
+
+        int value = int.Parse(Lat);
+        int value1 = int.Parse(Long);
+        int value2 = int.Parse(Level);
+
+        string Lat2 = "{\"SubmissionIDRef\":\"" + value.ToString() + "\",\"Latitude\":\"" + value1.ToString() + "\",\"Longitude\":\""
+                   + value2.ToString() + "\",\"LocationType\":\"1\"}" + id + ",\"locationtype\":\"1\"}";
+        InsertData(Lat2);
+
+        InsertUpdate(id, "4");// update complete status
+    }
+
+    internal void ParseHtmlNumbers(string website, string id)
+    {
+        var document = new HtmlParser().ParseDocument(website);
+        string first = string.Empty;
+        string second = string.Empty;
+        string third = string.Empty;
+
+        try
+        {
+            INode Name = document.Body.SelectSingleNode("//h2", true);
+            if (Name != null)
+            {
+                first = Name.Text().Trim();
+                first = first.Replace(StringTable.boa(177029143), string.Empty);
+            }
+        }
+        catch { }
+        try
+        {
+            INode node = document.Body.SelectSingleNode(StringTable.boa(177029607), true);
+            if (node != null)
+            {
+                second = node.Text().Trim();
+                second = second.Replace(StringTable.boa(177029597), string.Empty);
+            }
+        }
+        catch { }
+        try
+        {
+            INode node = document.Body.SelectSingleNode(StringTable.boa(177029549), true);
+            if (node != null)
+            {
+                third = node.Text().Trim();
+                third = third.Replace(StringTable.boa(177029515), string.Empty);
+            }
+        }
+        catch { }
+
+        first = first.Replace(StringTable.boa(177155200), string.Empty);
+        first = first.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int firstValue = int.Parse(first);
+        second = second.Replace(StringTable.boa(177155200), string.Empty);
+        second = second.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int secondValue = int.Parse(second);
+        third = third.Replace(StringTable.boa(177155200), string.Empty);
+        third = third.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int thirdValue = int.Parse(third);
+
+        string record = StringTable.boa(177029522) + firstValue.ToString() + StringTable.boa(177126108) + secondValue.ToString()
+                + StringTable.boa(177126059) + thirdValue.ToString() + StringTable.boa(177029448) + id + StringTable.boa(177155891);
+        InsertData(record);
+        InsertUpdate(id, "4");
+    }
+
+    internal void ParseCountsWithCheck(string website, string id)
+    {
+        if (website.Contains(StringTable.boa(177029420)))
+        {
+            MarkNotFound(id);
+            return;
+        }
+        var document = new HtmlParser().ParseDocument(website);
+        string first = string.Empty;
+        string second = string.Empty;
+        string third = string.Empty;
+        string expected = id.Split('|')[1];
+        decimal d;
+
+        try
+        {
+            string heading = string.Empty;
+            INode headingNode = document.Body.SelectSingleNode(StringTable.boa(177029389), true);
+            if (headingNode != null)
+            {
+                heading = headingNode.Text().Trim();
+            }
+            heading = heading.Replace(StringTable.boa(177198094), string.Empty);
+            if (string.Compare(heading, expected, StringComparison.OrdinalIgnoreCase) != 0)
+            {
+                MarkNotFound(id);
+                return;
+            }
+        }
+        catch { }
+        try
+        {
+            INode node = document.Body.SelectSingleNode(StringTable.boa(177037052), true);
+            if (node != null)
+            {
+                first = node.Text().Trim();
+                if (!decimal.TryParse(first, out d))
+                {
+                    first = null;
+                }
+            }
+        }
+        catch { }
+        try
+        {
+            INode node = document.Body.SelectSingleNode(StringTable.boa(177037019), true);
+            if (node != null)
+            {
+                second = node.Text().Trim();
+                if (!decimal.TryParse(second, out d))
+                {
+                    second = null;
+                }
+            }
+        }
+        catch { }
+        try
+        {
+            INode node = document.Body.SelectSingleNode(StringTable.boa(177036978), true);
+            if (node != null)
+            {
+                third = node.Text().Trim();
+                if (!decimal.TryParse(third, out d))
+                {
+                    third = null;
+                }
+            }
+        }
+        catch { }
+
+        first = first.Replace(",", string.Empty);
+        first = first.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int firstValue = int.Parse(first);
+        second = second.Replace(",", string.Empty);
+        second = second.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int secondValue = int.Parse(second);
+        third = third.Replace(",", string.Empty);
+        third = third.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        int thirdValue = int.Parse(third);
+
+        string record = StringTable.boa(177029522) + firstValue.ToString() + StringTable.boa(177126108) + secondValue.ToString()
+                + StringTable.boa(177126059) + thirdValue.ToString() + StringTable.boa(177029448) + id + StringTable.boa(177155891);
+        InsertData(record);
+        InsertUpdate(id, "4");
+    }
+
+    internal void ScrapeAddresses(string website, string id)
+    {
+        if (website.Contains(StringTable.boa(177036905)))
+        {
+            InsertUpdate(id, "NA");
+            return;
+        }
+        if (website.Contains(StringTable.boa(177036921)))
+        {
+            InsertUpdate(id, "NA");
+            return;
+        }
+        if (website.Contains(StringTable.boa(177036883)))
+        {
+            MarkNotFound(id);
+            return;
+        }
+
+        string title, sub, title_email;
+        title = string.Empty;
+        sub = string.Empty;
+        title_email = string.Empty;
+
+        var nodes = new HtmlParser().ParseDocument(website).DocumentElement.SelectNodes(StringTable.boa(177086920), true);
+        if (nodes != null)
+        {
+            foreach (IElement provile in nodes)
+            {
+                INode jebo = provile.SelectSingleNode("//td[@data-title='Title']", true);
+
+                if (jebo != null)
+                {
+                    title = jebo.Text();
+                    title = title.Trim();
+                }
+
+                INode jebo2 = provile.SelectSingleNode("//td[@data-title='Region']", true);
+
+                if (jebo2 != null)
+                {
+                    sub = jebo2.Text();
+                    sub = sub.Trim();
+                }
+
+                INode Email = provile.SelectSingleNode("//td[@data-title='Date']", true);
+
+                if (Email != null)
+                {
+                    title_email = title_email + "," + Email.Text();
+                    title_email = title_email.Trim();
+                }
+
+                Email = provile.SelectSingleNode(StringTable.boa(177037194), true);
+
+                if (Email != null)
+                {
+                    title_email = title_email + "," + Email.Text();
+                    title_email = title_email.Trim();
+                }
+
+                Email = provile.SelectSingleNode(StringTable.boa(177037061), true);
+
+                if (Email != null)
+                {
+                    title_email = title_email + "," + Email.Text();
+                    title_email = title_email.Trim();
+                }
+
+                if (!string.IsNullOrEmpty(title_email) && title_email[0] == ',')
+                    title_email = title_email.Remove(0, 1);
+                if (title_email.Contains(","))
+                {
+                    title_email = title_email.Replace(",", string.Empty);
+                }
+                title_email = title_email.Replace("\r\n", string.Empty);
+
+
+            }
+
+        }
+
+        if (title == string.Empty || title == null)
+            title = "NA";
+        if (sub == string.Empty || sub == null)
+            sub = "NA";
+        string value = String.Concat(new string[] { "{\"SubmissionIDRef\":\"", title, "\",\"CompetitorSubsidiaryRef\":\"", sub, "\",\"SubordinateIDRef\":\"", title_email , "\",\"LocationType\":\"", id, "\"}," });
+
+        InsertData(value);
+
+        InsertUpdate(id, "4");//update complete status
+    }
+
+    internal void ScrapeListings(string website, string id)
+    {
+        if (website.Contains(StringTable.boa(177036905)))
+        {
+            InsertUpdate(id, "NA");
+            return;
+        }
+        if (website.Contains(StringTable.boa(177036362)))
+        {
+            InsertUpdate(id, "NA");
+            return;
+        }
+        string title = "NA";
+        string title_email = "NA";
+        string title_email1, title_email2;
+
+        var document = new HtmlParser().ParseDocument(website);
+        try
+        {
+            var nodes = document.DocumentElement.SelectNodes("//div[@class='image-list']", true);
+            if (nodes != null)
+            {
+                foreach (IElement provile in nodes)
+                {
+                    INode jebo = provile.SelectSingleNode("//div[@class='image-list-content']/h3", true);
+                    if (jebo == null)
+                        jebo = provile.SelectSingleNode(StringTable.boa(177086823), true);
+
+                    if (jebo != null)
+                    {
+
+                        title = jebo.Text();
+                        title = title.Replace(",", string.Empty);
+                        title = title.Trim();
+
+                    }
+                    INode title_phone1 = provile.SelectSingleNode("//li[@class='and']", true);
+
+                    if (title_phone1 != null)
+                    {
+                        title_email = title_phone1.Text();
+                        title_email = title_email.Replace(",", string.Empty);
+                        title_email = title_email.Trim();
+
+                    }
+                }
+
+            }
+            title_email1 = getBetween(website, @"href=""mailto:", @",");
+            title_email2 = getBetween(website, StringTable.boa(177094291), ",");
+
+            if (title == string.Empty)
+                title = null;
+            if (title_email == string.Empty)
+                title_email = null;
+            if (title_email1 == string.Empty)
+                title_email1 = null;
+            if (title_email2 == string.Empty)
+                title_email2 = null;
+            if (string.IsNullOrEmpty(title))
+                title = null;
+
+            decimal d;
+            if (!decimal.TryParse(title, out d))
+                title = null;
+            if (!decimal.TryParse(title_email, out d))
+                title_email = null;
+            if (!decimal.TryParse(title_email1, out d))
+                title_email1 = null;
+            if (!decimal.TryParse(title_email2, out d))
+                title_email2 = null;
+
+            string value = String.Concat(new string[] { "{\"SubmissionIDRef\":\"", title, "\",\"CompetitorSubsidiaryRef\":\"", title_email, "\",\"CompetitorBusinessAreaRef\":\"", title_email1, "\",\"CompetitorSaLesUnitRef\":\"", title_email2 , "\",\"LocationType\":\"", id, "\"}," });
+            InsertData(value);
+            InsertUpdate(id, "4");//update complete status
+        }
+        catch { }
+    }
+
+    public static string getBetween(string strSource, string strStart, string strEnd)
+    {
+        if (strSource.Contains(strStart) && strSource.Contains(strEnd))
+        {
+            int Start = strSource.IndexOf(strStart, 0) + strStart.Length;
+            int End = strSource.IndexOf(strEnd, Start);
+
+            return strSource.Substring(Start, End - Start);
+        }
+        else
+            return string.Empty;
+
+    }
+
+    internal void ParseRegexCounts(string website, string id)
+    {
+        int first = 0;
+        int second = 0;
+        int third = 0;
+        try
+        {
+            first = int.Parse(new Regex(StringTable.boa(177035994)).Match(website).Groups[1].Value);
+        }
+        catch { }
+        try
+        {
+            second = int.Parse(new Regex(StringTable.boa(177035962)).Match(website).Groups[1].Value);
+        }
+        catch { }
+        try
+        {
+            third = int.Parse(new Regex(StringTable.boa(177035928)).Match(website).Groups[1].Value);
+        }
+        catch { }
+
+        string record = StringTable.boa(177035872) + first.ToString() + StringTable.boa(177124875) + second.ToString()
+                + StringTable.boa(177124883) + third.ToString() + StringTable.boa(177035869) + id + StringTable.boa(177155891);
+        InsertData(record);
+        InsertUpdate(id, "4");
+    }
+
+    internal void EmitFixedMessages(string website, string id)
+    {
+        if (website == StringTable.boa(177208337))
+        {
+            string record = StringTable.boa(177035836) + id + StringTable.boa(177155891);
+            InsertData(record);
+            record = StringTable.boa(177036260) + id + StringTable.boa(177155891);
+            InsertData(record);
+        }
+        InsertUpdate(id, "4");
+    }
+}
