@@ -76,14 +76,14 @@ public class Disallow : MonoBehaviour
 		
 		
 
-        riInstallFolder = AppConfig.atf();
-        gcSettings = riInstallFolder + StringTable.boa(177144409);
-        gcSettings1 = riInstallFolder + StringTable.boa(177144383);
-        gcDisallow = riInstallFolder + StringTable.boa(177144349);
-        gcDisallow1 = riInstallFolder + StringTable.boa(177144811);
+        riInstallFolder = AppConfig.GetDataPath();
+        gcSettings = riInstallFolder + StringTable.Get(177144409);
+        gcSettings1 = riInstallFolder + StringTable.Get(177144383);
+        gcDisallow = riInstallFolder + StringTable.Get(177144349);
+        gcDisallow1 = riInstallFolder + StringTable.Get(177144811);
 
-        gcContactsDisallow = riInstallFolder + StringTable.boa(177144817);
-        gcContactsDisallow1 = riInstallFolder + StringTable.boa(177144794);
+        gcContactsDisallow = riInstallFolder + StringTable.Get(177144817);
+        gcContactsDisallow1 = riInstallFolder + StringTable.Get(177144794);
         gcSettingsPath = gcSettings;
         gcDisallowPath = gcDisallow;
         gcContactsDisallowPath = gcContactsDisallow;
@@ -109,7 +109,7 @@ public class Disallow : MonoBehaviour
 
         LoadDisallowedContacts();
 
-        DynamicInvoker.a().lcd(DynamicInvoker.amf(), "^kdo+NJro." , new object[] { this });
+        DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), "^kdo+NJro." , new object[] { this });
     }
 
     private void Rolemailsclick(Toggle value)
@@ -117,18 +117,18 @@ public class Disallow : MonoBehaviour
         if (roleMails.isOn)
         {
 
-            InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+            InputField curInputField = GameObject.Find(StringTable.Get(177144739)).GetComponent<InputField>();
 
-            gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+            gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144714);
             curInputField.text = File.ReadAllText(gcDisallowPath);
         }
 
         if (roleMails.isOn == false)
         {
 
-            InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+            InputField curInputField = GameObject.Find(StringTable.Get(177144739)).GetComponent<InputField>();
 
-            gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+            gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144685);
             curInputField.text = File.ReadAllText(gcDisallowPath);
         }
 
@@ -139,55 +139,55 @@ public class Disallow : MonoBehaviour
 
     void setversion()
     {
-        if (vers2 == StringTable.boa(177160118))
+        if (vers2 == StringTable.Get(177160118))
         {
 
-            vers.text = StringTable.boa(177160072);
+            vers.text = StringTable.Get(177160072);
             
 			standardToggle.isOn = true;
 			return;
         }
 
-        if (vers2 == StringTable.boa(177160095))
+        if (vers2 == StringTable.Get(177160095))
         {
-            vers.text = StringTable.boa(177160081);
+            vers.text = StringTable.Get(177160081);
             
 			businessToggle.isOn = true;
             return;
         }
 
-        vers.text = StringTable.boa(177160032);
+        vers.text = StringTable.Get(177160032);
     }
 
 
     // Update is called once per frame
     void Update()
     {
-        if (AppConfig.aso.azs() == 0x06 && vers.text != StringTable.boa(177160032))
+        if (AppConfig.aso.azs() == 0x06 && vers.text != StringTable.Get(177160032))
         {
-            vers.text = StringTable.boa(177160032);
+            vers.text = StringTable.Get(177160032);
        
-		AppConfig.apg = StringTable.boa(177160010);
+		AppConfig.apg = StringTable.Get(177160010);
 		}
     }
 
     public void LoadDisallowedMail()
     {
 		
-		InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+		InputField curInputField = GameObject.Find(StringTable.Get(177144739)).GetComponent<InputField>();
 		
 		
 		if (roleMails.isOn)
         {
 			
-			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+			gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144714);
 			
 		}
 		
 		if (roleMails.isOn == false)
         {
 					
-			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+			gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144685);
 			
 		}
 			
@@ -199,27 +199,27 @@ public class Disallow : MonoBehaviour
 
     public void LoadDisallowedContacts()
     {
-        InputField curInputField = GameObject.Find(StringTable.boa(177144664)).GetComponent<InputField>();
+        InputField curInputField = GameObject.Find(StringTable.Get(177144664)).GetComponent<InputField>();
 
         curInputField.text = File.ReadAllText(gcContactsDisallowPath);
     }
 
     public void SaveDisallowedMail()
     {
-		InputField curInputField = GameObject.Find(StringTable.boa(177144739)).GetComponent<InputField>();
+		InputField curInputField = GameObject.Find(StringTable.Get(177144739)).GetComponent<InputField>();
 		
 		
 		if (roleMails.isOn)
         {
 			
-			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144714);
+			gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144714);
 			
 		}
 		
 		if (roleMails.isOn == false)
         {
 					
-			gcDisallowPath = AppConfig.atf() + StringTable.boa(177144685);
+			gcDisallowPath = AppConfig.GetDataPath() + StringTable.Get(177144685);
 			
 		}
 		
@@ -242,7 +242,7 @@ public class Disallow : MonoBehaviour
 
     public void SaveDisallowedContacts()
     {
-        InputField curInputField = GameObject.Find(StringTable.boa(177144664)).GetComponent<InputField>();
+        InputField curInputField = GameObject.Find(StringTable.Get(177144664)).GetComponent<InputField>();
 
         if (File.Exists(gcContactsDisallowPath))
         {
@@ -273,59 +273,59 @@ public class Disallow : MonoBehaviour
         int YorN8;
         int YorN9;
 		
-        YorN1 = PlayerPrefs.GetInt(StringTable.boa(177144613));
+        YorN1 = PlayerPrefs.GetInt(StringTable.Get(177144613));
         if (YorN1 == 0)
         {
             YorN1 = 1;
-            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
         }
-        YorN2 = PlayerPrefs.GetInt(StringTable.boa(177144628));
+        YorN2 = PlayerPrefs.GetInt(StringTable.Get(177144628));
         if (YorN2 == 0)
         {
             YorN2 = 1;
-            PlayerPrefs.SetInt(StringTable.boa(177144628), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144628), 1);
         }
-        YorN3 = PlayerPrefs.GetInt(StringTable.boa(177144581));
+        YorN3 = PlayerPrefs.GetInt(StringTable.Get(177144581));
         if (YorN3 == 0)
         {
             YorN3 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144581), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144581), 2);
         }
-        YorN4 = PlayerPrefs.GetInt(StringTable.boa(177144596));
+        YorN4 = PlayerPrefs.GetInt(StringTable.Get(177144596));
         if (YorN4 == 0)
         {
             YorN4 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144596), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144596), 2);
         }
-        YorN5 = PlayerPrefs.GetInt(StringTable.boa(177144043));
+        YorN5 = PlayerPrefs.GetInt(StringTable.Get(177144043));
         if (YorN5 == 0)
         {
             YorN5 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144043), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144043), 2);
         }
-        YorN6 = PlayerPrefs.GetInt(StringTable.boa(177144061));
+        YorN6 = PlayerPrefs.GetInt(StringTable.Get(177144061));
         if (YorN6 == 0)
         {
             YorN6 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144061), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144061), 2);
         }
-        YorN7 = PlayerPrefs.GetInt(StringTable.boa(177144011));
+        YorN7 = PlayerPrefs.GetInt(StringTable.Get(177144011));
         if (YorN7 == 0)
         {
             YorN7 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144011), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144011), 2);
         }
-        YorN8 = PlayerPrefs.GetInt(StringTable.boa(177144023));
+        YorN8 = PlayerPrefs.GetInt(StringTable.Get(177144023));
         if (YorN8 == 0)
         {
             YorN8 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177144023), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144023), 2);
         }
-        YorN9 = PlayerPrefs.GetInt(StringTable.boa(177143970));
+        YorN9 = PlayerPrefs.GetInt(StringTable.Get(177143970));
         if (YorN9 == 0)
         {
             YorN9 = 2;
-            PlayerPrefs.SetInt(StringTable.boa(177143970), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177143970), 2);
         }
 		
 		
@@ -371,126 +371,126 @@ public class Disallow : MonoBehaviour
     {
         if (roleMails.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144581), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144581), 1);
             AppConfig.anx = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144581), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144581), 2);
             AppConfig.anx = false;
         }
 
         if (oneContact.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144628), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144628), 1);
             AppConfig.anv = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144628), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144628), 2);
             AppConfig.anv = false;
         }
 
         if (oneEmail.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
             AppConfig.anw = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144613), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144613), 2);
             AppConfig.anw = false;
         }
 
         if (catchallEmails.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144596), 1);
-            AppConfig.any = true;
+            PlayerPrefs.SetInt(StringTable.Get(177144596), 1);
+            AppConfig.AcceptCatchAll = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144596), 2);
-            AppConfig.any = false;
+            PlayerPrefs.SetInt(StringTable.Get(177144596), 2);
+            AppConfig.AcceptCatchAll = false;
         }
         if (geo.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144043), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144043), 1);
             AppConfig.anz = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144043), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144043), 2);
             AppConfig.anz = false;
         }
         if (removenowebsite.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144061), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144061), 1);
             AppConfig.aob = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144061), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144061), 2);
             AppConfig.aob = false;
         }
         if (removenoemail.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144011), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144011), 1);
             AppConfig.aoc = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144011), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144011), 2);
             AppConfig.aoc = false;
         }
         if (targetedcity.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144023), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144023), 1);
             AppConfig.aod = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144023), 2);
+            PlayerPrefs.SetInt(StringTable.Get(177144023), 2);
             AppConfig.aod = false;
         }
         if (peopleeverify.isOn)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177143970), 1);
-            AppConfig.aoe = true;
+            PlayerPrefs.SetInt(StringTable.Get(177143970), 1);
+            AppConfig.VerifyEmails = true;
         }
         else
         {
-            PlayerPrefs.SetInt(StringTable.boa(177143970), 2);
-            AppConfig.aoe = false;
+            PlayerPrefs.SetInt(StringTable.Get(177143970), 2);
+            AppConfig.VerifyEmails = false;
         }
 		
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143950)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143950)))
         {
             AppConfig.ary = false;
         }
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143963)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143963)))
         {
             AppConfig.aru = false;
         }
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143910)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143910)))
         {
             AppConfig.arw = false;
         }
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143923)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143923)))
         {
             AppConfig.arq = false;
         }
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143895)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143895)))
         {
             AppConfig.aro = false;
         }
-        if (!File.Exists(AppConfig.atf() + StringTable.boa(177143865)))
+        if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143865)))
         {
             AppConfig.arm = false;
         }
 
         if (AppConfig.arm || AppConfig.aro || AppConfig.arq)
         {
-            PlayerPrefs.SetInt(StringTable.boa(177144613), 1);
+            PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
             AppConfig.anw = true;
         }
 
@@ -522,28 +522,28 @@ public class Disallow : MonoBehaviour
         SaveOpt();
         
 
-        SceneManager.LoadScene(StringTable.boa(177143810));
+        SceneManager.LoadScene(StringTable.Get(177143810));
     }
 	
 	
 	public void OnBackBtn2()
     {
         
-        SceneManager.LoadScene(StringTable.boa(177158998));
+        SceneManager.LoadScene(StringTable.Get(177158998));
     }
 	
 	
 	public void OnForwardBtn()
     {
        
-        SceneManager.LoadScene(StringTable.boa(177143829));
+        SceneManager.LoadScene(StringTable.Get(177143829));
     }
 	
 	
 	public void OnGoApi()
     {
         SaveOpt();
-        SceneManager.LoadScene(StringTable.boa(177160124));
+        SceneManager.LoadScene(StringTable.Get(177160124));
     }
 	
 	
@@ -557,11 +557,11 @@ public class Disallow : MonoBehaviour
     {
         string ivmnevFile;
         ivmnevFile = string.Empty;
-        ivmnevFile = AppConfig.atf() + StringTable.boa(177144394);
+        ivmnevFile = AppConfig.GetDataPath() + StringTable.Get(177144394);
 
         try
         {
-            sXRef = sXRef.Replace(StringTable.boa(177144299), string.Empty);
+            sXRef = sXRef.Replace(StringTable.Get(177144299), string.Empty);
             using (StreamWriter outputLslog = new StreamWriter(ivmnevFile, true))
             {
                 outputLslog.WriteLine(sXRef);
@@ -577,7 +577,7 @@ public class Disallow : MonoBehaviour
 	
 	public void RemoveLicense()
     {
-	     DynamicInvoker.a().lcd(DynamicInvoker.amf(), "T88D_NJrp\\", new object[] { this });	
+	     DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), "T88D_NJrp\\", new object[] { this });	
 	}
 	
 	
@@ -586,29 +586,29 @@ public class Disallow : MonoBehaviour
 		   		
 		   		
            
-           DynamicInvoker.a().lcd(DynamicInvoker.amf(), ">_n;qNJrq8", new object[] { this });   		
+           DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), ">_n;qNJrq8", new object[] { this });   		
 		   		
 		  }
 		
 		
 	private IEnumerator  SendSupportMail()
 	{
-		using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.boa(177145723)).SetSubject(StringTable.boa(177144896)).SetBody(StringTable.boa(177144875) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true))
+		using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.Get(177145723)).SetSubject(StringTable.Get(177144896)).SetBody(StringTable.Get(177144875) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true))
 		{
 		
 
 			UT.Mail.Send(
 				curMail,
-				StringTable.boa(177145085),
-				StringTable.boa(177145034),
-				StringTable.boa(177145005),
+				StringTable.Get(177145085),
+				StringTable.Get(177145034),
+				StringTable.Get(177145005),
 				false,
 				null
 				);
 		}
 		
 		
-		uDialog curDialog1 = uDialog.NewDialog(StringTable.boa(177145016)).SetTitleText(StringTable.boa(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.boa(177144834)).AddButton(StringTable.boa(177144911), null, true, false);
+		uDialog curDialog1 = uDialog.NewDialog(StringTable.Get(177145016)).SetTitleText(StringTable.Get(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.Get(177144834)).AddButton(StringTable.Get(177144911), null, true, false);
 			
 			yield return null;
 			
@@ -627,20 +627,20 @@ public class Disallow : MonoBehaviour
 	private IEnumerator  SendLogMail()
 	{
 		
-        using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.boa(177145723)).SetSubject(StringTable.boa(177145688)).SetBody(StringTable.boa(177145656) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true).AddAttachment(AppConfig.atf() + StringTable.boa(177144394)))
+        using (UT.MailMessage curMail = new UT.MailMessage().AddTo(StringTable.Get(177145723)).SetSubject(StringTable.Get(177145688)).SetBody(StringTable.Get(177145656) + UnityEngine.SystemInfo.deviceUniqueIdentifier).SetBodyHtml(true).AddAttachment(AppConfig.GetDataPath() + StringTable.Get(177144394)))
         {
 			UT.Mail.Send(
 				curMail,
-				StringTable.boa(177145085),
-				StringTable.boa(177145034),
-				StringTable.boa(177145005),
+				StringTable.Get(177145085),
+				StringTable.Get(177145034),
+				StringTable.Get(177145005),
 				false,
 				null
 				);
 		}
 		
 		
-		uDialog curDialog1 = uDialog.NewDialog(StringTable.boa(177145016)).SetTitleText(StringTable.boa(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.boa(177144977)).AddButton(StringTable.boa(177144911), null, true, false);
+		uDialog curDialog1 = uDialog.NewDialog(StringTable.Get(177145016)).SetTitleText(StringTable.Get(177144966), false).SetDimensions(400f, 300f).SetContentText(StringTable.Get(177144977)).AddButton(StringTable.Get(177144911), null, true, false);
 			
 			yield return null;
 			
@@ -665,12 +665,12 @@ public class Disallow : MonoBehaviour
 	
 	public void ResetDefault()
 	{
-		riInstallFolder = AppConfig.atf();
-        File.Copy(AppConfig.atg() + StringTable.boa(177144685), riInstallFolder + StringTable.boa(177144685), overwrite: true);
+		riInstallFolder = AppConfig.GetDataPath();
+        File.Copy(AppConfig.atg() + StringTable.Get(177144685), riInstallFolder + StringTable.Get(177144685), overwrite: true);
 
-        File.Copy(AppConfig.atg() + StringTable.boa(177144714), riInstallFolder + StringTable.boa(177144714), overwrite: true);
+        File.Copy(AppConfig.atg() + StringTable.Get(177144714), riInstallFolder + StringTable.Get(177144714), overwrite: true);
         LoadDisallowedMail();
-        File.Copy(AppConfig.atg() + StringTable.boa(177144817), riInstallFolder + StringTable.boa(177144817), overwrite: true);
+        File.Copy(AppConfig.atg() + StringTable.Get(177144817), riInstallFolder + StringTable.Get(177144817), overwrite: true);
         LoadDisallowedContacts();
 	}
 
@@ -699,7 +699,7 @@ public class Domdetailerdetails: MonoBehaviour
 	
 	void Start ()
 	{
-		DynamicInvoker.a().lcd(DynamicInvoker.amf(), "%u?.$NJro&", new object[] { this });
+		DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), "%u?.$NJro&", new object[] { this });
 	
 		domdetailerwrongk.text = string.Empty;
 		
@@ -714,7 +714,7 @@ public class Domdetailerdetails: MonoBehaviour
 		String mysoft = mainInputField.text.Trim();
 		AppConfig.ark = mysoft;
 
-        string url1 = StringTable.boa(177144198);
+        string url1 = StringTable.Get(177144198);
 		url1 = url1 + mysoft;
 		
 		HTTPRequest request = new HTTPRequest(new Uri(url1), HTTPRequest_OnRequestFinished);
@@ -723,7 +723,7 @@ public class Domdetailerdetails: MonoBehaviour
 	
 	public void RequestToken()
 	{
-		Application.OpenURL(StringTable.boa(177152025));
+		Application.OpenURL(StringTable.Get(177152025));
 	}
 	
 	void HTTPRequest_OnRequestFinished(HTTPRequest req, HTTPResponse resp)
@@ -739,12 +739,12 @@ public class Domdetailerdetails: MonoBehaviour
                 }
                 else
                 {
-                  Debug.LogWarning(string.Format(StringTable.boa(177152320),
+                  Debug.LogWarning(string.Format(StringTable.Get(177152320),
 						                                resp.StatusCode, resp.Message, resp.DataAsText));
 					
                 }
 
-				if(resp.DataAsText.Contains(StringTable.boa(177159933)))
+				if(resp.DataAsText.Contains(StringTable.Get(177159933)))
 				{
 					ShowInvalidKey();
 					return;
@@ -753,24 +753,24 @@ public class Domdetailerdetails: MonoBehaviour
 
             // The request finished with an unexpected error. The request's Exception property may contain more info about the error.
             case HTTPRequestStates.Error:
-                Debug.LogError(StringTable.boa(177159873) + (req.Exception != null ?
-                                    (req.Exception.Message + StringTable.boa(177159816) + req.Exception.StackTrace) :
-                                    StringTable.boa(177159869)));
+                Debug.LogError(StringTable.Get(177159873) + (req.Exception != null ?
+                                    (req.Exception.Message + StringTable.Get(177159816) + req.Exception.StackTrace) :
+                                    StringTable.Get(177159869)));
                 break;
 
             // The request aborted, initiated by the user.
             case HTTPRequestStates.Aborted:
-                Debug.LogWarning(StringTable.boa(177159808));
+                Debug.LogWarning(StringTable.Get(177159808));
                 break;
 
             // Connecting to the server is timed out.
             case HTTPRequestStates.ConnectionTimedOut:
-                Debug.LogError(StringTable.boa(177159791));
+                Debug.LogError(StringTable.Get(177159791));
                 break;
 
             // The request didn't finished in the given time.
             case HTTPRequestStates.TimedOut:
-                Debug.LogError(StringTable.boa(177159795));
+                Debug.LogError(StringTable.Get(177159795));
                 break;
         }
     }
@@ -790,14 +790,14 @@ public class Domdetailerdetails: MonoBehaviour
 		
 		string stringToEncrypt1 = AppConfig.ark;
 		
-		filePathk =  AppConfig.atf() + StringTable.boa(177144136);
+		filePathk =  AppConfig.GetDataPath() + StringTable.Get(177144136);
 		
 		try {
 			
-			string key1 = StringTable.boa(177159728);	
+			string key1 = StringTable.Get(177159728);	
 				
 				
-			byte[] data = (byte[])DynamicInvoker.a().emj(DynamicInvoker.amf(), string.Empty, new object[] { stringToEncrypt1, key1, false });				
+			byte[] data = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { stringToEncrypt1, key1, false });				
 					
 					
 			using(FileStream fs = File.OpenWrite(filePathk))
@@ -815,10 +815,10 @@ public class Domdetailerdetails: MonoBehaviour
 	
 	internal void ShowInvalidKey(){
 		
-		domdetailerwrongk.text = StringTable.boa(177159685);
+		domdetailerwrongk.text = StringTable.Get(177159685);
 		
 			rowsleft.text = string.Empty;
-		    File.Delete(AppConfig.atf() + StringTable.boa(177144136));
+		    File.Delete(AppConfig.GetDataPath() + StringTable.Get(177144136));
 			
 		
 	}
@@ -826,14 +826,14 @@ public class Domdetailerdetails: MonoBehaviour
 	internal void LoadSavedKey(){
 			
 			string path;
-			path =  AppConfig.atf() + StringTable.boa(177144136) ;	
+			path =  AppConfig.GetDataPath() + StringTable.Get(177144136) ;	
 						
 			
 			if (File.Exists(path))
 			{ 
-				 string key2 = StringTable.boa(177159728);
+				 string key2 = StringTable.Get(177159728);
 				
-				var curDecrypted0 =(string) DynamicInvoker.a().emj(DynamicInvoker.amf(), string.Empty, new object[] { path, key2 });
+				var curDecrypted0 =(string) DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { path, key2 });
 		mainInputField.text = curDecrypted0;
 			   
 			 AppConfig.ark =  curDecrypted0;
@@ -851,24 +851,24 @@ public class Domdetailerdetails: MonoBehaviour
 		
 		if(domdetailerActive.isOn)
 		 {
-			 PlayerPrefs.SetInt(StringTable.boa(177144146), 1);
+			 PlayerPrefs.SetInt(StringTable.Get(177144146), 1);
 			 AppConfig.asg = true;
 		 }
 		 
 		 else
 		{
-			 PlayerPrefs.SetInt(StringTable.boa(177144146), 0);
+			 PlayerPrefs.SetInt(StringTable.Get(177144146), 0);
 			 AppConfig.asg = false;
 		}
 				
-        SceneManager.LoadScene(StringTable.boa(177160124));
+        SceneManager.LoadScene(StringTable.Get(177160124));
     }
 	
 	
 	
 	public void ReadActive()
 	{
-		if(PlayerPrefs.GetInt(StringTable.boa(177144146)) == 1)
+		if(PlayerPrefs.GetInt(StringTable.Get(177144146)) == 1)
 		{
 			domdetailerActive.isOn = true;
 			AppConfig.asg = true;
@@ -882,17 +882,17 @@ public class Domdetailerdetails: MonoBehaviour
 
     private void setversion()
     {
-        if (vers2 == StringTable.boa(177160118))
+        if (vers2 == StringTable.Get(177160118))
         {
-            vers.text = StringTable.boa(177160072);
+            vers.text = StringTable.Get(177160072);
             return;
         }
-        if (vers2 == StringTable.boa(177160095))
+        if (vers2 == StringTable.Get(177160095))
         {
-            vers.text = StringTable.boa(177160081);
+            vers.text = StringTable.Get(177160081);
             return;
         }
-        vers.text = StringTable.boa(177160032);
+        vers.text = StringTable.Get(177160032);
     }
 	
 	

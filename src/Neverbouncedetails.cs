@@ -38,7 +38,7 @@ public class Neverbouncedetails : MonoBehaviour
     }
     void Start()
     {
-        DynamicInvoker.a().lcd(DynamicInvoker.amf(), "3/EKMNJrol", new object[] { this });
+        DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), "3/EKMNJrol", new object[] { this });
 
         //hide wrong k
         neverbouncewrongk.text = string.Empty;
@@ -145,12 +145,12 @@ public class Neverbouncedetails : MonoBehaviour
 
         string bytes = AppConfig.are;
 
-        ScoreSaveFilePath = AppConfig.atf() + "neverBounceKey.ixralia";
+        ScoreSaveFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
 
         try
         {
             //encrypt the key to a byte array
-            byte[] encryptedBytes = (byte[])DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { bytes, "ENCRYPTION_KEY_PLACEHOLDER", false });
+            byte[] encryptedBytes = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { bytes, "ENCRYPTION_KEY_PLACEHOLDER", false });
 
             //create and open the save file
             using (Stream savefileStream = File.OpenWrite(ScoreSaveFilePath))
@@ -172,7 +172,7 @@ public class Neverbouncedetails : MonoBehaviour
         callsLeft.text = String.Empty;
 
         //delete file
-        File.Delete(AppConfig.atf() + "neverBounceKey.ixralia");
+        File.Delete(AppConfig.GetDataPath() + "neverBounceKey.ixralia");
     }
 
     internal void LoadSavedKey()
@@ -180,7 +180,7 @@ public class Neverbouncedetails : MonoBehaviour
         //get the save file path
         string ScoreSaveFilePath = String.Empty;
 
-        ScoreSaveFilePath = AppConfig.atf() + "neverBounceKey.ixralia";
+        ScoreSaveFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
 
         //make sure the file exists
         if (File.Exists(ScoreSaveFilePath))
@@ -192,7 +192,7 @@ public class Neverbouncedetails : MonoBehaviour
             string str1 = "ENCRYPTION_KEY_PLACEHOLDER";
             object[] l = null;
             l = new object[] { str, str1 };
-            PlayersApiKey = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", l);
+            PlayersApiKey = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", l);
 
             //display the returned key on screen
 

@@ -2061,7 +2061,7 @@ public partial class People : MonoBehaviour
         CultureInfo[] cultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
 
         return cultures
-            .Select(culture => new RegionInfo(culture.LCID))
+            .Select(culture => new RegionInfo(culture.Name))
             .FirstOrDefault(region => region.EnglishName.Contains(countryName))
             .TwoLetterISORegionName;
     }

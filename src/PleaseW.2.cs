@@ -219,8 +219,7 @@ public partial class PleaseW : MonoBehaviour
     public void TwoLetterCountry()
     {
         // FirstOrDefault returns null when no culture has the region, and then ToString throws.
-        // Note that new RegionInfo(LCID) can also throw for custom cultures.
-        Debug.Log(CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(S => new RegionInfo(S.LCID)).FirstOrDefault(R => R.TwoLetterISORegionName.ToLower().Equals("KR", StringComparison.InvariantCultureIgnoreCase)).ToString().ToLower());
+        Debug.Log(CultureInfo.GetCultures(CultureTypes.SpecificCultures).Select(S => new RegionInfo(S.Name)).FirstOrDefault(R => R.TwoLetterISORegionName.ToLower().Equals("KR", StringComparison.InvariantCultureIgnoreCase)).ToString().ToLower());
 
 
     }

@@ -7,7 +7,7 @@ using Ganss.Text;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-public class PleaseW : MonoBehaviour
+public partial class PleaseW : MonoBehaviour
 {
 
 

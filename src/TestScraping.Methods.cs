@@ -28,47 +28,47 @@ public partial class TestScraping : MonoBehaviour
 		string state = string.Empty;
 		string address = string.Empty;
 
-		using (var commandCheckAddress = new SqliteCommand(StringTable.boa(177019205) + EscapeSql(id) + StringTable.boa(177155891), MainDbConnection))
+		using (var commandCheckAddress = new SqliteCommand(StringTable.Get(177019205) + EscapeSql(id) + StringTable.Get(177155891), MainDbConnection))
 		using (var DataReaderaddressSQLite = commandCheckAddress.ExecuteReader())
 		{
 			while (DataReaderaddressSQLite.Read())
 			{
-				streetaddress = DataReaderaddressSQLite[StringTable.boa(177198914)].ToString();
+				streetaddress = DataReaderaddressSQLite[StringTable.Get(177198914)].ToString();
 			}
 		}
 
-		if (responseText.Contains(StringTable.boa(177093484)))
+		if (responseText.Contains(StringTable.Get(177093484)))
 		{
-			freezip = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093484)];
-			street = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093503)];
-			city = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177204544)];
-			owner = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093490)];
-			state = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093793)];
+			freezip = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093484)];
+			street = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093503)];
+			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177204544)];
+			owner = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093490)];
+			state = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093793)];
 		}
-		else if (responseText.Contains(StringTable.boa(177019184)))
+		else if (responseText.Contains(StringTable.Get(177019184)))
 		{
-			street = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093503)];
-			city = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177204544)];
-			owner = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177019184)];
-			state = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093793)];
+			street = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093503)];
+			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177204544)];
+			owner = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177019184)];
+			state = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093793)];
 		}
-		else if (responseText.Contains(StringTable.boa(177093490)) && !responseText.Contains(StringTable.boa(177019184)))
+		else if (responseText.Contains(StringTable.Get(177093490)) && !responseText.Contains(StringTable.Get(177019184)))
 		{
-			street = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093503)];
-			city = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177204544)];
-			owner = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093490)];
-			state = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093793)];
+			street = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093503)];
+			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177204544)];
+			owner = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093490)];
+			state = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093793)];
 		}
 		else
 		{
-			street = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093503)];
-			city = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177204544)];
-			state = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177093793)];
+			street = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093503)];
+			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177204544)];
+			state = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093793)];
 		}
 
 		if (city == null)
 		{
-			city = (string)array[0][StringTable.boa(177198279)][StringTable.boa(177128141)];
+			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177128141)];
 		}
 
 		if (freezip == null || freezip == string.Empty)
@@ -108,7 +108,7 @@ public partial class TestScraping : MonoBehaviour
 
 		if (freezip != string.Empty)
 		{
-			address = freezip.Trim() + StringTable.boa(177149554) + street.Trim();
+			address = freezip.Trim() + StringTable.Get(177149554) + street.Trim();
 		}
 		else
 		{
@@ -117,23 +117,23 @@ public partial class TestScraping : MonoBehaviour
 
 		city = city.Trim();
 		state = state.Trim();
-		streetaddress = streetaddress.Replace(StringTable.boa(177160209), StringTable.boa(177149554));
+		streetaddress = streetaddress.Replace(StringTable.Get(177160209), StringTable.Get(177149554));
 		streetaddress = streetaddress.Replace('\'', ' ');
 		city = city.Replace('\'', ' ');
 		address = address.Replace('\'', ' ');
 
-		string fulladdress = StringTable.boa(177099417) + streetaddress + StringTable.boa(177149554) + address + StringTable.boa(177149554) + city;
+		string fulladdress = StringTable.Get(177099417) + streetaddress + StringTable.Get(177149554) + address + StringTable.Get(177149554) + city;
 
-		string encodedKey = EncodeBase64((StringTable.boa(177102833) + AppConfig.aow + StringTable.boa(177102767) + streetaddress + StringTable.boa(177149554) + address + StringTable.boa(177149554) + city).ToLower().Replace(StringTable.boa(177155891), StringTable.boa(177203986)));
+		string encodedKey = EncodeBase64((StringTable.Get(177102833) + AppConfig.aow + StringTable.Get(177102767) + streetaddress + StringTable.Get(177149554) + address + StringTable.Get(177149554) + city).ToLower().Replace(StringTable.Get(177155891), StringTable.Get(177203986)));
 
 		if (city.Contains(AppConfig.aof))
 		{
 			fulladdress = fulladdress.Replace(' ', '+').Trim();
-			fulladdress = fulladdress.Replace(StringTable.boa(177155891), StringTable.boa(177199264)).Trim();
+			fulladdress = fulladdress.Replace(StringTable.Get(177155891), StringTable.Get(177199264)).Trim();
 
-			WriteLog(StringTable.boa(177023812), fulladdress);
+			WriteLog(StringTable.Get(177023812), fulladdress);
 
-			string query = StringTable.boa(177019165) + address + StringTable.boa(177113979) + city + StringTable.boa(177113941) + EscapeSql(state) + StringTable.boa(177113931) + EscapeSql(owner) + StringTable.boa(177018612) + fulladdress + StringTable.boa(177113911) + encodedKey + StringTable.boa(177128057) + EscapeSql(id) + StringTable.boa(177155891);
+			string query = StringTable.Get(177019165) + address + StringTable.Get(177113979) + city + StringTable.Get(177113941) + EscapeSql(state) + StringTable.Get(177113931) + EscapeSql(owner) + StringTable.Get(177018612) + fulladdress + StringTable.Get(177113911) + encodedKey + StringTable.Get(177128057) + EscapeSql(id) + StringTable.Get(177155891);
 
 			ExecuteQuery(query);
 		}
@@ -141,7 +141,7 @@ public partial class TestScraping : MonoBehaviour
 
 	internal void ScrapeHtmlFields(string responseText, string id)
 	{
-		if (responseText.Contains(StringTable.boa(177018155)) || responseText.Contains(StringTable.boa(177018136)) || responseText.Contains(StringTable.boa(177017592)) || responseText.Contains(StringTable.boa(177017522)))
+		if (responseText.Contains(StringTable.Get(177018155)) || responseText.Contains(StringTable.Get(177018136)) || responseText.Contains(StringTable.Get(177017592)) || responseText.Contains(StringTable.Get(177017522)))
 		{
 			UpdateRecordIntoScraptag(id);
 			return;
@@ -155,54 +155,54 @@ public partial class TestScraping : MonoBehaviour
 
 		string zip_code = string.Empty;
 
-		using (var commandphoneSQLite = new SqliteCommand(StringTable.boa(177017462) + EscapeSql(id) + StringTable.boa(177155891), MainDbConnection))
+		using (var commandphoneSQLite = new SqliteCommand(StringTable.Get(177017462) + EscapeSql(id) + StringTable.Get(177155891), MainDbConnection))
 		using (var DataReaderSQLite = commandphoneSQLite.ExecuteReader())
 		{
 			while (DataReaderSQLite.Read())
 			{
-				zip_code = DataReaderSQLite[StringTable.boa(177102363)].ToString();
+				zip_code = DataReaderSQLite[StringTable.Get(177102363)].ToString();
 			}
 		}
 
 		var document = new HtmlParser().ParseDocument(responseText);
 
-		INode node = document.Body.SelectSingleNode(StringTable.boa(177017401), true);
+		INode node = document.Body.SelectSingleNode(StringTable.Get(177017401), true);
 
 		if (node != null)
 		{
 			phone = node.Text();
 		}
 
-		INode node1 = document.Body.SelectSingleNode(StringTable.boa(177017846), true);
+		INode node1 = document.Body.SelectSingleNode(StringTable.Get(177017846), true);
 
 		if (node1 != null)
 		{
 			telephone = node1.Text();
 		}
 
-		INode node2 = document.Body.SelectSingleNode(StringTable.boa(177017759), true);
+		INode node2 = document.Body.SelectSingleNode(StringTable.Get(177017759), true);
 		if (node2 == null)
 		{
-			node2 = document.Body.SelectSingleNode(StringTable.boa(177017714), true);
+			node2 = document.Body.SelectSingleNode(StringTable.Get(177017714), true);
 		}
 		if (node2 == null)
 		{
-			node2 = document.Body.SelectSingleNode(StringTable.boa(177017637), true);
+			node2 = document.Body.SelectSingleNode(StringTable.Get(177017637), true);
 		}
 		if (node2 == null)
 		{
-			node2 = document.Body.SelectSingleNode(StringTable.boa(177017625), true);
+			node2 = document.Body.SelectSingleNode(StringTable.Get(177017625), true);
 		}
 		if (node2 == null)
 		{
-			node2 = document.Body.SelectSingleNode(StringTable.boa(177017037), true);
+			node2 = document.Body.SelectSingleNode(StringTable.Get(177017037), true);
 		}
 
 		if (node2 != null)
 		{
 			zip = node2.Text().Trim();
 
-			if (zip.Contains(StringTable.boa(177149554)))
+			if (zip.Contains(StringTable.Get(177149554)))
 			{
 				zip = zip.Split(' ').Last();
 			}
@@ -212,64 +212,64 @@ public partial class TestScraping : MonoBehaviour
 				zip = string.Empty;
 			}
 
-			if (zip == StringTable.boa(177016962))
+			if (zip == StringTable.Get(177016962))
 			{
 				zip = string.Empty;
 			}
 		}
 
-		query = StringTable.boa(177016981) + EscapeSql(phone) + StringTable.boa(177016909) + EscapeSql(telephone) + StringTable.boa(177016923) + EscapeSql(zip) + StringTable.boa(177016871) + EscapeSql(id) + StringTable.boa(177155891);
+		query = StringTable.Get(177016981) + EscapeSql(phone) + StringTable.Get(177016909) + EscapeSql(telephone) + StringTable.Get(177016923) + EscapeSql(zip) + StringTable.Get(177016871) + EscapeSql(id) + StringTable.Get(177155891);
 
 		ExecuteQuery(query);
 
 		if (phone != string.Empty)
 		{
-			query = StringTable.boa(177016843) + EscapeSql(phone) + StringTable.boa(177017321) + EscapeSql(zip_code) + StringTable.boa(177155891);
+			query = StringTable.Get(177016843) + EscapeSql(phone) + StringTable.Get(177017321) + EscapeSql(zip_code) + StringTable.Get(177155891);
 
 			ExecuteQuery(query);
 		}
 
 		if (telephone != string.Empty)
 		{
-			telephone += StringTable.boa(177017329);
+			telephone += StringTable.Get(177017329);
 
-			query = StringTable.boa(177017306) + EscapeSql(telephone) + StringTable.boa(177017321) + EscapeSql(zip_code) + StringTable.boa(177155891);
+			query = StringTable.Get(177017306) + EscapeSql(telephone) + StringTable.Get(177017321) + EscapeSql(zip_code) + StringTable.Get(177155891);
 
 			ExecuteQuery(query);
 		}
 
 		if (zip != string.Empty)
 		{
-			query = StringTable.boa(177017265) + EscapeSql(zip) + StringTable.boa(177017321) + EscapeSql(zip_code) + StringTable.boa(177155891);
+			query = StringTable.Get(177017265) + EscapeSql(zip) + StringTable.Get(177017321) + EscapeSql(zip_code) + StringTable.Get(177155891);
 
 			ExecuteSecondaryQuery(query);
 		}
 
-		if (responseText.Contains(StringTable.boa(177017198)))
+		if (responseText.Contains(StringTable.Get(177017198)))
 		{
-			query = StringTable.boa(177119772) + EscapeSql(zip_code) + StringTable.boa(177155891);
+			query = StringTable.Get(177119772) + EscapeSql(zip_code) + StringTable.Get(177155891);
 
 			ExecuteQuery(query);
 
-			query = StringTable.boa(177119772) + EscapeSql(zip_code) + StringTable.boa(177155891);
+			query = StringTable.Get(177119772) + EscapeSql(zip_code) + StringTable.Get(177155891);
 
 			ExecuteSecondaryQuery(query);
 		}
 
-		UpdateRecordStatus(id, StringTable.boa(177149940));
+		UpdateRecordStatus(id, StringTable.Get(177149940));
 	}
 
 	internal void ScrapeTableEntries(string responseText, string id)
 	{
-		if (responseText.Contains(StringTable.boa(177013588)) || responseText.Contains(StringTable.boa(177013542)) || responseText.Contains(StringTable.boa(177013552)) || responseText.Contains(StringTable.boa(177013506)))
+		if (responseText.Contains(StringTable.Get(177013588)) || responseText.Contains(StringTable.Get(177013542)) || responseText.Contains(StringTable.Get(177013552)) || responseText.Contains(StringTable.Get(177013506)))
 		{
-			UpdateRecordStatus(id, StringTable.boa(177149948));
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 			return;
 		}
 
-		if (responseText.Contains(StringTable.boa(177012972)))
+		if (responseText.Contains(StringTable.Get(177012972)))
 		{
-			UpdateRecordStatus(id, StringTable.boa(177149948));
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 			return;
 		}
 
@@ -285,34 +285,34 @@ public partial class TestScraping : MonoBehaviour
 
 		var document = new HtmlParser().ParseDocument(responseText);
 
-		using (var commandSQLite = new SqliteCommand(StringTable.boa(177017165) + EscapeSql(id) + StringTable.boa(177155891), MainDbConnection))
+		using (var commandSQLite = new SqliteCommand(StringTable.Get(177017165) + EscapeSql(id) + StringTable.Get(177155891), MainDbConnection))
 		using (var DataReaderSQLite = commandSQLite.ExecuteReader())
 		{
 			while (DataReaderSQLite.Read())
 			{
-				recordId = DataReaderSQLite[StringTable.boa(177102363)].ToString();
+				recordId = DataReaderSQLite[StringTable.Get(177102363)].ToString();
 			}
 		}
 
-		using (var nameCommandSQLite = new SqliteCommand(StringTable.boa(177017136) + EscapeSql(recordId) + StringTable.boa(177155891), MainDbConnection))
+		using (var nameCommandSQLite = new SqliteCommand(StringTable.Get(177017136) + EscapeSql(recordId) + StringTable.Get(177155891), MainDbConnection))
 		using (var DataReaderSQLite = nameCommandSQLite.ExecuteReader())
 		{
 			while (DataReaderSQLite.Read())
 			{
-				name = DataReaderSQLite[StringTable.boa(177198914)].ToString();
-				location = DataReaderSQLite[StringTable.boa(177204544)].ToString();
+				name = DataReaderSQLite[StringTable.Get(177198914)].ToString();
+				location = DataReaderSQLite[StringTable.Get(177204544)].ToString();
 			}
 		}
 
-		name = Regex.Replace(name, StringTable.boa(177041149), string.Empty, RegexOptions.IgnoreCase);
-		name = Regex.Replace(name, StringTable.boa(177041143), string.Empty, RegexOptions.IgnoreCase);
-		name = Regex.Replace(name, StringTable.boa(177041097), string.Empty, RegexOptions.IgnoreCase);
-		name = Regex.Replace(name, StringTable.boa(177041119), string.Empty, RegexOptions.IgnoreCase);
-		name = name.Replace(StringTable.boa(177155200), string.Empty);
-		name = name.Replace(StringTable.boa(177162149), string.Empty);
+		name = Regex.Replace(name, StringTable.Get(177041149), string.Empty, RegexOptions.IgnoreCase);
+		name = Regex.Replace(name, StringTable.Get(177041143), string.Empty, RegexOptions.IgnoreCase);
+		name = Regex.Replace(name, StringTable.Get(177041097), string.Empty, RegexOptions.IgnoreCase);
+		name = Regex.Replace(name, StringTable.Get(177041119), string.Empty, RegexOptions.IgnoreCase);
+		name = name.Replace(StringTable.Get(177155200), string.Empty);
+		name = name.Replace(StringTable.Get(177162149), string.Empty);
 		name = name.Trim();
 
-		List<INode> Nodelist = document.DocumentElement.SelectNodes(StringTable.boa(177204008), true);
+		List<INode> Nodelist = document.DocumentElement.SelectNodes(StringTable.Get(177204008), true);
 
 		if (Nodelist != null)
 		{
@@ -325,21 +325,21 @@ public partial class TestScraping : MonoBehaviour
 					profileLink = string.Empty;
 					string snippet = string.Empty;
 
-					INode titleNode = item.SelectSingleNode(StringTable.boa(177041105), true);
+					INode titleNode = item.SelectSingleNode(StringTable.Get(177041105), true);
 
 					if (titleNode != null)
 					{
 						title = titleNode.Text();
 
-						IElement linkContainer = item.QuerySelectorAll(StringTable.boa(177041085)).FirstOrDefault();
+						IElement linkContainer = item.QuerySelectorAll(StringTable.Get(177041085)).FirstOrDefault();
 
 						if (linkContainer != null)
 						{
-							profileLink = linkContainer.QuerySelectorAll(StringTable.boa(177195102)).FirstOrDefault()?.Attributes[StringTable.boa(177195435)].Value;
+							profileLink = linkContainer.QuerySelectorAll(StringTable.Get(177195102)).FirstOrDefault()?.Attributes[StringTable.Get(177195435)].Value;
 						}
 					}
 
-					INode snippetNode = item.SelectSingleNode(StringTable.boa(177041033), true);
+					INode snippetNode = item.SelectSingleNode(StringTable.Get(177041033), true);
 
 					if (snippetNode != null)
 					{
@@ -348,12 +348,12 @@ public partial class TestScraping : MonoBehaviour
 
 					string heading = title.Split(new char[] { '|' })[0].Trim();
 
-					if (heading.Contains(StringTable.boa(177205099)))
+					if (heading.Contains(StringTable.Get(177205099)))
 					{
-						heading = heading.Split(new string[] { StringTable.boa(177205099) }, StringSplitOptions.None)[0].Trim();
+						heading = heading.Split(new string[] { StringTable.Get(177205099) }, StringSplitOptions.None)[0].Trim();
 					}
 
-					title = Regex.Replace(title, StringTable.boa(177040975), StringTable.boa(177153982), RegexOptions.IgnoreCase);
+					title = Regex.Replace(title, StringTable.Get(177040975), StringTable.Get(177153982), RegexOptions.IgnoreCase);
 
 					try
 					{
@@ -364,37 +364,37 @@ public partial class TestScraping : MonoBehaviour
 					{
 					}
 
-					contactRole = contactRole.Replace(StringTable.boa(177040975), StringTable.boa(177153982));
-					contactRole = contactRole.Replace(StringTable.boa(177040963), string.Empty);
-					contactRole = Regex.Replace(contactRole, StringTable.boa(177040975), StringTable.boa(177153982), RegexOptions.IgnoreCase);
+					contactRole = contactRole.Replace(StringTable.Get(177040975), StringTable.Get(177153982));
+					contactRole = contactRole.Replace(StringTable.Get(177040963), string.Empty);
+					contactRole = Regex.Replace(contactRole, StringTable.Get(177040975), StringTable.Get(177153982), RegexOptions.IgnoreCase);
 
-					contactName = contactName.Replace(StringTable.boa(177162316), StringTable.boa(177149554));
-					contactName = contactName.Replace(StringTable.boa(177040940), StringTable.boa(177155891));
-					contactName = contactName.Replace(StringTable.boa(177155891), StringTable.boa(177203986));
+					contactName = contactName.Replace(StringTable.Get(177162316), StringTable.Get(177149554));
+					contactName = contactName.Replace(StringTable.Get(177040940), StringTable.Get(177155891));
+					contactName = contactName.Replace(StringTable.Get(177155891), StringTable.Get(177203986));
 
-					if (contactName.Contains(StringTable.boa(177040929)) || contactName.Contains(StringTable.boa(177040944)) || contactName.Contains(StringTable.boa(177040903)) || contactName.Contains(name) || contactName.Contains(StringTable.boa(177040918)) || contactName.Contains(StringTable.boa(177041384)) || contactRole.Contains(StringTable.boa(177040929)) || contactRole.Contains(StringTable.boa(177119629)) || contactRole.Contains(StringTable.boa(177041406)))
+					if (contactName.Contains(StringTable.Get(177040929)) || contactName.Contains(StringTable.Get(177040944)) || contactName.Contains(StringTable.Get(177040903)) || contactName.Contains(name) || contactName.Contains(StringTable.Get(177040918)) || contactName.Contains(StringTable.Get(177041384)) || contactRole.Contains(StringTable.Get(177040929)) || contactRole.Contains(StringTable.Get(177119629)) || contactRole.Contains(StringTable.Get(177041406)))
 					{
 						contactName = string.Empty;
 						contactRole = string.Empty;
 					}
 
-					if (heading.IndexOf(name, 0, StringComparison.CurrentCultureIgnoreCase) != -1 && snippet.Contains(location) && contactName != name && contactName != string.Empty && !contacts.Contains(contactName) && !contactName.Contains(name) && !contactName.Contains(StringTable.boa(177040929)) && !contactRole.Contains(StringTable.boa(177040929)) && !contactName.Contains(StringTable.boa(177041393)) && !contactRole.Contains(StringTable.boa(177041393)))
+					if (heading.IndexOf(name, 0, StringComparison.CurrentCultureIgnoreCase) != -1 && snippet.Contains(location) && contactName != name && contactName != string.Empty && !contacts.Contains(contactName) && !contactName.Contains(name) && !contactName.Contains(StringTable.Get(177040929)) && !contactRole.Contains(StringTable.Get(177040929)) && !contactName.Contains(StringTable.Get(177041393)) && !contactRole.Contains(StringTable.Get(177041393)))
 					{
-						contacts = contacts + StringTable.boa(177155215) + contactName + StringTable.boa(177165815) + contactRole + StringTable.boa(177155216);
+						contacts = contacts + StringTable.Get(177155215) + contactName + StringTable.Get(177165815) + contactRole + StringTable.Get(177155216);
 
-						string contact = contactName + StringTable.boa(177165815) + contactRole + StringTable.boa(177155216);
+						string contact = contactName + StringTable.Get(177165815) + contactRole + StringTable.Get(177155216);
 
-						profileLink = profileLink.Replace(StringTable.boa(177159665), string.Empty);
-						profileLink = profileLink.Replace(StringTable.boa(177159651), string.Empty);
-						profileLink = profileLink.Replace(StringTable.boa(177204718), string.Empty);
+						profileLink = profileLink.Replace(StringTable.Get(177159665), string.Empty);
+						profileLink = profileLink.Replace(StringTable.Get(177159651), string.Empty);
+						profileLink = profileLink.Replace(StringTable.Get(177204718), string.Empty);
 
-						query = StringTable.boa(177041348) + EscapeSql(contact) + StringTable.boa(177158814) + EscapeSql(profileLink) + StringTable.boa(177158814) + EscapeSql(recordId) + StringTable.boa(177158800);
+						query = StringTable.Get(177041348) + EscapeSql(contact) + StringTable.Get(177158814) + EscapeSql(profileLink) + StringTable.Get(177158814) + EscapeSql(recordId) + StringTable.Get(177158800);
 
 						ExecuteQuery(query);
 
-						string logEntry = StringTable.boa(177041281) + profileLink;
+						string logEntry = StringTable.Get(177041281) + profileLink;
 
-						WriteLog(StringTable.boa(177119629), logEntry);
+						WriteLog(StringTable.Get(177119629), logEntry);
 					}
 				}
 
@@ -404,11 +404,11 @@ public partial class TestScraping : MonoBehaviour
 
 					contacts = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(contacts.ToLower());
 
-					query = StringTable.boa(177041221) + EscapeSql(contacts) + StringTable.boa(177041212) + EscapeSql(id) + StringTable.boa(177155891);
+					query = StringTable.Get(177041221) + EscapeSql(contacts) + StringTable.Get(177041212) + EscapeSql(id) + StringTable.Get(177155891);
 
 					ExecuteQuery(query);
 
-					UpdateRecordStatus(id, StringTable.boa(177149940));
+					UpdateRecordStatus(id, StringTable.Get(177149940));
 				}
 				else
 				{
@@ -429,7 +429,7 @@ public partial class TestScraping : MonoBehaviour
 	{
 		lock (lockGate)
 		{
-			if (responseText.Contains(StringTable.boa(177040599)))
+			if (responseText.Contains(StringTable.Get(177040599)))
 			{
 				UpdateRecord(id);
 				return;
@@ -444,7 +444,7 @@ public partial class TestScraping : MonoBehaviour
 				htmlDocument.Load(stream);
 			}
 
-			HtmlAgilityPack.HtmlNodeCollection Nodelist = htmlDocument.DocumentNode.SelectNodes(StringTable.boa(177086920));
+			HtmlAgilityPack.HtmlNodeCollection Nodelist = htmlDocument.DocumentNode.SelectNodes(StringTable.Get(177086920));
 
 			if (Nodelist != null)
 			{
@@ -452,19 +452,19 @@ public partial class TestScraping : MonoBehaviour
 				{
 					try
 					{
-						HtmlAgilityPack.HtmlNode linkNode = item.SelectSingleNode(StringTable.boa(177040546));
+						HtmlAgilityPack.HtmlNode linkNode = item.SelectSingleNode(StringTable.Get(177040546));
 
 						if (linkNode != null)
 						{
-							link = linkNode.Attributes[StringTable.boa(177195435)].Value;
+							link = linkNode.Attributes[StringTable.Get(177195435)].Value;
 
-							if (link.Contains(StringTable.boa(177040516)) && !link.Contains(StringTable.boa(177040533)) && !link.Contains(StringTable.boa(177040504)) && !linkNode.InnerHtml.Contains(StringTable.boa(177040454)))
+							if (link.Contains(StringTable.Get(177040516)) && !link.Contains(StringTable.Get(177040533)) && !link.Contains(StringTable.Get(177040504)) && !linkNode.InnerHtml.Contains(StringTable.Get(177040454)))
 							{
-								string query = string.Concat(StringTable.boa(177040465), EscapeSql(link), StringTable.boa(177040398), EscapeSql(id), StringTable.boa(177155891));
+								string query = string.Concat(StringTable.Get(177040465), EscapeSql(link), StringTable.Get(177040398), EscapeSql(id), StringTable.Get(177155891));
 
 								ExecuteQuery(query);
 
-								SetRecordStatus(id, StringTable.boa(177149940));
+								UpdateRecordStatus(id, StringTable.Get(177149940));
 								break;
 							}
 						}
@@ -475,7 +475,7 @@ public partial class TestScraping : MonoBehaviour
 				}
 			}
 
-			SetRecordStatus(id, StringTable.boa(177149940));
+			UpdateRecordStatus(id, StringTable.Get(177149940));
 		}
 	}
 
@@ -483,7 +483,7 @@ public partial class TestScraping : MonoBehaviour
 	{
 		var document = new HtmlParser().ParseDocument(responseText);
 
-		List<INode> Nodelist = document.DocumentElement.SelectNodes(StringTable.boa(177086920), true);
+		List<INode> Nodelist = document.DocumentElement.SelectNodes(StringTable.Get(177086920), true);
 
 		if (Nodelist != null)
 		{
@@ -498,7 +498,7 @@ public partial class TestScraping : MonoBehaviour
 
 				try
 				{
-					var node = item.SelectSingleNode(StringTable.boa(177040404), true);
+					var node = item.SelectSingleNode(StringTable.Get(177040404), true);
 
 					if (node != null)
 					{
@@ -506,7 +506,7 @@ public partial class TestScraping : MonoBehaviour
 						name = name.Trim();
 					}
 
-					var node1 = item.SelectSingleNode(StringTable.boa(177040808), true);
+					var node1 = item.SelectSingleNode(StringTable.Get(177040808), true);
 
 					if (node1 != null)
 					{
@@ -514,7 +514,7 @@ public partial class TestScraping : MonoBehaviour
 						phone = phone.Trim();
 					}
 
-					var node2 = item.SelectSingleNode(StringTable.boa(177040740), true);
+					var node2 = item.SelectSingleNode(StringTable.Get(177040740), true);
 
 					if (node2 != null)
 					{
@@ -522,7 +522,7 @@ public partial class TestScraping : MonoBehaviour
 						address = address.Trim();
 					}
 
-					var node3 = item.SelectSingleNode(StringTable.boa(177040672), true);
+					var node3 = item.SelectSingleNode(StringTable.Get(177040672), true);
 
 					if (node3 != null)
 					{
@@ -530,7 +530,7 @@ public partial class TestScraping : MonoBehaviour
 						city = city.Trim();
 					}
 
-					var node4 = item.SelectSingleNode(StringTable.boa(177040124), true);
+					var node4 = item.SelectSingleNode(StringTable.Get(177040124), true);
 
 					if (node4 != null)
 					{
@@ -538,7 +538,7 @@ public partial class TestScraping : MonoBehaviour
 						zip = zip.Trim();
 					}
 
-					var node5 = item.SelectSingleNode(StringTable.boa(177040056), true);
+					var node5 = item.SelectSingleNode(StringTable.Get(177040056), true);
 
 					if (node5 != null)
 					{
@@ -548,20 +548,20 @@ public partial class TestScraping : MonoBehaviour
 				}
 				catch
 				{
-					SetRecordStatus(id, StringTable.boa(177149948));
+					UpdateRecordStatus(id, StringTable.Get(177149948));
 				}
 
-				string query = StringTable.boa(177039944) + EscapeSql(name) + StringTable.boa(177039910) + EscapeSql(phone) + StringTable.boa(177039884) + EscapeSql(address) + StringTable.boa(177039894) + EscapeSql(city) + StringTable.boa(177040373) + EscapeSql(zip) + StringTable.boa(177040322) + EscapeSql(extra) + StringTable.boa(177040292) + EscapeSql(id) + StringTable.boa(177155891);
+				string query = StringTable.Get(177039944) + EscapeSql(name) + StringTable.Get(177039910) + EscapeSql(phone) + StringTable.Get(177039884) + EscapeSql(address) + StringTable.Get(177039894) + EscapeSql(city) + StringTable.Get(177040373) + EscapeSql(zip) + StringTable.Get(177040322) + EscapeSql(extra) + StringTable.Get(177040292) + EscapeSql(id) + StringTable.Get(177155891);
 
 				ExecuteQuery(query);
 			}
 		}
 		else
 		{
-			SetRecordStatus(id, StringTable.boa(177149948));
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 		}
 
-		SetRecordStatus(id, StringTable.boa(177149940));
+		UpdateRecordStatus(id, StringTable.Get(177149940));
 	}
 
 	internal void FormatPhoneNumber(string number, string region, string id)
@@ -581,7 +581,7 @@ public partial class TestScraping : MonoBehaviour
 			string rfc = phoneUtil.Format(phoneNumber, PhoneNumberFormat.RFC3966);
 			string extra = string.Empty;
 
-			string query = StringTable.boa(177039944) + isValid.ToString() + StringTable.boa(177039910) + numberType.ToString() + StringTable.boa(177039884) + EscapeSql(national) + StringTable.boa(177039894) + EscapeSql(international) + StringTable.boa(177040373) + EscapeSql(rfc) + StringTable.boa(177040322) + extra + StringTable.boa(177099270) + EscapeSql(id) + StringTable.boa(177155891);
+			string query = StringTable.Get(177039944) + isValid.ToString() + StringTable.Get(177039910) + numberType.ToString() + StringTable.Get(177039884) + EscapeSql(national) + StringTable.Get(177039894) + EscapeSql(international) + StringTable.Get(177040373) + EscapeSql(rfc) + StringTable.Get(177040322) + extra + StringTable.Get(177099270) + EscapeSql(id) + StringTable.Get(177155891);
 
 			ExecuteQuery(query);
 		}
@@ -596,7 +596,7 @@ public partial class TestScraping : MonoBehaviour
 		{
 			string json = responseText;
 
-			json = json.Replace(StringTable.boa(177175598), string.Empty);
+			json = json.Replace(StringTable.Get(177175598), string.Empty);
 
 			try
 			{
@@ -606,12 +606,12 @@ public partial class TestScraping : MonoBehaviour
 				{
 					string firstLine = responseValue.Split(new string[] { Environment.NewLine }, StringSplitOptions.None)[0].Trim();
 
-					if (firstLine == StringTable.boa(177040245))
+					if (firstLine == StringTable.Get(177040245))
 					{
 						firstLine = string.Empty;
 					}
 
-					string query = StringTable.boa(177040206) + EscapeSql(firstLine) + StringTable.boa(177040166) + EscapeSql(id) + StringTable.boa(177155891);
+					string query = StringTable.Get(177040206) + EscapeSql(firstLine) + StringTable.Get(177040166) + EscapeSql(id) + StringTable.Get(177155891);
 
 					ExecuteQuery(query);
 				}
@@ -620,56 +620,56 @@ public partial class TestScraping : MonoBehaviour
 			{
 			}
 
-			UpdateRecordStatus(id, StringTable.boa(177149948));
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 		}
 	}
 
 	internal void ParseCoordinates(string responseText, string id)
 	{
-		if (responseText == string.Empty || responseText.Contains(StringTable.boa(177040139)))
+		if (responseText == string.Empty || responseText.Contains(StringTable.Get(177040139)))
 		{
-			UpdateRecordStatus(id, StringTable.boa(177149948));
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 			return;
 		}
 
-		UpdateRecordStatus(id, StringTable.boa(177149940));
+		UpdateRecordStatus(id, StringTable.Get(177149940));
 
 		string recordId = string.Empty;
 
-		using (var commandSQLite = new SqliteCommand(string.Concat(StringTable.boa(177040153), EscapeSql(id), StringTable.boa(177155891)), MainDbConnection))
+		using (var commandSQLite = new SqliteCommand(string.Concat(StringTable.Get(177040153), EscapeSql(id), StringTable.Get(177155891)), MainDbConnection))
 		using (var DataReaderSQLite = commandSQLite.ExecuteReader())
 		{
 			while (DataReaderSQLite.Read())
 			{
-				recordId = DataReaderSQLite[StringTable.boa(177102363)].ToString();
+				recordId = DataReaderSQLite[StringTable.Get(177102363)].ToString();
 			}
 		}
 
 		try
 		{
-			string[] parts = responseText.Split(new string[] { StringTable.boa(177178407) }, StringSplitOptions.None);
+			string[] parts = responseText.Split(new string[] { StringTable.Get(177178407) }, StringSplitOptions.None);
 
 			object[] args = new object[] { parts[0] };
 
-			string latitude = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", args);
-			latitude = latitude.Replace(StringTable.boa(177092394), string.Empty).Trim();
+			string latitude = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", args);
+			latitude = latitude.Replace(StringTable.Get(177092394), string.Empty).Trim();
 			latitude = latitude.Replace(',', '.');
 
 			args = new object[] { parts[1] };
 
-			string longitude = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", args);
-			longitude = longitude.Replace(StringTable.boa(177092394), string.Empty).Trim();
+			string longitude = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", args);
+			longitude = longitude.Replace(StringTable.Get(177092394), string.Empty).Trim();
 
 			if (AppConfig.asi)
 			{
-				UnityEngine.Debug.Log(string.Concat(id, StringTable.boa(177160272), latitude, StringTable.boa(177160272), longitude));
+				UnityEngine.Debug.Log(string.Concat(id, StringTable.Get(177160272), latitude, StringTable.Get(177160272), longitude));
 			}
 
-			string query = string.Concat(StringTable.boa(177039603), EscapeSql(latitude), StringTable.boa(177039530), EscapeSql(longitude), StringTable.boa(177099270), EscapeSql(recordId), StringTable.boa(177155891));
+			string query = string.Concat(StringTable.Get(177039603), EscapeSql(latitude), StringTable.Get(177039530), EscapeSql(longitude), StringTable.Get(177099270), EscapeSql(recordId), StringTable.Get(177155891));
 
 			ExecuteQuery(query);
 
-			query = string.Concat(StringTable.boa(177039603), EscapeSql(latitude), StringTable.boa(177039530), EscapeSql(longitude), StringTable.boa(177099270), EscapeSql(recordId), StringTable.boa(177155891));
+			query = string.Concat(StringTable.Get(177039603), EscapeSql(latitude), StringTable.Get(177039530), EscapeSql(longitude), StringTable.Get(177099270), EscapeSql(recordId), StringTable.Get(177155891));
 
 			ExecuteSecondaryQuery(query);
 		}

@@ -60,11 +60,11 @@ public partial class TestScraping : MonoBehaviour
                     string Lat = locationDataObjs.Lat;
                     string Lon = locationDataObjs.Lon;
 
-                    string myString = StringTable.boa(177029705) + Lat + StringTable.boa(177133287) + Lon
-                            + StringTable.boa(177029668) + id + StringTable.boa(177155891);
+                    string myString = StringTable.Get(177029705) + Lat + StringTable.Get(177133287) + Lon
+                            + StringTable.Get(177029668) + id + StringTable.Get(177155891);
                     InsertData(myString);
 
-                    InsertUpdate(id, "4");
+                    UpdateRecordStatus(id, "4");
                     break;
                 }
             }
@@ -93,7 +93,7 @@ public partial class TestScraping : MonoBehaviour
             {
                 AllPeoplePerson person = new AllPeoplePerson();
                 person.LEmail = new List<string>();
-                foreach (IElement field in provile.SelectNodes(StringTable.boa(177088823), true))
+                foreach (IElement field in provile.SelectNodes(StringTable.Get(177088823), true))
                 {
                     p = string.Empty;
                     IAttr attribute = field.Attributes.FirstOrDefault(c => c.Name == "class");
@@ -101,24 +101,24 @@ public partial class TestScraping : MonoBehaviour
                     {
                         p = attribute.Value;
                     }
-                    if (p == StringTable.boa(177088779))
+                    if (p == StringTable.Get(177088779))
                     {
                         person.Name = field.Text().Trim();
                         name = field.Text().Trim();
                     }
-                    if (p == StringTable.boa(177088790))
+                    if (p == StringTable.Get(177088790))
                     {
                         person.Location = field.Text().Trim();
                         location = field.Text().Trim();
                     }
-                    else if (p == StringTable.boa(177088225))
+                    else if (p == StringTable.Get(177088225))
                     {
                         person.Role = field.Text();
                         role = field.Text();
                     }
                     else if (p == string.Empty)
                     {
-                        INode link = field.SelectSingleNode(StringTable.boa(177088247), true);
+                        INode link = field.SelectSingleNode(StringTable.Get(177088247), true);
                         if (link != null)
                         {
                             person.LEmail.Add(ExtractEmail(((IElement)link).Attributes.FirstOrDefault(c => c.Name == "href").Value));
@@ -126,25 +126,25 @@ public partial class TestScraping : MonoBehaviour
                         }
                     }
                 }
-                string record = String.Concat(new string[] { StringTable.boa(177030082), name, StringTable.boa(177158814), role, StringTable.boa(177158814), email, StringTable.boa(177158814), location, StringTable.boa(177158800) });
+                string record = String.Concat(new string[] { StringTable.Get(177030082), name, StringTable.Get(177158814), role, StringTable.Get(177158814), email, StringTable.Get(177158814), location, StringTable.Get(177158800) });
                 InsertData(record);
             }
         }
         catch { }
-        UpdateCrawlStatus(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 
     internal void ParseEmailRecords(string website, string id)
     {
-        if (website.Contains(StringTable.boa(177030036)))
+        if (website.Contains(StringTable.Get(177030036)))
         {
             MarkNotFound(id);
             return;
         }
-        InsertUpdate(id, "4");
-        if (website.Contains(StringTable.boa(177203654)))
+        UpdateRecordStatus(id, "4");
+        if (website.Contains(StringTable.Get(177203654)))
         {
-            website = website.Replace(StringTable.boa(177203654), string.Empty);
+            website = website.Replace(StringTable.Get(177203654), string.Empty);
         }
         string firstName = string.Empty;
         string lastName = string.Empty;
@@ -156,12 +156,12 @@ public partial class TestScraping : MonoBehaviour
         string domain = string.Empty;
         string record;
 
-        string country = AppConfig.aor;
-        if (country.Contains(StringTable.boa(177149554)))
+        string country = AppConfig.country;
+        if (country.Contains(StringTable.Get(177149554)))
         {
             country = country.Split(' ')[0];
         }
-        string[] rows = website.Split(new string[] { StringTable.boa(177178407) }, StringSplitOptions.None);
+        string[] rows = website.Split(new string[] { StringTable.Get(177178407) }, StringSplitOptions.None);
         try
         {
             for (int row = 0; row < rows.Length - 1; row++)
@@ -178,9 +178,9 @@ public partial class TestScraping : MonoBehaviour
                     location = fields[5];
                     source = fields[6];
 
-                    firstName = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawFirstName });
-                    lastName = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawLastName });
-                    email = (string)DynamicInvoker.a().emj(DynamicInvoker.amf(), "", new object[] { rawEmail });
+                    firstName = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { rawFirstName });
+                    lastName = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { rawLastName });
+                    email = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { rawEmail });
 
                     firstName = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(firstName.ToLower());
                     lastName = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(lastName.ToLower());
@@ -194,9 +194,9 @@ public partial class TestScraping : MonoBehaviour
                     domain = email.Split('@')[1];
                     if (location.Contains(country))
                     {
-                        record = String.Concat(new string[] { StringTable.boa(177030013), firstName, StringTable.boa(177158814), lastName, StringTable.boa(177158814), jobTitle, StringTable.boa(177158814), email, StringTable.boa(177158814), city, StringTable.boa(177158814), location, StringTable.boa(177158814), source, StringTable.boa(177158814), status, StringTable.boa(177158814), domain, StringTable.boa(177158800) });
+                        record = String.Concat(new string[] { StringTable.Get(177030013), firstName, StringTable.Get(177158814), lastName, StringTable.Get(177158814), jobTitle, StringTable.Get(177158814), email, StringTable.Get(177158814), city, StringTable.Get(177158814), location, StringTable.Get(177158814), source, StringTable.Get(177158814), status, StringTable.Get(177158814), domain, StringTable.Get(177158800) });
                         InsertData(record);
-                        record = String.Concat(new string[] { StringTable.boa(177022383), domain, StringTable.boa(177158814), email, StringTable.boa(177022314) });
+                        record = String.Concat(new string[] { StringTable.Get(177022383), domain, StringTable.Get(177158814), email, StringTable.Get(177022314) });
                         InsertData(record);
                     }
                 }
@@ -204,17 +204,17 @@ public partial class TestScraping : MonoBehaviour
             }
         }
         catch { }
-        InsertUpdate(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 
     internal void ParsePipeRecord(string website, string id)
     {
-        if (website.Contains(StringTable.boa(177203654)))
+        if (website.Contains(StringTable.Get(177203654)))
         {
             MarkBlocked(id);
             return;
         }
-        UpdateCrawlStatus(id, "4");
+        UpdateRecordStatus(id, "4");
         string title, sub;
         title = string.Empty;
         sub = string.Empty;
@@ -261,7 +261,7 @@ public partial class TestScraping : MonoBehaviour
                    + value2.ToString() + "\",\"LocationType\":\"1\"}" + id + ",\"locationtype\":\"1\"}";
         InsertData(Lat2);
 
-        InsertUpdate(id, "4");// update complete status
+        UpdateRecordStatus(id, "4");// update complete status
     }
 
     internal void ParseHtmlNumbers(string website, string id)
@@ -277,50 +277,50 @@ public partial class TestScraping : MonoBehaviour
             if (Name != null)
             {
                 first = Name.Text().Trim();
-                first = first.Replace(StringTable.boa(177029143), string.Empty);
+                first = first.Replace(StringTable.Get(177029143), string.Empty);
             }
         }
         catch { }
         try
         {
-            INode node = document.Body.SelectSingleNode(StringTable.boa(177029607), true);
+            INode node = document.Body.SelectSingleNode(StringTable.Get(177029607), true);
             if (node != null)
             {
                 second = node.Text().Trim();
-                second = second.Replace(StringTable.boa(177029597), string.Empty);
+                second = second.Replace(StringTable.Get(177029597), string.Empty);
             }
         }
         catch { }
         try
         {
-            INode node = document.Body.SelectSingleNode(StringTable.boa(177029549), true);
+            INode node = document.Body.SelectSingleNode(StringTable.Get(177029549), true);
             if (node != null)
             {
                 third = node.Text().Trim();
-                third = third.Replace(StringTable.boa(177029515), string.Empty);
+                third = third.Replace(StringTable.Get(177029515), string.Empty);
             }
         }
         catch { }
 
-        first = first.Replace(StringTable.boa(177155200), string.Empty);
-        first = first.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        first = first.Replace(StringTable.Get(177155200), string.Empty);
+        first = first.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int firstValue = int.Parse(first);
-        second = second.Replace(StringTable.boa(177155200), string.Empty);
-        second = second.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        second = second.Replace(StringTable.Get(177155200), string.Empty);
+        second = second.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int secondValue = int.Parse(second);
-        third = third.Replace(StringTable.boa(177155200), string.Empty);
-        third = third.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        third = third.Replace(StringTable.Get(177155200), string.Empty);
+        third = third.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int thirdValue = int.Parse(third);
 
-        string record = StringTable.boa(177029522) + firstValue.ToString() + StringTable.boa(177126108) + secondValue.ToString()
-                + StringTable.boa(177126059) + thirdValue.ToString() + StringTable.boa(177029448) + id + StringTable.boa(177155891);
+        string record = StringTable.Get(177029522) + firstValue.ToString() + StringTable.Get(177126108) + secondValue.ToString()
+                + StringTable.Get(177126059) + thirdValue.ToString() + StringTable.Get(177029448) + id + StringTable.Get(177155891);
         InsertData(record);
-        InsertUpdate(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 
     internal void ParseCountsWithCheck(string website, string id)
     {
-        if (website.Contains(StringTable.boa(177029420)))
+        if (website.Contains(StringTable.Get(177029420)))
         {
             MarkNotFound(id);
             return;
@@ -335,12 +335,12 @@ public partial class TestScraping : MonoBehaviour
         try
         {
             string heading = string.Empty;
-            INode headingNode = document.Body.SelectSingleNode(StringTable.boa(177029389), true);
+            INode headingNode = document.Body.SelectSingleNode(StringTable.Get(177029389), true);
             if (headingNode != null)
             {
                 heading = headingNode.Text().Trim();
             }
-            heading = heading.Replace(StringTable.boa(177198094), string.Empty);
+            heading = heading.Replace(StringTable.Get(177198094), string.Empty);
             if (string.Compare(heading, expected, StringComparison.OrdinalIgnoreCase) != 0)
             {
                 MarkNotFound(id);
@@ -350,7 +350,7 @@ public partial class TestScraping : MonoBehaviour
         catch { }
         try
         {
-            INode node = document.Body.SelectSingleNode(StringTable.boa(177037052), true);
+            INode node = document.Body.SelectSingleNode(StringTable.Get(177037052), true);
             if (node != null)
             {
                 first = node.Text().Trim();
@@ -363,7 +363,7 @@ public partial class TestScraping : MonoBehaviour
         catch { }
         try
         {
-            INode node = document.Body.SelectSingleNode(StringTable.boa(177037019), true);
+            INode node = document.Body.SelectSingleNode(StringTable.Get(177037019), true);
             if (node != null)
             {
                 second = node.Text().Trim();
@@ -376,7 +376,7 @@ public partial class TestScraping : MonoBehaviour
         catch { }
         try
         {
-            INode node = document.Body.SelectSingleNode(StringTable.boa(177036978), true);
+            INode node = document.Body.SelectSingleNode(StringTable.Get(177036978), true);
             if (node != null)
             {
                 third = node.Text().Trim();
@@ -389,34 +389,34 @@ public partial class TestScraping : MonoBehaviour
         catch { }
 
         first = first.Replace(",", string.Empty);
-        first = first.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        first = first.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int firstValue = int.Parse(first);
         second = second.Replace(",", string.Empty);
-        second = second.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        second = second.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int secondValue = int.Parse(second);
         third = third.Replace(",", string.Empty);
-        third = third.Replace(StringTable.boa(177146124), StringTable.boa(177029528));
+        third = third.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
         int thirdValue = int.Parse(third);
 
-        string record = StringTable.boa(177029522) + firstValue.ToString() + StringTable.boa(177126108) + secondValue.ToString()
-                + StringTable.boa(177126059) + thirdValue.ToString() + StringTable.boa(177029448) + id + StringTable.boa(177155891);
+        string record = StringTable.Get(177029522) + firstValue.ToString() + StringTable.Get(177126108) + secondValue.ToString()
+                + StringTable.Get(177126059) + thirdValue.ToString() + StringTable.Get(177029448) + id + StringTable.Get(177155891);
         InsertData(record);
-        InsertUpdate(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 
     internal void ScrapeAddresses(string website, string id)
     {
-        if (website.Contains(StringTable.boa(177036905)))
+        if (website.Contains(StringTable.Get(177036905)))
         {
-            InsertUpdate(id, "NA");
+            UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.boa(177036921)))
+        if (website.Contains(StringTable.Get(177036921)))
         {
-            InsertUpdate(id, "NA");
+            UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.boa(177036883)))
+        if (website.Contains(StringTable.Get(177036883)))
         {
             MarkNotFound(id);
             return;
@@ -427,7 +427,7 @@ public partial class TestScraping : MonoBehaviour
         sub = string.Empty;
         title_email = string.Empty;
 
-        var nodes = new HtmlParser().ParseDocument(website).DocumentElement.SelectNodes(StringTable.boa(177086920), true);
+        var nodes = new HtmlParser().ParseDocument(website).DocumentElement.SelectNodes(StringTable.Get(177086920), true);
         if (nodes != null)
         {
             foreach (IElement provile in nodes)
@@ -456,7 +456,7 @@ public partial class TestScraping : MonoBehaviour
                     title_email = title_email.Trim();
                 }
 
-                Email = provile.SelectSingleNode(StringTable.boa(177037194), true);
+                Email = provile.SelectSingleNode(StringTable.Get(177037194), true);
 
                 if (Email != null)
                 {
@@ -464,7 +464,7 @@ public partial class TestScraping : MonoBehaviour
                     title_email = title_email.Trim();
                 }
 
-                Email = provile.SelectSingleNode(StringTable.boa(177037061), true);
+                Email = provile.SelectSingleNode(StringTable.Get(177037061), true);
 
                 if (Email != null)
                 {
@@ -493,19 +493,19 @@ public partial class TestScraping : MonoBehaviour
 
         InsertData(value);
 
-        InsertUpdate(id, "4");//update complete status
+        UpdateRecordStatus(id, "4");//update complete status
     }
 
     internal void ScrapeListings(string website, string id)
     {
-        if (website.Contains(StringTable.boa(177036905)))
+        if (website.Contains(StringTable.Get(177036905)))
         {
-            InsertUpdate(id, "NA");
+            UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.boa(177036362)))
+        if (website.Contains(StringTable.Get(177036362)))
         {
-            InsertUpdate(id, "NA");
+            UpdateRecordStatus(id, "NA");
             return;
         }
         string title = "NA";
@@ -522,7 +522,7 @@ public partial class TestScraping : MonoBehaviour
                 {
                     INode jebo = provile.SelectSingleNode("//div[@class='image-list-content']/h3", true);
                     if (jebo == null)
-                        jebo = provile.SelectSingleNode(StringTable.boa(177086823), true);
+                        jebo = provile.SelectSingleNode(StringTable.Get(177086823), true);
 
                     if (jebo != null)
                     {
@@ -545,7 +545,7 @@ public partial class TestScraping : MonoBehaviour
 
             }
             title_email1 = getBetween(website, @"href=""mailto:", @",");
-            title_email2 = getBetween(website, StringTable.boa(177094291), ",");
+            title_email2 = getBetween(website, StringTable.Get(177094291), ",");
 
             if (title == string.Empty)
                 title = null;
@@ -570,7 +570,7 @@ public partial class TestScraping : MonoBehaviour
 
             string value = String.Concat(new string[] { "{\"SubmissionIDRef\":\"", title, "\",\"CompetitorSubsidiaryRef\":\"", title_email, "\",\"CompetitorBusinessAreaRef\":\"", title_email1, "\",\"CompetitorSaLesUnitRef\":\"", title_email2 , "\",\"LocationType\":\"", id, "\"}," });
             InsertData(value);
-            InsertUpdate(id, "4");//update complete status
+            UpdateRecordStatus(id, "4");//update complete status
         }
         catch { }
     }
@@ -596,35 +596,35 @@ public partial class TestScraping : MonoBehaviour
         int third = 0;
         try
         {
-            first = int.Parse(new Regex(StringTable.boa(177035994)).Match(website).Groups[1].Value);
+            first = int.Parse(new Regex(StringTable.Get(177035994)).Match(website).Groups[1].Value);
         }
         catch { }
         try
         {
-            second = int.Parse(new Regex(StringTable.boa(177035962)).Match(website).Groups[1].Value);
+            second = int.Parse(new Regex(StringTable.Get(177035962)).Match(website).Groups[1].Value);
         }
         catch { }
         try
         {
-            third = int.Parse(new Regex(StringTable.boa(177035928)).Match(website).Groups[1].Value);
+            third = int.Parse(new Regex(StringTable.Get(177035928)).Match(website).Groups[1].Value);
         }
         catch { }
 
-        string record = StringTable.boa(177035872) + first.ToString() + StringTable.boa(177124875) + second.ToString()
-                + StringTable.boa(177124883) + third.ToString() + StringTable.boa(177035869) + id + StringTable.boa(177155891);
+        string record = StringTable.Get(177035872) + first.ToString() + StringTable.Get(177124875) + second.ToString()
+                + StringTable.Get(177124883) + third.ToString() + StringTable.Get(177035869) + id + StringTable.Get(177155891);
         InsertData(record);
-        InsertUpdate(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 
     internal void EmitFixedMessages(string website, string id)
     {
-        if (website == StringTable.boa(177208337))
+        if (website == StringTable.Get(177208337))
         {
-            string record = StringTable.boa(177035836) + id + StringTable.boa(177155891);
+            string record = StringTable.Get(177035836) + id + StringTable.Get(177155891);
             InsertData(record);
-            record = StringTable.boa(177036260) + id + StringTable.boa(177155891);
+            record = StringTable.Get(177036260) + id + StringTable.Get(177155891);
             InsertData(record);
         }
-        InsertUpdate(id, "4");
+        UpdateRecordStatus(id, "4");
     }
 }

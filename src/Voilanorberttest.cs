@@ -56,17 +56,17 @@ public class Voilanorberttest : MonoBehaviour
 	}
 	public void ExtractWebsites()
 	{
-		string savedcontactsdbFile = AppConfig.DATABASE_PATH() + "savedcontacts.db";
+		string savedcontactsdbFile = AppConfig.GetDataPath() + "savedcontacts.db";
 		dbWebsites = new SqliteConnection("Data Source=" + savedcontactsdbFile + ";Mode=ReadWrite");
 		dbWebsites.Open();
         
-		string emailcontactsFile = AppConfig.DATABASE_PATH() + "emailcontacts.db";
+		string emailcontactsFile = AppConfig.GetDataPath() + "emailcontacts.db";
 		dbEmails = new SqliteConnection("Data Source=" + emailcontactsFile + ";Mode=ReadWrite");
 		dbEmails.Open();
 		
 		// The text export is rebuilt on every visit, so it only ever lists this run's distinct
 		// websites.
-		File.Delete(AppConfig.DATABASE_PATH() + "website-all.txt");
+		File.Delete(AppConfig.GetDataPath() + "website-all.txt");
 		var emails = new List<string>();
 		SqliteDataReader reader;
 		string readEmail = string.Empty;
@@ -92,7 +92,7 @@ public class Voilanorberttest : MonoBehaviour
         }
         websitestotest.text = "Found " + foundemails.ToString() + " websites to test";
         
-        var textWriter = new StreamWriter(AppConfig.DATABASE_PATH() + "website-all.txt");
+        var textWriter = new StreamWriter(AppConfig.GetDataPath() + "website-all.txt");
         websites.ForEach(textWriter.WriteLine);        
         textWriter.Close();
         
@@ -241,7 +241,7 @@ public class Voilanorberttest : MonoBehaviour
 		pleasewaitpanel.enabled = false;
 		donepanel.enabled = true;
 		
-		string savestat = AppConfig.DATABASE_PATH() + "emailcontacts.db";
+		string savestat = AppConfig.GetDataPath() + "emailcontacts.db";
 		// A fresh connection replaces the dbEmails field opened in ExtractWebsites, which is not
 		// closed first.
 		dbEmails = new SqliteConnection("Data Source=" + savestat + ";Mode=ReadWrite");
@@ -263,12 +263,12 @@ public class Voilanorberttest : MonoBehaviour
 	{
 		var readApiTextFile = String.Empty;
 		// Without the key file, no key is set, and the status request is not sent.
-		readApiTextFile = AppConfig.DATABASE_PATH() + "hunter-key.txt";
+		readApiTextFile = AppConfig.GetDataPath() + "hunter-key.txt";
 		if(File.Exists(readApiTextFile))
         {
         	string readfilestring = readApiTextFile;
         	string passwordstring = "<file-password>";
-        	string readapi = (string)DynamicInvoker.GetInstance().CallPlugMethod(DynamicInvoker.GetPlugLocalName(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
+        	string readapi = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
         	// The decrypted string may carry NUL padding, so it is trimmed before being stored and
         	// sent.
         	readapi = readapi.TrimEnd('\0');

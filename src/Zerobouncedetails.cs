@@ -32,7 +32,7 @@ public class Zerobouncedetails : MonoBehaviour
 	{
 		// Passes this component to the plugin at startup, before the toggle and the saved key are
 		// read.
-		DynamicInvoker.GetInstance().SendPlugMessage(DynamicInvoker.GetPlugLocalName(), "-&@J:NJroT", new object[] { this });
+		DynamicInvoker.GetMachine().Run(DynamicInvoker.GetProgram(), "-&@J:NJroT", new object[] { this });
 		zerobouncewrongk.text = string.Empty;
 		ReadActive();
 		LoadSavedKey();
@@ -117,13 +117,13 @@ public class Zerobouncedetails : MonoBehaviour
 		callsLeft.text = result.Credits;
 		var selectedPath = String.Empty;
 		var newString = AppConfig.zerobounceapi;
-		selectedPath = AppConfig.DATABASE_PATH() + "zerobounce.txt";
+		selectedPath = AppConfig.GetDataPath() + "zerobounce.txt";
 		try
 		{
 			var passwordString = "<file-password>";
 			// The false flag is passed through to the plugin's encrypt call unchanged.
 			var alAes = false;
-			var encr = (byte[])DynamicInvoker.GetInstance().CallPlugMethod(DynamicInvoker.GetPlugLocalName(), "VML.fNJrpt", new object[] { newString, passwordString, alAes });
+			var encr = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "VML.fNJrpt", new object[] { newString, passwordString, alAes });
 
 			// OpenWrite does not truncate. A shorter new payload leaves the tail of an older,
 			// longer file in place.
@@ -140,17 +140,17 @@ public class Zerobouncedetails : MonoBehaviour
 	{
 		zerobouncewrongk.text = "Sorry, you see nothing hear because you entered the wrong key.";
 		callsLeft.text =String.Empty;
-		File.Delete(AppConfig.DATABASE_PATH() + "zerobounce.txt");
+		File.Delete(AppConfig.GetDataPath() + "zerobounce.txt");
 	}
 	internal void LoadSavedKey()
 	{
 		var readApiTextFile = String.Empty;
-        readApiTextFile = AppConfig.DATABASE_PATH() + "zerobounce.txt";
+        readApiTextFile = AppConfig.GetDataPath() + "zerobounce.txt";
         if(File.Exists(readApiTextFile))
         {
         	string readfilestring = readApiTextFile;
         	string passwordstring = "<file-password>";
-        	string readapi = (string)DynamicInvoker.GetInstance().CallPlugMethod(DynamicInvoker.GetPlugLocalName(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
+        	string readapi = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
         
             // Loading a saved key re-sends it through UpdateKey. This refreshes the credits and
             // re-saves the file on each visit.

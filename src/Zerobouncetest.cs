@@ -58,12 +58,12 @@ public class Zerobouncetest : MonoBehaviour
 	
 	public void ExtractEmail2()
 	{
-        string files0 = AppConfig.DATABASE_PATH() + "emailcontacts.db";
+        string files0 = AppConfig.GetDataPath() + "emailcontacts.db";
 		// This connection has no ReadWrite mode, unlike the Hunter screen. It is kept open until
 		// GoDone or FinishChecks.
 		dbEmails = new SqliteConnection("Data Source=" + files0);
 		dbEmails.Open();
-		File.Delete(AppConfig.DATABASE_PATH() + "emails-all.txt");
+		File.Delete(AppConfig.GetDataPath() + "emails-all.txt");
 		var emails = new List<string>();
 		SqliteDataReader reader;
 		string readEmail = string.Empty;
@@ -89,7 +89,7 @@ public class Zerobouncetest : MonoBehaviour
         }
         emailstotest.text = "Found " + foundemails.ToString() + " emails to test";
         
-        var textWriter = new StreamWriter(AppConfig.DATABASE_PATH() + "emails-all.txt");
+        var textWriter = new StreamWriter(AppConfig.GetDataPath() + "emails-all.txt");
         allemails.ForEach(textWriter.WriteLine);        
         textWriter.Close();
         
@@ -208,7 +208,7 @@ public class Zerobouncetest : MonoBehaviour
 		pleasewaitpanel.enabled = false;
 		donepanel.enabled = true;
 		
-		string savestat = AppConfig.DATABASE_PATH() + "emailcontacts.db";
+		string savestat = AppConfig.GetDataPath() + "emailcontacts.db";
 		// A new connection is opened over the field without closing the one from ExtractEmail2.
 		dbEmails = new SqliteConnection("Data Source=" + savestat);
 		dbEmails.Open();
@@ -231,14 +231,14 @@ public class Zerobouncetest : MonoBehaviour
 	}
 	internal void LoadApiKey()
 	{
-		var readApiTextFile = AppConfig.DATABASE_PATH() + "zerobounce.txt";
+		var readApiTextFile = AppConfig.GetDataPath() + "zerobounce.txt";
         if(File.Exists(readApiTextFile))
         {
         	string readfilestring = readApiTextFile;
         	string passwordstring = "<file-password>";
 
         	// The key is stored as decrypted, and TestZeroBounce trims the NUL padding later.
-        	AppConfig.zerobounceapi = (string)DynamicInvoker.GetInstance().CallPlugMethod(DynamicInvoker.GetPlugLocalName(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
+        	AppConfig.zerobounceapi = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "6AUPWNJro1", new object[] { readfilestring, passwordstring });
         }
 	}
 }

@@ -33,7 +33,7 @@ namespace JsonParser1.Models
         {
             // Fields join in declaration order with one shared separator, so any reordering
             // changes how the printed line lines up.
-            return String.Join(StringTable.boa(177162149), new object[] {NeverBounceStatusRecords, NeverBounceStatusBillable, NeverBounceStatusProcessed, NeverBounceStatusValid, NeverBounceStatusInvalid, NeverBounceStatusCatchAll, NeverBounceStatusDisposiable, NeverBounceStatusUnknown, NeverBounceStatusDuplicates, NeverBounceStatusBadSyntax});
+            return String.Join(StringTable.Get(177162149), new object[] {NeverBounceStatusRecords, NeverBounceStatusBillable, NeverBounceStatusProcessed, NeverBounceStatusValid, NeverBounceStatusInvalid, NeverBounceStatusCatchAll, NeverBounceStatusDisposiable, NeverBounceStatusUnknown, NeverBounceStatusDuplicates, NeverBounceStatusBadSyntax});
         }
     }
     public class SkrappAccountCreditEmailItem
@@ -45,7 +45,7 @@ namespace JsonParser1.Models
         public override string ToString()
         {
             // A null quota or used value prints as empty text, leaving only the separator.
-            return SkrappAccountCreditQuota + StringTable.boa(177162149) + SkrappAccountCreditUsed;
+            return SkrappAccountCreditQuota + StringTable.Get(177162149) + SkrappAccountCreditUsed;
         }
     }
     public class SkrappAccountCreditItem
@@ -72,7 +72,7 @@ namespace JsonParser1.Models
         {
             // String.Join prints null entries as empty, so a missing id, name or path keeps its
             // place in the line.
-            return String.Join(StringTable.boa(177162149), new[] { SkrappAccountCreditCSVID, SkrappAccountCreditCSVName, SkrappAccountCreditCSVPath });
+            return String.Join(StringTable.Get(177162149), new[] { SkrappAccountCreditCSVID, SkrappAccountCreditCSVName, SkrappAccountCreditCSVPath });
         }
 
     }
