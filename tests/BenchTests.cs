@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Web;
+using Xunit;
+
+public class BenchTests
+{
+    [Fact]
+    public void BenchLogsItsSearchDistancePhoneAndCountry()
+    {
+        using (Scene scene = new Scene())
+        {
+            scene.Load<PleaseW>();
+            scene.Do("press StringSearchFast");
+            Assert.True(scene.Logged("0"));
+            scene.Do("press FastenshteinTest");
+            Assert.True(scene.Logged("1"));
+            scene.Do("press PhoneFormatter");
+            Assert.True(scene.Logged("ISVALID True"));
+            Assert.True(scene.Logged("INTERNATIONAL +82 10-1234-5678"));
+            Assert.True(scene.Logged("RFC3966 tel:+82-10-1234-5678"));
+            scene.Do("press TwoLetterCountry");
+            Assert.True(scene.Logged("kr"));
+        }
+    }
+
+    [Fact]
+    public void ContactEncryptionIsAes256OfTheSha256Key()
+    {
+        using (Scene scene = new Scene())
+        {
+            scene.Load<PleaseW>();
+            scene.Do("press EncryptAndEncode");
+            byte[] key = SHA256.HashData(Encoding.ASCII.GetBytes(string.Empty));
+            string cipher = PleaseW.EncryptStringContact("01012345678", key, new byte[16]);
+            Assert.Equal(24, cipher.Length);
+            Assert.True(scene.Logged(HttpUtility.UrlEncode(cipher)));
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                Assert.Equal("01012345678", Encoding.UTF8.GetString(aes.DecryptCbc(Convert.FromBase64String(cipher), new byte[16])));
+            }
+        }
+    }
+
+    [Fact]
+    public void PostCodeLogsTheRowsHoldingTheValue()
+    {
+        using (Scene scene = new Scene())
+        {
+            scene.Load<PleaseW>();
+            scene.Do("press PostCode");
+            scene.WaitFor(() => scene.Logged("PostCode 04526"));
+            Assert.Equal(new[] { "PostCode 04522", "PostCode 04526" }, scene.Logs.FindAll(l => l.StartsWith("PostCode")));
+        }
+    }
+
+    [Fact]
+    public void PlaceIdsAreReadFromTheSavedReply()
+    {
+        using (Scene scene = new Scene())
+        {
+            string folder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = Directory.CreateDirectory(scene.DataPath + "gm").FullName;
+            try
+            {
+                File.WriteAllText("s.json", "[{\"place_id\":\"ChIJ1\",\"name\":\"a\"},{\"place_id\":\"ChIJ2\"}]");
+                scene.Load<PleaseW>();
+                scene.Do("press TestGm");
+                Assert.Equal(new[] { "ChIJ1", "ChIJ2" }, scene.Logs.FindAll(l => l.StartsWith("ChIJ")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = folder;
+            }
+        }
+    }
+}
