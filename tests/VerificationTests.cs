@@ -49,6 +49,7 @@ public class VerificationTests
         using (Scene scene = new Scene())
         {
             scene.CreateDatabases(string.Empty);
+            SceneManager.LoadScene("ZeroBounceTest");
             scene.Load<Zerobouncetest>();
             Assert.Equal("options", SceneManager.GetActiveScene().name);
             Assert.False(File.Exists(scene.DataPath + "emails-all.txt"));
