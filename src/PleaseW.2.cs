@@ -495,8 +495,8 @@ public partial class PleaseW : MonoBehaviour
     {
         string content = "To fix the javascript issue below return the whole code with minimal changes:" + Issue + " Code as follows: " + apikey + "";
         parameters.apiKey = "YOUR_OPENAI_API_KEY";
-        AiToolbox.ChatGpt.Request(content, parameters, (v) => Debug.LogFormat(v),
-                         (e, v) => Debug.LogErrorFormat(v),
+        AiToolbox.ChatGpt.Request(content, parameters, (v) => Debug.Log(v),
+                         (e, v) => Debug.LogError(v),
                          null);
 
     }
@@ -587,13 +587,14 @@ public partial class PleaseW : MonoBehaviour
         string result1 = await Task.Run(() =>
         {
             string result = null;
+            bool failed = false;
 
-            AiToolbox.ChatGpt.Request(content, parameters, v => result = v, (e, v) => Debug.LogErrorFormat(v), null);
+            AiToolbox.ChatGpt.Request(content, parameters, v => result = v, (e, v) => { Debug.LogError(v); failed = true; }, null);
 
-            // This worker thread polls every 100 ms until the success callback sets a result. If
-            // the request fails, only the error callback runs, result stays null and the loop
-            // never ends.
-            while (result == null)
+            // This worker thread polls every 100 ms until a callback ends the request: the success
+            // callback sets a result; if the request fails, the error callback sets failed and the
+            // task returns null.
+            while (result == null && !failed)
             {
                 Thread.Sleep(100);
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using System.Web;
 using Xunit;
 
@@ -74,6 +75,32 @@ public class BenchTests
             finally
             {
                 Environment.CurrentDirectory = folder;
+            }
+        }
+    }
+
+    [Fact]
+    public async Task ChatRequestEndsWhenItFailsAndLogsTheReply()
+    {
+        using (Scene scene = new Scene())
+        {
+            PleaseW bench = scene.Load<PleaseW>();
+            // The web stand-in serves no chat endpoint, so this request fails.
+            Task<string> answer = bench.ChatGPT2("zero pad issue", "smaple text");
+            Assert.Same(answer, await Task.WhenAny(answer, Task.Delay(TimeSpan.FromSeconds(20))));
+            Assert.Null(await answer);
+            string reply = "function pad(n) { return ('0' + n).slice(-2); }";
+            string site = Path.Combine(Environment.GetEnvironmentVariable("WEBSTUB_DATA"), "sites", "api.openai.com");
+            Directory.CreateDirectory(Path.Combine(site, "v1", "chat"));
+            try
+            {
+                File.WriteAllText(Path.Combine(site, "v1", "chat", "completions"), "{\"choices\":[{\"message\":{\"role\":\"assistant\",\"content\":\"" + reply + "\"}}]}");
+                scene.Do("press ChatGPT");
+                scene.WaitFor(() => scene.Logged(reply));
+            }
+            finally
+            {
+                Directory.Delete(site, true);
             }
         }
     }
