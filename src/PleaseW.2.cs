@@ -297,7 +297,7 @@ public partial class PleaseW : MonoBehaviour
         IHtmlParser parser = new HtmlParser();
         IHtmlDocument document = parser.ParseDocument(dataAsText);
         var selector = "loadRevenueUsernameSelector";
-        foreach (IElement div in document.Body.SelectNodes(".vc-archive-table", true))
+        foreach (IElement div in document.Body.QuerySelectorAll(".vc-archive-table"))
         {
 
             var texto0 = div.TextContent;

@@ -80,6 +80,29 @@ public class BenchTests
     }
 
     [Fact]
+    public void RevenuePageIsSearchedForItsTablesWithoutAnError()
+    {
+        using (Scene scene = new Scene())
+        {
+            TextWriter stderr = Console.Error;
+            StringWriter errors = new StringWriter();
+            Console.SetError(errors);
+            try
+            {
+                scene.Load<PleaseW>();
+                scene.Do("press SendRevenue2 https://scraping-practice.example/practice/2-5-1-css-sel-query SD");
+                scene.WaitFor(() => scene.Logs.Exists(l => l.StartsWith("Response:")));
+                scene.Do("wait 1");
+                Assert.Equal(string.Empty, errors.ToString());
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+        }
+    }
+
+    [Fact]
     public async Task ChatRequestEndsWhenItFailsAndLogsTheReply()
     {
         using (Scene scene = new Scene())
