@@ -175,20 +175,20 @@ public partial class PleaseW : MonoBehaviour
         {
             // The XPath starts at body and steps through every second div (2, 4, 6, 8, 10), so
             // five rows are checked.
-            var div1 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[1]", true);
-            // ds2 and ds3 are not cleared between rows, so when a span is missing, the previous
-            // row's text is checked again.
+            var div1 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[1]", true);
+            // ds2 and ds3 are cleared for each row, so a missing span reads as empty and not as
+            // the previous row's text.
             if (div1 is not null)
             {
                 ds1 = div1.Text();
-
-
-                var div2 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[2]", true);
+                ds2 = string.Empty;
+                ds3 = string.Empty;
+                var div2 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[2]", true);
                 if (div2 is not null)
                 {
                     ds2 = div2.Text();
                 }
-                var div3 = document.Body.SelectSingleNode("/div[1]/div[" + dag + "]/span[4]", true);
+                var div3 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[4]", true);
                 if (div3 is not null)
                 {
                     ds3 = div3.Text();
