@@ -183,7 +183,7 @@ public partial class PleaseW : MonoBehaviour
 
                     if (result != string.Empty)
                     {
-                        result = result.Remove(result.Length - 3).Trim();
+                        result = result.Remove(result.Length - 1).Trim();
                     }
                 }
             }
