@@ -457,15 +457,15 @@ public partial class PleaseW : MonoBehaviour
     public void Pipedrive()
     {
 
-        sqliteConnection = new SqliteConnection(
+        using SqliteConnection pipe = sqliteConnection = new SqliteConnection(
         "loadRevenuePipe");
         sqliteConnection.Open();
 
         // At most 100 rows are taken per run. Because matched rows are set to state 4, they drop
         // out of "state < 4" on the next run.
-        SqliteCommand se = new SqliteCommand("select * from table1 where state < 4 limit 100", sqliteConnection);
+        using SqliteCommand se = new SqliteCommand("select * from table1 where state < 4 limit 100", sqliteConnection);
 
-        SqliteDataReader re = se.ExecuteReader();
+        using SqliteDataReader re = se.ExecuteReader();
         string gt = string.Empty;
         string to = string.Empty;
         // Each row is updated to state 4 while the reader is still open, so the updates share the
@@ -482,8 +482,8 @@ public partial class PleaseW : MonoBehaviour
             command.Parameters.AddWithValue("@server", to);
             command.ExecuteNonQuery();
         }
-        // The reader and select command are never disposed; closing the connection here is what
-        // releases them.
+        // The using declarations also release the reader, select command and connection when the
+        // query or an update throws.
         sqliteConnection.Close();
         sqliteConnection.Dispose();
     }
