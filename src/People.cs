@@ -1639,7 +1639,7 @@ public partial class People : MonoBehaviour
                 {
                     using (SqliteDataReader reader = command.ExecuteReader())
                     {
-                        while (reader.Read())
+                        if (reader.HasRows)
                         {
                             var ds = new DataSet();
 
@@ -1731,7 +1731,7 @@ public partial class People : MonoBehaviour
                 {
                     using (SqliteDataReader reader = command.ExecuteReader())
                     {
-                        while (reader.Read())
+                        if (reader.HasRows)
                         {
                             var ds = new DataSet();
 
@@ -1791,7 +1791,7 @@ public partial class People : MonoBehaviour
                 {
                     using (SqliteDataReader reader = command.ExecuteReader())
                     {
-                        while (reader.Read())
+                        if (reader.HasRows)
                         {
                             var ds = new DataSet();
 
