@@ -16,6 +16,9 @@ public class ModelTests
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal("Acme\nAcme Ltd\n1 Main St Springfield IL US 62701\n1999\nMr John Smith(CEO)\n1.5 -2.25 2 Side St     555\n555-1", BBBJsonParser.ParseJsonFromHtml(ProfilePage).ToString());
+        string noGeoNorAddress = ProfilePage.Replace("\"geo\":{\"latitude\":1.5,\"longitude\":-2.25},\"address\":{\"streetAddress\":\"2 Side St\"},", string.Empty);
+        Assert.Equal("Acme\nAcme Ltd\n1 Main St Springfield IL US 62701\n1999\nMr John Smith(CEO)\n  555\n555-1", BBBJsonParser.ParseJsonFromHtml(noGeoNorAddress).ToString());
+        Assert.Equal("Acme\n\n\n\n\n\n", BBBJsonParser.ParseJsonFromHtml("<html><head><script type=\"application/ld+json\">{\"name\":\"Acme\"}</script></head></html>").ToString());
         Exception missing = Assert.Throws<Exception>(() => BBBJsonParser.ParseJsonFromHtml("<html><body><p>no data</p></body></html>"));
         Assert.Equal("Unable to parse Alexa JSON", missing.Message);
     }

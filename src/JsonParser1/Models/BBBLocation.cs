@@ -31,9 +31,8 @@ namespace JsonParser1.Models
 
         public override string ToString()
         {
-            // Geo and address must be non-null, because ToString is called on both. The telephone
-            // may be null.
-            return String.Join(" ", new string[] { this.Geo.ToString(), this.BBBAddress.ToString(), BBBTelephone });
+            // Geo, address and telephone may be null; a missing part prints as empty.
+            return String.Join(" ", new string[] { this.Geo?.ToString(), this.BBBAddress?.ToString(), BBBTelephone });
         }
     }
 }

@@ -64,14 +64,13 @@ namespace JsonParser1.Models
 
                 BBBEmployee.Select(_ => _.ToString()));
 
-            // Address and location must be non-null, because ToString is called on them. The
-            // string fields may be null and then print as empty lines.
+            // Any field may be null and then prints as an empty line.
             return String.Join("\n",    new string[] {  this.BBBName,
                                                         this.BBBLegalName,
-                                                        this.BBBAddress.ToString(),
+                                                        this.BBBAddress?.ToString(),
                                                         this.BBBFoundingDate,
                                                         employee,
-                                                        this.BBBLocation.ToString(),
+                                                        this.BBBLocation?.ToString(),
                                                         this.BBBTelephone});
         }
     }
