@@ -128,6 +128,13 @@ public class Neverbouncedetails : MonoBehaviour
         //this is the response of the actual call
         string NeverBounceResponse = neverBounceAccountItem.NeverBounceAccountStatus;
 
+        //a wrong key is answered with an error status and no credits
+        if (NeverBounceResponse == "auth_failure")
+        {
+            ClearKeyDisplay();
+            return;
+        }
+
         //free credits remaining
         int TotalRemainingCreditsFree = neverBounceAccountItem.NeverBounceAccountCreditsInfo.NeverBounceAccountFreeCreditsRemaining;
 

@@ -27,7 +27,7 @@ public class AccountScreenTests
     }
 
     [Fact]
-    public void NeverBounceBadSecretReplyDisconnects()
+    public void NeverBounceFailedLoginRepliesDisconnect()
     {
         using (Scene scene = new Scene())
         {
@@ -36,6 +36,13 @@ public class AccountScreenTests
             screen.ShowAccountInfo("{\"status\":\"auth_failure\",\"message\":\"Bad API secret or public key\"}");
             Assert.Equal("Not Connected", scene.Text("neverbouncewrongk"));
             Assert.Equal(string.Empty, scene.Text("callsLeft"));
+
+            scene.Find<Text>("callsLeft").text = "12";
+            File.WriteAllText(scene.DataPath + "neverBounceKey.ixralia", "saved");
+            screen.ShowAccountInfo("{\"status\":\"auth_failure\",\"message\":\"Invalid API key 'nb-old-key'\"}");
+            Assert.Equal("Not Connected", scene.Text("neverbouncewrongk"));
+            Assert.Equal(string.Empty, scene.Text("callsLeft"));
+            Assert.False(File.Exists(scene.DataPath + "neverBounceKey.ixralia"));
         }
     }
 
