@@ -800,7 +800,7 @@ public class Domdetailerdetails: MonoBehaviour
 			byte[] data = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { stringToEncrypt1, key1, false });				
 					
 					
-			using(FileStream fs = File.OpenWrite(filePathk))
+			using(FileStream fs = File.Create(filePathk))
 			{
 				fs.Write(data, 0, data.Length);
 			}	

@@ -160,7 +160,7 @@ public class Neverbouncedetails : MonoBehaviour
             byte[] encryptedBytes = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { bytes, "ENCRYPTION_KEY_PLACEHOLDER", false });
 
             //create and open the save file
-            using (Stream savefileStream = File.OpenWrite(ScoreSaveFilePath))
+            using (Stream savefileStream = File.Create(ScoreSaveFilePath))
             {
                 //write the encrypted bytes into the save file
                 savefileStream.Write(encryptedBytes, 0, encryptedBytes.Length);
