@@ -37,7 +37,7 @@ public class ModelTests
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         SnovDomainEmailsTopItem snov = new SnovDomainEmailsTopItem { SnovDomainEmailsDomain = "d.example", SnovDomainEmailsEmails = new List<SnovDomainEmailsEmailItem> { new SnovDomainEmailsEmailItem { SnovDomainEmailsEmail = "a@d.example", SnovDomainEmailsFirstName = "Ann", SnovDomainEmailsLastName = "Lee", SnovDomainEmailsPosition = "CTO", SnovDomainEmailsSourcePage = "p" } } };
         Assert.Equal("d.example#a@d.example#Ann Lee#CTO#p", snov.ToString());
-        Assert.Equal("d.example###", new SnovDomainEmailsTopItem { SnovDomainEmailsDomain = "d.example" }.ToString());
+        Assert.Equal("d.example####", new SnovDomainEmailsTopItem { SnovDomainEmailsDomain = "d.example" }.ToString());
         Assert.Equal("d.example#42", new SnovDomainCountItem { SnovDomainCountDomain = "d.example", SnovDomainCountResult = 42 }.ToString());
         Assert.Equal("a@d.example#90#valid", new SkrappeMailResultTopItem { SkrappeMailResultEmail = "a@d.example", SkrappeMailResultAccuracy = 90, SkrappeMailResultQuality = new SkrappeMailResultQualityItem { SkrappeMailResultStatus = "valid" } }.ToString());
         Assert.Equal("Mr John Smith(CEO)", new BBBEmployee { BBBHonorificPrefix = "Mr", BBBGivenName = "John", BBBFamilyName = "Smith", BBBJobTitle = "CEO" }.ToString());

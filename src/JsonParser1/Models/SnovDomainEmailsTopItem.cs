@@ -33,7 +33,7 @@ namespace JsonParser1.Models
             // fields, so every queried domain appears in the export.
             if (SnovDomainEmailsEmails == null || !SnovDomainEmailsEmails.Any())
             {
-                return string.Join("#", new string[] { SnovDomainEmailsDomain, "", "", "" });
+                return string.Join("#", new string[] { SnovDomainEmailsDomain, "", "", "", "" });
             }
             // One line per email, each carrying the domain, joined by the platform newline, so a
             // single object can produce several records.
