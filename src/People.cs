@@ -2063,7 +2063,7 @@ public partial class People : MonoBehaviour
         return cultures
             .Select(culture => new RegionInfo(culture.Name))
             .FirstOrDefault(region => region.EnglishName.Contains(countryName))
-            .TwoLetterISORegionName;
+            ?.TwoLetterISORegionName;
     }
 
 
@@ -2071,6 +2071,11 @@ public partial class People : MonoBehaviour
     {
         int wordCount = 0;
         int index = 0;
+
+        while (index < text.Length && char.IsWhiteSpace(text[index]))
+        {
+            index++;
+        }
 
         while (index < text.Length)
         {
