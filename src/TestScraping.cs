@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using HtmlAgilityPack;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using AngleSharp.Dom;
 using AngleSharp.Html.Parser;
@@ -16,7 +18,10 @@ public partial class TestScraping : MonoBehaviour
     internal void ParseCoordinatesFromHtml(string website, string id)
     {
         if (website.Contains("globalrwa.org"))
+        {
             MarkNotFound(id);
+            return;
+        }
 
         Stream myarr=null;
         HtmlNode jsArrayScript = null;
@@ -75,10 +80,6 @@ public partial class TestScraping : MonoBehaviour
 
     internal void ScrapePeople(string website, string id)
     {
-        string name = string.Empty;
-        string role = string.Empty;
-        string email = string.Empty;
-        string location = string.Empty;
         string p;
 
         if (website.Contains("doctorswithoutborders.org"))
@@ -93,6 +94,10 @@ public partial class TestScraping : MonoBehaviour
             {
                 AllPeoplePerson person = new AllPeoplePerson();
                 person.LEmail = new List<string>();
+                string name = string.Empty;
+                string role = string.Empty;
+                string email = string.Empty;
+                string location = string.Empty;
                 foreach (IElement field in provile.SelectNodes(StringTable.Get(177088823), true))
                 {
                     p = string.Empty;
@@ -218,11 +223,16 @@ public partial class TestScraping : MonoBehaviour
         string title, sub;
         title = string.Empty;
         sub = string.Empty;
+        if (website.Split('|').Length < 12)
+        {
+            MarkNotFound(id);
+            return;
+        }
         title = website.Split('|')[1].Trim();
         sub = website.Split('|')[2].Trim();
         string purl = website.Split('|')[10].Trim();
         string emails1 = website.Split('|')[11].Trim();
-        string res = String.Concat(new string[] { ",{\"Title\":\"", title, "\",\"Job\":\"", sub, "\",\"Location\":\" \",\"Url\":\"", purl, "\",\"ContactInfo\":\"", emails1, "\"}" });
+        string res = String.Concat(new string[] { ",{\"Title\":", JsonConvert.ToString(title), ",\"Job\":", JsonConvert.ToString(sub), ",\"Location\":\" \",\"Url\":", JsonConvert.ToString(purl), ",\"ContactInfo\":", JsonConvert.ToString(emails1), "}" });
 
         InsertData(res);
     }
@@ -253,12 +263,8 @@ public partial class TestScraping : MonoBehaviour
             Level = null;
         }
 
-        int value = int.Parse(Lat);
-        int value1 = int.Parse(Long);
-        int value2 = int.Parse(Level);
-
-        string Lat2 = "{\"SubmissionIDRef\":\"" + value.ToString() + "\",\"Latitude\":\"" + value1.ToString() + "\",\"Longitude\":\""
-                   + value2.ToString() + "\",\"LocationType\":\"1\"}" + id + ",\"locationtype\":\"1\"}";
+        string Lat2 = "{\"SubmissionIDRef\":\"" + id + "\",\"Latitude\":\"" + Lat + "\",\"Longitude\":\""
+                   + Long + "\",\"Zoom\":\"" + Level + "\",\"LocationType\":\"1\"}";
         InsertData(Lat2);
 
         UpdateRecordStatus(id, "4");// update complete status
@@ -304,13 +310,13 @@ public partial class TestScraping : MonoBehaviour
 
         first = first.Replace(StringTable.Get(177155200), string.Empty);
         first = first.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int firstValue = int.Parse(first);
+        int.TryParse(first, out int firstValue);
         second = second.Replace(StringTable.Get(177155200), string.Empty);
         second = second.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int secondValue = int.Parse(second);
+        int.TryParse(second, out int secondValue);
         third = third.Replace(StringTable.Get(177155200), string.Empty);
         third = third.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int thirdValue = int.Parse(third);
+        int.TryParse(third, out int thirdValue);
 
         string record = StringTable.Get(177029522) + firstValue.ToString() + StringTable.Get(177126108) + secondValue.ToString()
                 + StringTable.Get(177126059) + thirdValue.ToString() + StringTable.Get(177029448) + id + StringTable.Get(177155891);
@@ -354,9 +360,9 @@ public partial class TestScraping : MonoBehaviour
             if (node != null)
             {
                 first = node.Text().Trim();
-                if (!decimal.TryParse(first, out d))
+                if (!decimal.TryParse(first, NumberStyles.Number, CultureInfo.InvariantCulture, out d))
                 {
-                    first = null;
+                    first = string.Empty;
                 }
             }
         }
@@ -367,9 +373,9 @@ public partial class TestScraping : MonoBehaviour
             if (node != null)
             {
                 second = node.Text().Trim();
-                if (!decimal.TryParse(second, out d))
+                if (!decimal.TryParse(second, NumberStyles.Number, CultureInfo.InvariantCulture, out d))
                 {
-                    second = null;
+                    second = string.Empty;
                 }
             }
         }
@@ -380,9 +386,9 @@ public partial class TestScraping : MonoBehaviour
             if (node != null)
             {
                 third = node.Text().Trim();
-                if (!decimal.TryParse(third, out d))
+                if (!decimal.TryParse(third, NumberStyles.Number, CultureInfo.InvariantCulture, out d))
                 {
-                    third = null;
+                    third = string.Empty;
                 }
             }
         }
@@ -390,13 +396,13 @@ public partial class TestScraping : MonoBehaviour
 
         first = first.Replace(",", string.Empty);
         first = first.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int firstValue = int.Parse(first);
+        int.TryParse(first, out int firstValue);
         second = second.Replace(",", string.Empty);
         second = second.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int secondValue = int.Parse(second);
+        int.TryParse(second, out int secondValue);
         third = third.Replace(",", string.Empty);
         third = third.Replace(StringTable.Get(177146124), StringTable.Get(177029528));
-        int thirdValue = int.Parse(third);
+        int.TryParse(third, out int thirdValue);
 
         string record = StringTable.Get(177029522) + firstValue.ToString() + StringTable.Get(177126108) + secondValue.ToString()
                 + StringTable.Get(177126059) + thirdValue.ToString() + StringTable.Get(177029448) + id + StringTable.Get(177155891);
@@ -432,7 +438,7 @@ public partial class TestScraping : MonoBehaviour
         {
             foreach (IElement provile in nodes)
             {
-                INode jebo = provile.SelectSingleNode("//td[@data-title='Title']", true);
+                INode jebo = provile.SelectSingleNode(".//td[@data-title='Title']", true);
 
                 if (jebo != null)
                 {
@@ -440,7 +446,7 @@ public partial class TestScraping : MonoBehaviour
                     title = title.Trim();
                 }
 
-                INode jebo2 = provile.SelectSingleNode("//td[@data-title='Region']", true);
+                INode jebo2 = provile.SelectSingleNode(".//td[@data-title='Region']", true);
 
                 if (jebo2 != null)
                 {
@@ -448,7 +454,7 @@ public partial class TestScraping : MonoBehaviour
                     sub = sub.Trim();
                 }
 
-                INode Email = provile.SelectSingleNode("//td[@data-title='Date']", true);
+                INode Email = provile.SelectSingleNode(".//td[@data-title='Date']", true);
 
                 if (Email != null)
                 {
@@ -489,7 +495,7 @@ public partial class TestScraping : MonoBehaviour
             title = "NA";
         if (sub == string.Empty || sub == null)
             sub = "NA";
-        string value = String.Concat(new string[] { "{\"SubmissionIDRef\":\"", title, "\",\"CompetitorSubsidiaryRef\":\"", sub, "\",\"SubordinateIDRef\":\"", title_email , "\",\"LocationType\":\"", id, "\"}," });
+        string value = String.Concat(new string[] { "{\"SubmissionIDRef\":", JsonConvert.ToString(title), ",\"CompetitorSubsidiaryRef\":", JsonConvert.ToString(sub), ",\"SubordinateIDRef\":", JsonConvert.ToString(title_email), ",\"LocationType\":\"", id, "\"}," });
 
         InsertData(value);
 
@@ -520,7 +526,7 @@ public partial class TestScraping : MonoBehaviour
             {
                 foreach (IElement provile in nodes)
                 {
-                    INode jebo = provile.SelectSingleNode("//div[@class='image-list-content']/h3", true);
+                    INode jebo = provile.SelectSingleNode(".//div[@class='image-list-content']/h3", true);
                     if (jebo == null)
                         jebo = provile.SelectSingleNode(StringTable.Get(177086823), true);
 
@@ -532,7 +538,7 @@ public partial class TestScraping : MonoBehaviour
                         title = title.Trim();
 
                     }
-                    INode title_phone1 = provile.SelectSingleNode("//li[@class='and']", true);
+                    INode title_phone1 = provile.SelectSingleNode(".//li[@class='and']", true);
 
                     if (title_phone1 != null)
                     {
@@ -582,7 +588,7 @@ public partial class TestScraping : MonoBehaviour
             int Start = strSource.IndexOf(strStart, 0) + strStart.Length;
             int End = strSource.IndexOf(strEnd, Start);
 
-            return strSource.Substring(Start, End - Start);
+            return End < 0 ? string.Empty : strSource.Substring(Start, End - Start);
         }
         else
             return string.Empty;
