@@ -106,7 +106,7 @@ public partial class TestScraping : MonoBehaviour
 			state = state.Trim();
 		}
 
-		if (freezip != string.Empty)
+		if (!string.IsNullOrEmpty(freezip))
 		{
 			address = freezip.Trim() + StringTable.Get(177149554) + street.Trim();
 		}
@@ -316,9 +316,9 @@ public partial class TestScraping : MonoBehaviour
 
 		if (Nodelist != null)
 		{
-			try
+			foreach (IElement item in Nodelist)
 			{
-				foreach (IElement item in Nodelist)
+				try
 				{
 					contactName = string.Empty;
 					contactRole = string.Empty;
@@ -335,7 +335,7 @@ public partial class TestScraping : MonoBehaviour
 
 						if (linkContainer != null)
 						{
-							profileLink = linkContainer.QuerySelectorAll(StringTable.Get(177195102)).FirstOrDefault()?.Attributes[StringTable.Get(177195435)].Value;
+							profileLink = linkContainer.QuerySelectorAll(StringTable.Get(177195102)).FirstOrDefault()?.Attributes[StringTable.Get(177195435)]?.Value ?? string.Empty;
 						}
 					}
 
@@ -397,26 +397,26 @@ public partial class TestScraping : MonoBehaviour
 						WriteLog(StringTable.Get(177119629), logEntry);
 					}
 				}
-
-				if (contacts != string.Empty)
+				catch
 				{
-					contacts = contacts.Remove(0, 1).Trim();
-
-					contacts = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(contacts.ToLower());
-
-					query = StringTable.Get(177041221) + EscapeSql(contacts) + StringTable.Get(177041212) + EscapeSql(id) + StringTable.Get(177155891);
-
-					ExecuteQuery(query);
-
-					UpdateRecordStatus(id, StringTable.Get(177149940));
-				}
-				else
-				{
-					UpdateRecordIntoScraptag(id);
 				}
 			}
-			catch
+
+			if (contacts != string.Empty)
 			{
+				contacts = contacts.Remove(0, 1).Trim();
+
+				contacts = Thread.CurrentThread.CurrentCulture.TextInfo.ToTitleCase(contacts.ToLower());
+
+				query = StringTable.Get(177041221) + EscapeSql(contacts) + StringTable.Get(177041212) + EscapeSql(id) + StringTable.Get(177155891);
+
+				ExecuteQuery(query);
+
+				UpdateRecordStatus(id, StringTable.Get(177149940));
+			}
+			else
+			{
+				UpdateRecordIntoScraptag(id);
 			}
 		}
 		else
@@ -559,6 +559,7 @@ public partial class TestScraping : MonoBehaviour
 		else
 		{
 			UpdateRecordStatus(id, StringTable.Get(177149948));
+			return;
 		}
 
 		UpdateRecordStatus(id, StringTable.Get(177149940));
@@ -659,6 +660,7 @@ public partial class TestScraping : MonoBehaviour
 
 			string longitude = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", args);
 			longitude = longitude.Replace(StringTable.Get(177092394), string.Empty).Trim();
+			longitude = longitude.Replace(',', '.');
 
 			if (AppConfig.asi)
 			{
@@ -675,6 +677,7 @@ public partial class TestScraping : MonoBehaviour
 		}
 		catch
 		{
+			UpdateRecordStatus(id, StringTable.Get(177149948));
 		}
 	}
 
