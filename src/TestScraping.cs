@@ -264,7 +264,7 @@ public partial class TestScraping : MonoBehaviour
         }
 
         string Lat2 = "{\"SubmissionIDRef\":\"" + id + "\",\"Latitude\":\"" + Lat + "\",\"Longitude\":\""
-                   + Long + "\",\"Zoom\":\"" + Level + "\",\"LocationType\":\"1\"}";
+                   + Long + "\",\"LocationType\":\"1\"}";
         InsertData(Lat2);
 
         UpdateRecordStatus(id, "4");// update complete status
