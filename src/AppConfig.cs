@@ -76,14 +76,14 @@ public static class AppConfig
     public static bool verboseDebug;
 
     // options
-    public static bool anv;
-    public static bool anw;
-    public static bool anx;
+    public static bool OneContact;
+    public static bool OneEmail;
+    public static bool RoleMails;
     public static bool AcceptCatchAll;
-    public static bool anz;
-    public static bool aob;
-    public static bool aoc;
-    public static bool aod;
+    public static bool Geo;
+    public static bool RemoveNoWebsite;
+    public static bool RemoveNoEmail;
+    public static bool TargetedCity;
     public static bool VerifyEmails;
     public static bool asi;
     public static bool onlyverified;
@@ -97,17 +97,17 @@ public static class AppConfig
     public static bool IncludePhones;
 
     // services: keys and toggles
-    public static string are = string.Empty;
-    public static string ark = string.Empty;
+    public static string neverbounceapi = string.Empty;
+    public static string domdetailerapi = string.Empty;
     public static string zerobounceapi = string.Empty;
     public static string hunterapi = string.Empty;
-    public static bool aro;
+    public static bool NEVERBOUNCEACTIVE;
     public static bool arm;
     public static bool arq;
     public static bool aru;
     public static bool arw;
     public static bool ary;
-    public static bool asg;
+    public static bool DOMDETAILERACTIVE;
     public static bool ZEROBOUNCEACTIVE;
     public static bool ZEROBOUNCETOUCHED;
     public static bool HUNTERTOUCHED;
@@ -156,7 +156,7 @@ public static class AppConfig
     /// <summary>
     /// The folder of the shipped defaults, beside the program, ending in a separator.
     /// </summary>
-    public static string atg()
+    public static string GetDefaultsPath()
     {
         return Path.Combine(System.AppContext.BaseDirectory, "Defaults") + Path.DirectorySeparatorChar;
     }

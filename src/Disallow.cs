@@ -372,34 +372,34 @@ public class Disallow : MonoBehaviour
         if (roleMails.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144581), 1);
-            AppConfig.anx = true;
+            AppConfig.RoleMails = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144581), 2);
-            AppConfig.anx = false;
+            AppConfig.RoleMails = false;
         }
 
         if (oneContact.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144628), 1);
-            AppConfig.anv = true;
+            AppConfig.OneContact = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144628), 2);
-            AppConfig.anv = false;
+            AppConfig.OneContact = false;
         }
 
         if (oneEmail.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
-            AppConfig.anw = true;
+            AppConfig.OneEmail = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144613), 2);
-            AppConfig.anw = false;
+            AppConfig.OneEmail = false;
         }
 
         if (catchallEmails.isOn)
@@ -415,42 +415,42 @@ public class Disallow : MonoBehaviour
         if (geo.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144043), 1);
-            AppConfig.anz = true;
+            AppConfig.Geo = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144043), 2);
-            AppConfig.anz = false;
+            AppConfig.Geo = false;
         }
         if (removenowebsite.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144061), 1);
-            AppConfig.aob = true;
+            AppConfig.RemoveNoWebsite = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144061), 2);
-            AppConfig.aob = false;
+            AppConfig.RemoveNoWebsite = false;
         }
         if (removenoemail.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144011), 1);
-            AppConfig.aoc = true;
+            AppConfig.RemoveNoEmail = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144011), 2);
-            AppConfig.aoc = false;
+            AppConfig.RemoveNoEmail = false;
         }
         if (targetedcity.isOn)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144023), 1);
-            AppConfig.aod = true;
+            AppConfig.TargetedCity = true;
         }
         else
         {
             PlayerPrefs.SetInt(StringTable.Get(177144023), 2);
-            AppConfig.aod = false;
+            AppConfig.TargetedCity = false;
         }
         if (peopleeverify.isOn)
         {
@@ -481,25 +481,25 @@ public class Disallow : MonoBehaviour
         }
         if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143895)))
         {
-            AppConfig.aro = false;
+            AppConfig.NEVERBOUNCEACTIVE = false;
         }
         if (!File.Exists(AppConfig.GetDataPath() + StringTable.Get(177143865)))
         {
             AppConfig.arm = false;
         }
 
-        if (AppConfig.arm || AppConfig.aro || AppConfig.arq)
+        if (AppConfig.arm || AppConfig.NEVERBOUNCEACTIVE || AppConfig.arq)
         {
             PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
-            AppConfig.anw = true;
+            AppConfig.OneEmail = true;
         }
 
         if (AppConfig.arm)
         {
-            AppConfig.aro = false;
+            AppConfig.NEVERBOUNCEACTIVE = false;
             AppConfig.arq = false;
         }
-        if (AppConfig.aro)
+        if (AppConfig.NEVERBOUNCEACTIVE)
         {
             AppConfig.arm = false;
             AppConfig.arq = false;
@@ -507,7 +507,7 @@ public class Disallow : MonoBehaviour
         if (AppConfig.arq)
         {
             AppConfig.arm = false;
-            AppConfig.aro = false;
+            AppConfig.NEVERBOUNCEACTIVE = false;
         }
 		
 		
@@ -666,11 +666,11 @@ public class Disallow : MonoBehaviour
 	public void ResetDefault()
 	{
 		riInstallFolder = AppConfig.GetDataPath();
-        File.Copy(AppConfig.atg() + StringTable.Get(177144685), riInstallFolder + StringTable.Get(177144685), overwrite: true);
+        File.Copy(AppConfig.GetDefaultsPath() + StringTable.Get(177144685), riInstallFolder + StringTable.Get(177144685), overwrite: true);
 
-        File.Copy(AppConfig.atg() + StringTable.Get(177144714), riInstallFolder + StringTable.Get(177144714), overwrite: true);
+        File.Copy(AppConfig.GetDefaultsPath() + StringTable.Get(177144714), riInstallFolder + StringTable.Get(177144714), overwrite: true);
         LoadDisallowedMail();
-        File.Copy(AppConfig.atg() + StringTable.Get(177144817), riInstallFolder + StringTable.Get(177144817), overwrite: true);
+        File.Copy(AppConfig.GetDefaultsPath() + StringTable.Get(177144817), riInstallFolder + StringTable.Get(177144817), overwrite: true);
         LoadDisallowedContacts();
 	}
 
@@ -712,7 +712,7 @@ public class Domdetailerdetails: MonoBehaviour
 	public void UpdateKey()
 	{
 		String mysoft = mainInputField.text.Trim();
-		AppConfig.ark = mysoft;
+		AppConfig.domdetailerapi = mysoft;
 
         string url1 = StringTable.Get(177144198);
 		url1 = url1 + mysoft;
@@ -788,7 +788,7 @@ public class Domdetailerdetails: MonoBehaviour
 		
 		filePathk=string.Empty;
 		
-		string stringToEncrypt1 = AppConfig.ark;
+		string stringToEncrypt1 = AppConfig.domdetailerapi;
 		
 		filePathk =  AppConfig.GetDataPath() + StringTable.Get(177144136);
 		
@@ -836,7 +836,7 @@ public class Domdetailerdetails: MonoBehaviour
 				var curDecrypted0 =(string) DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { path, key2 });
 		mainInputField.text = curDecrypted0;
 			   
-			 AppConfig.ark =  curDecrypted0;
+			 AppConfig.domdetailerapi =  curDecrypted0;
 			 UpdateKey();   
 
 			}
@@ -852,13 +852,13 @@ public class Domdetailerdetails: MonoBehaviour
 		if(domdetailerActive.isOn)
 		 {
 			 PlayerPrefs.SetInt(StringTable.Get(177144146), 1);
-			 AppConfig.asg = true;
+			 AppConfig.DOMDETAILERACTIVE = true;
 		 }
 		 
 		 else
 		{
 			 PlayerPrefs.SetInt(StringTable.Get(177144146), 0);
-			 AppConfig.asg = false;
+			 AppConfig.DOMDETAILERACTIVE = false;
 		}
 				
         SceneManager.LoadScene(StringTable.Get(177160124));
@@ -871,12 +871,12 @@ public class Domdetailerdetails: MonoBehaviour
 		if(PlayerPrefs.GetInt(StringTable.Get(177144146)) == 1)
 		{
 			domdetailerActive.isOn = true;
-			AppConfig.asg = true;
+			AppConfig.DOMDETAILERACTIVE = true;
 		}
 		else
 		{
 			domdetailerActive.isOn = false;
-			AppConfig.asg = false;
+			AppConfig.DOMDETAILERACTIVE = false;
 		}
 	}
 

@@ -60,7 +60,7 @@ public class Neverbouncedetails : MonoBehaviour
         string MainInputValue = mainInputField.text.Trim();
 
         //set the api key to this
-        AppConfig.are = MainInputValue;
+        AppConfig.neverbounceapi = MainInputValue;
 
         //start the request
         new HTTPRequest( new Uri("https://api.neverbounce.com/v4.1/account/info?key=" + MainInputValue), NeverBounceRequestCallback_OnRequestFinished).Send();
@@ -150,7 +150,7 @@ public class Neverbouncedetails : MonoBehaviour
         //save the key to file
         string ScoreSaveFilePath = string.Empty;
 
-        string bytes = AppConfig.are;
+        string bytes = AppConfig.neverbounceapi;
 
         ScoreSaveFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
 
@@ -204,7 +204,7 @@ public class Neverbouncedetails : MonoBehaviour
             //display the returned key on screen
 
             mainInputField.text = PlayersApiKey;
-            AppConfig.are = PlayersApiKey;
+            AppConfig.neverbounceapi = PlayersApiKey;
             UpdateKey();
         }
     }
@@ -214,12 +214,12 @@ public class Neverbouncedetails : MonoBehaviour
         if (neverbounceActive.isOn == true)
         {
             PlayerPrefs.SetInt("neverbounceActive", 1);
-            AppConfig.aro = true;
+            AppConfig.NEVERBOUNCEACTIVE = true;
         }
         else
         {
             PlayerPrefs.SetInt("neverbounceActive", 0);
-            AppConfig.aro = false;
+            AppConfig.NEVERBOUNCEACTIVE = false;
         }
 
         UnityEngine.SceneManagement.SceneManager.LoadScene("Options");
@@ -230,12 +230,12 @@ public class Neverbouncedetails : MonoBehaviour
         if (PlayerPrefs.GetInt("neverbounceActive") == 1)
         {
             neverbounceActive.isOn = true;
-            AppConfig.aro = true;
+            AppConfig.NEVERBOUNCEACTIVE = true;
         }
         else
         {
             neverbounceActive.isOn = false;
-            AppConfig.aro = false;
+            AppConfig.NEVERBOUNCEACTIVE = false;
         }
     }
 }

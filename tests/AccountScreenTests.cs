@@ -16,7 +16,7 @@ public class AccountScreenTests
             scene.Do("press UpdateKey");
             scene.WaitFor(() => scene.Text("callsLeft") != string.Empty);
             Assert.Equal("9550", scene.Text("callsLeft"));
-            Assert.Equal("nb-test-key-1111", AppConfig.are);
+            Assert.Equal("nb-test-key-1111", AppConfig.neverbounceapi);
 
             scene.Do("type mainInputField nb-unknown-key");
             scene.Do("press UpdateKey");
@@ -67,7 +67,7 @@ public class AccountScreenTests
     }
 
     [Theory]
-    [InlineData("Neverbouncedetails", "neverbounceActive", "Options", "aro")]
+    [InlineData("Neverbouncedetails", "neverbounceActive", "Options", "NEVERBOUNCEACTIVE")]
     [InlineData("Zerobouncedetails", "zerobounceActive", "scraper", "ZEROBOUNCEACTIVE")]
     public void ServiceToggleIsKeptAndReadBack(string screen, string toggle, string optionsScene, string setting)
     {
