@@ -263,105 +263,105 @@ public class Disallow : MonoBehaviour
 
     public void LoadOpt()
     {
-        int YorN1;
-        int YorN2;
-        int YorN3;
-        int YorN4;
-        int YorN5;
-        int YorN6;
-        int YorN7;
-        int YorN8;
-        int YorN9;
+        int oneEmailPref;
+        int oneContactPref;
+        int roleMailsPref;
+        int catchallPref;
+        int geoPref;
+        int removeNoWebsitePref;
+        int removeNoEmailPref;
+        int targetedCityPref;
+        int verifyEmailsPref;
 		
-        YorN1 = PlayerPrefs.GetInt(StringTable.Get(177144613));
-        if (YorN1 == 0)
+        oneEmailPref = PlayerPrefs.GetInt(StringTable.Get(177144613));
+        if (oneEmailPref == 0)
         {
-            YorN1 = 1;
+            oneEmailPref = 1;
             PlayerPrefs.SetInt(StringTable.Get(177144613), 1);
         }
-        YorN2 = PlayerPrefs.GetInt(StringTable.Get(177144628));
-        if (YorN2 == 0)
+        oneContactPref = PlayerPrefs.GetInt(StringTable.Get(177144628));
+        if (oneContactPref == 0)
         {
-            YorN2 = 1;
+            oneContactPref = 1;
             PlayerPrefs.SetInt(StringTable.Get(177144628), 1);
         }
-        YorN3 = PlayerPrefs.GetInt(StringTable.Get(177144581));
-        if (YorN3 == 0)
+        roleMailsPref = PlayerPrefs.GetInt(StringTable.Get(177144581));
+        if (roleMailsPref == 0)
         {
-            YorN3 = 2;
+            roleMailsPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144581), 2);
         }
-        YorN4 = PlayerPrefs.GetInt(StringTable.Get(177144596));
-        if (YorN4 == 0)
+        catchallPref = PlayerPrefs.GetInt(StringTable.Get(177144596));
+        if (catchallPref == 0)
         {
-            YorN4 = 2;
+            catchallPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144596), 2);
         }
-        YorN5 = PlayerPrefs.GetInt(StringTable.Get(177144043));
-        if (YorN5 == 0)
+        geoPref = PlayerPrefs.GetInt(StringTable.Get(177144043));
+        if (geoPref == 0)
         {
-            YorN5 = 2;
+            geoPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144043), 2);
         }
-        YorN6 = PlayerPrefs.GetInt(StringTable.Get(177144061));
-        if (YorN6 == 0)
+        removeNoWebsitePref = PlayerPrefs.GetInt(StringTable.Get(177144061));
+        if (removeNoWebsitePref == 0)
         {
-            YorN6 = 2;
+            removeNoWebsitePref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144061), 2);
         }
-        YorN7 = PlayerPrefs.GetInt(StringTable.Get(177144011));
-        if (YorN7 == 0)
+        removeNoEmailPref = PlayerPrefs.GetInt(StringTable.Get(177144011));
+        if (removeNoEmailPref == 0)
         {
-            YorN7 = 2;
+            removeNoEmailPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144011), 2);
         }
-        YorN8 = PlayerPrefs.GetInt(StringTable.Get(177144023));
-        if (YorN8 == 0)
+        targetedCityPref = PlayerPrefs.GetInt(StringTable.Get(177144023));
+        if (targetedCityPref == 0)
         {
-            YorN8 = 2;
+            targetedCityPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177144023), 2);
         }
-        YorN9 = PlayerPrefs.GetInt(StringTable.Get(177143970));
-        if (YorN9 == 0)
+        verifyEmailsPref = PlayerPrefs.GetInt(StringTable.Get(177143970));
+        if (verifyEmailsPref == 0)
         {
-            YorN9 = 2;
+            verifyEmailsPref = 2;
             PlayerPrefs.SetInt(StringTable.Get(177143970), 2);
         }
 		
 		
-        if (YorN1 == 0x01)
+        if (oneEmailPref == 0x01)
         {
             oneEmail.isOn = true;
         }
-        if (YorN2 == 0x01)
+        if (oneContactPref == 0x01)
         {
             oneContact.isOn = true;
         }
-        if (YorN3 == 0x01)
+        if (roleMailsPref == 0x01)
         {
             roleMails.isOn = true;
         }
-        if (YorN4 == 0x01)
+        if (catchallPref == 0x01)
         {
             catchallEmails.isOn = true;
         }
-        if (YorN5 == 0x01)
+        if (geoPref == 0x01)
         {
             geo.isOn = true;
         }
-        if (YorN6 == 0x01)
+        if (removeNoWebsitePref == 0x01)
         {
             removenowebsite.isOn = true;
         }
-        if (YorN7 == 0x01)
+        if (removeNoEmailPref == 0x01)
         {
             removenoemail.isOn = true;
         }
-        if (YorN8 == 0x01)
+        if (targetedCityPref == 0x01)
         {
             targetedcity.isOn = true;
         }
-        if (YorN9 == 0x01)
+        if (verifyEmailsPref == 0x01)
         {
             peopleeverify.isOn = true;
         }
@@ -553,18 +553,18 @@ public class Disallow : MonoBehaviour
 	
 	
 	
-    public void lslog(string sXRef)
+    public void lslog(string line)
     {
-        string ivmnevFile;
-        ivmnevFile = string.Empty;
-        ivmnevFile = AppConfig.GetDataPath() + StringTable.Get(177144394);
+        string logFile;
+        logFile = string.Empty;
+        logFile = AppConfig.GetDataPath() + StringTable.Get(177144394);
 
         try
         {
-            sXRef = sXRef.Replace(StringTable.Get(177144299), string.Empty);
-            using (StreamWriter outputLslog = new StreamWriter(ivmnevFile, true))
+            line = line.Replace(StringTable.Get(177144299), string.Empty);
+            using (StreamWriter outputLslog = new StreamWriter(logFile, true))
             {
-                outputLslog.WriteLine(sXRef);
+                outputLslog.WriteLine(line);
             }
 
         }
@@ -711,11 +711,11 @@ public class Domdetailerdetails: MonoBehaviour
 	
 	public void UpdateKey()
 	{
-		String mysoft = mainInputField.text.Trim();
-		AppConfig.domdetailerapi = mysoft;
+		String key = mainInputField.text.Trim();
+		AppConfig.domdetailerapi = key;
 
         string url1 = StringTable.Get(177144198);
-		url1 = url1 + mysoft;
+		url1 = url1 + key;
 		
 		HTTPRequest request = new HTTPRequest(new Uri(url1), HTTPRequest_OnRequestFinished);
 		request.Send();
@@ -775,9 +775,9 @@ public class Domdetailerdetails: MonoBehaviour
         }
     }
 	
-	internal void SaveTokenResponse(string a){
+	internal void SaveTokenResponse(string json){
 	
-	var JSONresultObject = JsonConvert.DeserializeObject<List<string>>(a);
+	var JSONresultObject = JsonConvert.DeserializeObject<List<string>>(json);
 			
 			
 			
@@ -833,10 +833,10 @@ public class Domdetailerdetails: MonoBehaviour
 			{ 
 				 string key2 = StringTable.Get(177159728);
 				
-				var curDecrypted0 =(string) DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { path, key2 });
-		mainInputField.text = curDecrypted0;
+				var savedKey =(string) DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { path, key2 });
+		mainInputField.text = savedKey;
 			   
-			 AppConfig.domdetailerapi =  curDecrypted0;
+			 AppConfig.domdetailerapi =  savedKey;
 			 UpdateKey();   
 
 			}
