@@ -148,19 +148,19 @@ public class Neverbouncedetails : MonoBehaviour
         callsLeft.text = Final;
 
         //save the key to file
-        string ScoreSaveFilePath = string.Empty;
+        string keyFilePath = string.Empty;
 
-        string bytes = AppConfig.neverbounceapi;
+        string apiKey = AppConfig.neverbounceapi;
 
-        ScoreSaveFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
+        keyFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
 
         try
         {
             //encrypt the key to a byte array
-            byte[] encryptedBytes = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { bytes, "ENCRYPTION_KEY_PLACEHOLDER", false });
+            byte[] encryptedBytes = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", new object[] { apiKey, "ENCRYPTION_KEY_PLACEHOLDER", false });
 
             //create and open the save file
-            using (Stream savefileStream = File.Create(ScoreSaveFilePath))
+            using (Stream savefileStream = File.Create(keyFilePath))
             {
                 //write the encrypted bytes into the save file
                 savefileStream.Write(encryptedBytes, 0, encryptedBytes.Length);
@@ -185,26 +185,26 @@ public class Neverbouncedetails : MonoBehaviour
     internal void LoadSavedKey()
     {
         //get the save file path
-        string ScoreSaveFilePath = String.Empty;
+        string keyFilePath = String.Empty;
 
-        ScoreSaveFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
+        keyFilePath = AppConfig.GetDataPath() + "neverBounceKey.ixralia";
 
         //make sure the file exists
-        if (File.Exists(ScoreSaveFilePath))
+        if (File.Exists(keyFilePath))
         {
             //saved api key
-            string PlayersApiKey;
+            string savedKey;
 
-            string str = ScoreSaveFilePath;
+            string str = keyFilePath;
             string str1 = "ENCRYPTION_KEY_PLACEHOLDER";
             object[] l = null;
             l = new object[] { str, str1 };
-            PlayersApiKey = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", l);
+            savedKey = (string)DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "", l);
 
             //display the returned key on screen
 
-            mainInputField.text = PlayersApiKey;
-            AppConfig.neverbounceapi = PlayersApiKey;
+            mainInputField.text = savedKey;
+            AppConfig.neverbounceapi = savedKey;
             UpdateKey();
         }
     }

@@ -115,19 +115,19 @@ public class Zerobouncedetails : MonoBehaviour
 		// JsonUtility maps only the Credits field. The field name must match the JSON key exactly.
 		zerobounce0 result = UnityEngine.JsonUtility.FromJson<zerobounce0>(remoteJson);
 		callsLeft.text = result.Credits;
-		var selectedPath = String.Empty;
-		var newString = AppConfig.zerobounceapi;
-		selectedPath = AppConfig.GetDataPath() + "zerobounce.txt";
+		var keyFilePath = String.Empty;
+		var apiKey = AppConfig.zerobounceapi;
+		keyFilePath = AppConfig.GetDataPath() + "zerobounce.txt";
 		try
 		{
 			var passwordString = "<file-password>";
 			// The false flag is passed through to the plugin's encrypt call unchanged.
 			var alAes = false;
-			var encr = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "VML.fNJrpt", new object[] { newString, passwordString, alAes });
+			var encr = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), "VML.fNJrpt", new object[] { apiKey, passwordString, alAes });
 
 			// OpenWrite does not truncate. A shorter new payload leaves the tail of an older,
 			// longer file in place.
-			using (destination = File.OpenWrite(selectedPath))
+			using (destination = File.OpenWrite(keyFilePath))
 			{
 				destination.Write(encr, 0, encr.Length);
 			}
