@@ -67,30 +67,30 @@ public class Voilanorberttest : MonoBehaviour
 		// The text export is rebuilt on every visit, so it only ever lists this run's distinct
 		// websites.
 		File.Delete(AppConfig.GetDataPath() + "website-all.txt");
-		var emails = new List<string>();
+		var websiteRows = new List<string>();
 		SqliteDataReader reader;
-		string readEmail = string.Empty;
+		string readWebsite = string.Empty;
         SqliteCommand command = new SqliteCommand("SELECT * from websites", dbEmails);
         reader = command.ExecuteReader();
         while (reader.Read())
         {
-        	readEmail = reader["website"].ToString();
-        	emails.Add(readEmail);
+        	readWebsite = reader["website"].ToString();
+        	websiteRows.Add(readWebsite);
         }
         // Duplicate website rows are collapsed here, so each domain is queried once. totalN
         // depends on this count.
-        websites = emails.Distinct().ToList();
+        websites = websiteRows.Distinct().ToList();
         
-        int foundemails = websites.Count;
+        int foundwebsites = websites.Count;
         // With nothing to test, the screen leaves at once and marks the step as touched. The text
         // export and the reader are then never written or disposed.
-        if(foundemails == 0)
+        if(foundwebsites == 0)
         {
         	AppConfig.HUNTERTOUCHED = true;
         	SceneManager.LoadScene("options");
         	return;
         }
-        websitestotest.text = "Found " + foundemails.ToString() + " websites to test";
+        websitestotest.text = "Found " + foundwebsites.ToString() + " websites to test";
         
         var textWriter = new StreamWriter(AppConfig.GetDataPath() + "website-all.txt");
         websites.ForEach(textWriter.WriteLine);        
@@ -101,11 +101,11 @@ public class Voilanorberttest : MonoBehaviour
 	}
 	public void TestHunterio()
 	{
-		string srtApi = AppConfig.hunterapi;
+		string apiKey = AppConfig.hunterapi;
 		
 		// Trailing NUL characters from the decrypted key are removed, so they don't end up in the
 		// query string.
-		srtApi = srtApi.TrimEnd('\0');
+		apiKey = apiKey.TrimEnd('\0');
 		startpanel = GameObject.Find("startpanel").GetComponent<Canvas>();
 		startpanel.enabled = false;
 		pleasewaitpanel.enabled = true;
@@ -120,7 +120,7 @@ public class Voilanorberttest : MonoBehaviour
 			
 			// The domain and key are joined into the URL without escaping. The limit of 5 caps the
 			// emails returned per domain.
-			var url = "https://api.hunter.io/v2/domain-search?domain=" + domain + "&api_key=" + srtApi + "&limit=5";
+			var url = "https://api.hunter.io/v2/domain-search?domain=" + domain + "&api_key=" + apiKey + "&limit=5";
 
         	SendWebsiteRequest(url, domain);
 		}
@@ -241,10 +241,10 @@ public class Voilanorberttest : MonoBehaviour
 		pleasewaitpanel.enabled = false;
 		donepanel.enabled = true;
 		
-		string savestat = AppConfig.GetDataPath() + "emailcontacts.db";
+		string emailcontactsFile = AppConfig.GetDataPath() + "emailcontacts.db";
 		// A fresh connection replaces the dbEmails field opened in ExtractWebsites, which is not
 		// closed first.
-		dbEmails = new SqliteConnection("Data Source=" + savestat + ";Mode=ReadWrite");
+		dbEmails = new SqliteConnection("Data Source=" + emailcontactsFile + ";Mode=ReadWrite");
 		dbEmails.Open();
 		// This loop walks allemails, and nothing in this class adds to that list.
 		for(var p = 0; p < allemails.Count; p++)
@@ -322,6 +322,6 @@ public class Voilanorberttest : MonoBehaviour
 	{
 		string content = jsonString;
 		// The parsed details are only turned into a string. Nothing is stored or shown from them.
-		var stats1 = JsonConvert.DeserializeObject<HunterDetailsTopItem>(content).ToString();
+		var details = JsonConvert.DeserializeObject<HunterDetailsTopItem>(content).ToString();
 	}
 }

@@ -58,10 +58,10 @@ public class Zerobouncetest : MonoBehaviour
 	
 	public void ExtractEmail2()
 	{
-        string files0 = AppConfig.GetDataPath() + "emailcontacts.db";
+        string emailcontactsFile = AppConfig.GetDataPath() + "emailcontacts.db";
 		// This connection has no ReadWrite mode, unlike the Hunter screen. It is kept open until
 		// GoDone or FinishChecks.
-		dbEmails = new SqliteConnection("Data Source=" + files0);
+		dbEmails = new SqliteConnection("Data Source=" + emailcontactsFile);
 		dbEmails.Open();
 		File.Delete(AppConfig.GetDataPath() + "emails-all.txt");
 		var emails = new List<string>();
@@ -99,25 +99,25 @@ public class Zerobouncetest : MonoBehaviour
 	
 	public void TestZeroBounce()
 	{
-		var ak = AppConfig.zerobounceapi;
+		var apiKey = AppConfig.zerobounceapi;
 
 		// Trailing NUL characters from the decrypted key are removed before it goes into the URL.
-		ak = ak.TrimEnd('\0');
+		apiKey = apiKey.TrimEnd('\0');
 		startpanel = GameObject.Find("startpanel").GetComponent<Canvas>();
 		startpanel.enabled = false;
 		pleasewaitpanel.enabled = true;
 		pleasewait.text = "Hold On";
-		string email2 = string.Empty;
+		string email = string.Empty;
 		totalN = allemails.Count();
-		for (var n2 = 0; n2 < totalN; n2++)
+		for (var n = 0; n < totalN; n++)
 		{
-			email2 = allemails[n2];
+			email = allemails[n];
 			
 			// The email goes into the query unescaped. A '+' or '&' in an address would alter the
 			// request.
-			var url = "https://api.zerobounce.net/v2/validate?api_key=" + ak + "&email=" + email2 + "&timeout=30";
+			var url = "https://api.zerobounce.net/v2/validate?api_key=" + apiKey + "&email=" + email + "&timeout=30";
         	
-        	SendEmailCheck(url, email2);
+        	SendEmailCheck(url, email);
 		}
 	}
 	internal void SendEmailCheck(string url, string email)
@@ -208,9 +208,9 @@ public class Zerobouncetest : MonoBehaviour
 		pleasewaitpanel.enabled = false;
 		donepanel.enabled = true;
 		
-		string savestat = AppConfig.GetDataPath() + "emailcontacts.db";
+		string emailcontactsFile = AppConfig.GetDataPath() + "emailcontacts.db";
 		// A new connection is opened over the field without closing the one from ExtractEmail2.
-		dbEmails = new SqliteConnection("Data Source=" + savestat);
+		dbEmails = new SqliteConnection("Data Source=" + emailcontactsFile);
 		dbEmails.Open();
 		// Each collected email is used as the website key in this update.
 		for(var p = 0; p < validatedemails.Count; p++)
