@@ -320,8 +320,7 @@ public class Voilanorberttest : MonoBehaviour
 	}
 	internal void ParseDetails(string jsonString)
 	{
-		string content = jsonString;
 		// The parsed details are only turned into a string. Nothing is stored or shown from them.
-		var details = JsonConvert.DeserializeObject<HunterDetailsTopItem>(content).ToString();
+		var details = JsonConvert.DeserializeObject<HunterDetailsTopItem>(jsonString).ToString();
 	}
 }

@@ -103,17 +103,16 @@ public class Zerobouncedetails : MonoBehaviour
 
 		Stream destination;
 		
-		var remoteJson = jsonString;
 		// A reply containing "wrong" is treated as a rejected key: the key is not saved and the
 		// file is deleted.
-		if(remoteJson.Contains("wrong"))
+		if(jsonString.Contains("wrong"))
 		{
 			ShowInvalidKey();
 			return;
 		}
 
 		// JsonUtility maps only the Credits field. The field name must match the JSON key exactly.
-		zerobounce0 result = UnityEngine.JsonUtility.FromJson<zerobounce0>(remoteJson);
+		zerobounce0 result = UnityEngine.JsonUtility.FromJson<zerobounce0>(jsonString);
 		callsLeft.text = result.Credits;
 		var keyFilePath = String.Empty;
 		var apiKey = AppConfig.zerobounceapi;
