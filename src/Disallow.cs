@@ -556,7 +556,6 @@ public class Disallow : MonoBehaviour
     public void lslog(string line)
     {
         string logFile;
-        logFile = string.Empty;
         logFile = AppConfig.GetDataPath() + StringTable.Get(177144394);
 
         try
@@ -786,7 +785,6 @@ public class Domdetailerdetails: MonoBehaviour
 			
 		string filePathk;	
 		
-		filePathk=string.Empty;
 		
 		string stringToEncrypt1 = AppConfig.domdetailerapi;
 		
