@@ -11,8 +11,6 @@ using UI.Dialogs;
 using I2.Loc;
 #pragma warning disable CS1591 // Missing XML comment for publicly visible type or member
 
-#pragma warning disable 1591
-
 
 
 public class Disallow : MonoBehaviour
