@@ -327,39 +327,39 @@ public class Disallow : MonoBehaviour
         }
 		
 		
-        if (oneEmailPref == 0x01)
+        if (oneEmailPref == 1)
         {
             oneEmail.isOn = true;
         }
-        if (oneContactPref == 0x01)
+        if (oneContactPref == 1)
         {
             oneContact.isOn = true;
         }
-        if (roleMailsPref == 0x01)
+        if (roleMailsPref == 1)
         {
             roleMails.isOn = true;
         }
-        if (catchallPref == 0x01)
+        if (catchallPref == 1)
         {
             catchallEmails.isOn = true;
         }
-        if (geoPref == 0x01)
+        if (geoPref == 1)
         {
             geo.isOn = true;
         }
-        if (removeNoWebsitePref == 0x01)
+        if (removeNoWebsitePref == 1)
         {
             removenowebsite.isOn = true;
         }
-        if (removeNoEmailPref == 0x01)
+        if (removeNoEmailPref == 1)
         {
             removenoemail.isOn = true;
         }
-        if (targetedCityPref == 0x01)
+        if (targetedCityPref == 1)
         {
             targetedcity.isOn = true;
         }
-        if (verifyEmailsPref == 0x01)
+        if (verifyEmailsPref == 1)
         {
             peopleeverify.isOn = true;
         }
