@@ -113,7 +113,7 @@ public class Neverbouncedetails : MonoBehaviour
     {
         neverbouncewrongk.text = string.Empty;
 
-        if (@json.Contains("Bad API secret or public key"))
+        if (json.Contains("Bad API secret or public key"))
         {
             ClearKeyDisplay();
             return;
