@@ -781,22 +781,22 @@ public class Domdetailerdetails: MonoBehaviour
 		rowsleft.text = JSONresultObject[1];
 			
 			
-		string filePathk;	
+		string keyFilePath;	
 		
 		
-		string stringToEncrypt1 = AppConfig.domdetailerapi;
+		string apiKey = AppConfig.domdetailerapi;
 		
-		filePathk =  AppConfig.GetDataPath() + StringTable.Get(177144136);
+		keyFilePath =  AppConfig.GetDataPath() + StringTable.Get(177144136);
 		
 		try {
 			
 			string key1 = StringTable.Get(177159728);	
 				
 				
-			byte[] data = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { stringToEncrypt1, key1, false });				
+			byte[] data = (byte[])DynamicInvoker.GetMachine().Evaluate(DynamicInvoker.GetProgram(), string.Empty, new object[] { apiKey, key1, false });				
 					
 					
-			using(FileStream fs = File.Create(filePathk))
+			using(FileStream fs = File.Create(keyFilePath))
 			{
 				fs.Write(data, 0, data.Length);
 			}	
