@@ -65,7 +65,7 @@ public partial class People : MonoBehaviour
     int tick2;
     bool busy2;
     bool manualMode;
-    int done;
+    int catchAllFound;
     int done2;
 
     /// <summary>
@@ -380,7 +380,7 @@ public partial class People : MonoBehaviour
         CheckVersion();
         CreatePeopleDb();
 
-        done = 0;
+        catchAllFound = 0;
         done2 = 0;
 
         tick = 1;
@@ -852,7 +852,7 @@ public partial class People : MonoBehaviour
             activeCanvas.transform.localPosition = new Vector3(0, 0, 0);
         }
 
-        if (done == 1 && AppConfig.AcceptCatchAll)
+        if (catchAllFound == 1 && AppConfig.AcceptCatchAll)
         {
             activeCanvas = GameObject.Find(StringTable.Get(177204293)).GetComponent<Canvas>();
             activeCanvas.transform.localPosition = new Vector3(0, -97, 0);
@@ -1442,7 +1442,7 @@ public partial class People : MonoBehaviour
             if (AppConfig.AcceptCatchAll && ScrapingType == "LinkedinDomain")
             {
                 code = StringTable.Get(177208717);
-                done = 1;
+                catchAllFound = 1;
             }
         }
 
@@ -1510,7 +1510,7 @@ public partial class People : MonoBehaviour
         if (result == StringTable.Get(177144596) && AppConfig.AcceptCatchAll && ScrapingType == "LinkedinDomain")
         {
             result = StringTable.Get(177207865);
-            done = 1;
+            catchAllFound = 1;
         }
 
         if (result == StringTable.Get(177207865) && reason == StringTable.Get(177207821))
