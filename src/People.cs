@@ -83,7 +83,7 @@ public partial class People : MonoBehaviour
     RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
 
     String DownloadedFilePath = String.Empty;
-    string count2 = string.Empty;
+    string domainTotal = string.Empty;
     string backupDbPath = string.Empty;
     string backupConnString = string.Empty;
     string exportFileName = string.Empty;
@@ -543,7 +543,7 @@ public partial class People : MonoBehaviour
             }
 
             domainCount = Domains2.Count().ToString();
-            count2 = domainCount;
+            domainTotal = domainCount;
             Domains2.Clear();
         }
 
@@ -567,7 +567,7 @@ public partial class People : MonoBehaviour
             AppConfig.searchPhrase = domainTypeInput.text;
         }
 
-        citystatus.text = searchPhraseCountry + StringTable.Get(177204571) + countPeople + "/" + count2 + StringTable.Get(177155216);
+        citystatus.text = searchPhraseCountry + StringTable.Get(177204571) + countPeople + "/" + domainTotal + StringTable.Get(177155216);
 
         SendDomainLookup(AppConfig.searchPhrase);
 
