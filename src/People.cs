@@ -49,7 +49,7 @@ public partial class People : MonoBehaviour
     public InputField locationInput;
     public Dropdown countryDropdown;
 
-    SqliteConnection m_dbConDb;
+    SqliteConnection m_dbConBackup;
     SqliteConnection m_dbCon;
     SqliteConnection m_dbConUpdate;
     SqliteCommand cmd;
@@ -2584,9 +2584,9 @@ public partial class People : MonoBehaviour
                 }
             }
 
-            using (m_dbConDb = new SqliteConnection(backupConnString))
+            using (m_dbConBackup = new SqliteConnection(backupConnString))
             {
-                m_dbConDb.Open();
+                m_dbConBackup.Open();
 
                 try
                 {
@@ -2658,7 +2658,7 @@ public partial class People : MonoBehaviour
         {
             try
             {
-                using (SqliteCommand command = m_dbConDb.CreateCommand())
+                using (SqliteCommand command = m_dbConBackup.CreateCommand())
                 {
                     command.CommandText = datatoinsert;
                     command.ExecuteNonQuery();
