@@ -597,24 +597,24 @@ public partial class People : MonoBehaviour
 
         AppConfig.searchPhrase = companyLocation;
 
-        string PeoBusinessType = businessTypeInput.text;
+        string jobTitle = businessTypeInput.text;
 
-        string newBusinessType = PeoBusinessType.ToLower();
+        string lowerJobTitle = jobTitle.ToLower();
 
-        if (newBusinessType == "ceo")
+        if (lowerJobTitle == "ceo")
         {
-            PeoBusinessType = StringTable.Get(177203920);
+            jobTitle = StringTable.Get(177203920);
         }
-        if (newBusinessType == "chief executive officer")
+        if (lowerJobTitle == "chief executive officer")
         {
-            PeoBusinessType = StringTable.Get(177203848);
+            jobTitle = StringTable.Get(177203848);
         }
 
-        AppConfig.searchPhrase1 = PeoBusinessType;
+        AppConfig.searchPhrase1 = jobTitle;
 
         string searchPhraseCountry = AppConfig.searchPhrase;
 
-        citystatus.text = PeoBusinessType + StringTable.Get(177150810) + searchPhraseCountry + StringTable.Get(177204571) + countPeople + "/" + bingCount + StringTable.Get(177155216);
+        citystatus.text = jobTitle + StringTable.Get(177150810) + searchPhraseCountry + StringTable.Get(177204571) + countPeople + "/" + bingCount + StringTable.Get(177155216);
 
         QueueStatusUpdate(StringTable.Get(177203726), StringTable.Get(177203741));
 
