@@ -399,7 +399,7 @@ public partial class People : MonoBehaviour
             StopContinue();
 
             string q = "SELECT COUNT(*) AS Count FROM Person";
-            string Numbers = string.Empty;
+            string count = string.Empty;
 
             using (SqliteCommand command = new SqliteCommand(q, m_dbCon))
             {
@@ -407,12 +407,12 @@ public partial class People : MonoBehaviour
                 {
                     while (reader.Read())
                     {
-                        Numbers = reader["Count"].ToString();
+                        count = reader["Count"].ToString();
                     }
                 }
             }
 
-            if (Numbers == "0")
+            if (count == "0")
             {
                 busy2 = false;
                 return;
@@ -865,7 +865,7 @@ public partial class People : MonoBehaviour
         }
 
         string q = StringTable.Get(177203506);
-        string Numbers = string.Empty;
+        string count = string.Empty;
 
         using (SqliteCommand command = new SqliteCommand(q, m_dbCon))
         {
@@ -873,12 +873,12 @@ public partial class People : MonoBehaviour
             {
                 while (reader.Read())
                 {
-                    Numbers = reader["Count"].ToString();
+                    count = reader["Count"].ToString();
                 }
             }
         }
 
-        if (Numbers == "0")
+        if (count == "0")
         {
             noResults.transform.localPosition = new Vector3(-120, 0, 0);
         }
