@@ -526,20 +526,20 @@ public partial class People : MonoBehaviour
                 Domains2.Add(typedDomain);
             }
 
-            foreach (string multipleDomain2 in Domains2)
+            foreach (string listedDomain in Domains2)
             {
-                string mdomain = multipleDomain2.ToLower();
+                string lowerDomain = listedDomain.ToLower();
 
-                string finalurl = Cleadomain(mdomain);
+                string finalurl = Cleadomain(lowerDomain);
 
-                if (finalurl == string.Empty && mdomain != string.Empty)
+                if (finalurl == string.Empty && lowerDomain != string.Empty)
                 {
-                    finalurl = mdomain;
+                    finalurl = lowerDomain;
                 }
 
-                string domain = @"INSERT INTO NotFoundDomain(website) VALUES('" + SqlEscape(finalurl) + @"')";
+                string query = @"INSERT INTO NotFoundDomain(website) VALUES('" + SqlEscape(finalurl) + @"')";
 
-                ExecuteSql(domain);
+                ExecuteSql(query);
             }
 
             domainCount = Domains2.Count().ToString();
