@@ -1009,7 +1009,7 @@ public partial class People : MonoBehaviour
     }
 
 
-    internal void ExecuteSql(string datatoinsert)
+    internal void ExecuteSql(string query)
     {
         lock (dbLock)
         {
@@ -1017,7 +1017,7 @@ public partial class People : MonoBehaviour
             {
                 using (SqliteCommand command = m_dbCon.CreateCommand())
                 {
-                    command.CommandText = datatoinsert;
+                    command.CommandText = query;
                     command.ExecuteNonQuery();
                 }
             }
@@ -2652,7 +2652,7 @@ public partial class People : MonoBehaviour
     }
 
 
-    internal void ExecuteSqlOnBackup(string datatoinsert)
+    internal void ExecuteSqlOnBackup(string query)
     {
         lock (dbLock)
         {
@@ -2660,7 +2660,7 @@ public partial class People : MonoBehaviour
             {
                 using (SqliteCommand command = m_dbConBackup.CreateCommand())
                 {
-                    command.CommandText = datatoinsert;
+                    command.CommandText = query;
                     command.ExecuteNonQuery();
                 }
             }
