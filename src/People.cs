@@ -612,9 +612,7 @@ public partial class People : MonoBehaviour
 
         AppConfig.searchPhrase1 = jobTitle;
 
-        string searchPhraseCountry = AppConfig.searchPhrase;
-
-        citystatus.text = jobTitle + StringTable.Get(177150810) + searchPhraseCountry + StringTable.Get(177204571) + countPeople + "/" + bingCount + StringTable.Get(177155216);
+        citystatus.text = jobTitle + StringTable.Get(177150810) + AppConfig.searchPhrase + StringTable.Get(177204571) + countPeople + "/" + bingCount + StringTable.Get(177155216);
 
         QueueStatusUpdate(StringTable.Get(177203726), StringTable.Get(177203741));
 
@@ -2359,8 +2357,7 @@ public partial class People : MonoBehaviour
             AppConfig.frDomainsUploaded = 1;
             fileLoaded = true;
 
-            string uploaded = Domains2.Count().ToString();
-            domainTypeInput.text = uploaded + StringTable.Get(177195666);
+            domainTypeInput.text = Domains2.Count().ToString() + StringTable.Get(177195666);
         }
     }
 
