@@ -103,28 +103,28 @@ public partial class PleaseW : MonoBehaviour
     {
         // The ASCII key must be exactly 32 characters (AES-256) and the IV exactly 16, or the
         // assignments throw.
-        string al = "REPLACE_WITH_32_CHARACTER_KEY___";
-        string il = "REPLACE_16_CH_IV";
-        byte[] fkeyt = Encoding.ASCII.GetBytes(al);
-        byte[] pitUot = Encoding.ASCII.GetBytes(il);
+        string key = "REPLACE_WITH_32_CHARACTER_KEY___";
+        string iv = "REPLACE_16_CH_IV";
+        byte[] keyBytes = Encoding.ASCII.GetBytes(key);
+        byte[] ivBytes = Encoding.ASCII.GetBytes(iv);
         using (var rijAlg = new RijndaelManaged())
         {
             // Key and IV are assigned before BlockSize and KeySize are set. In this library,
             // setting KeySize afterwards can replace the assigned key. The decryptor is built with
-            // the explicit key and IV, so the values used for decryption come from fkeyt and
-            // pitUot either way.
-            rijAlg.Key = fkeyt;
-            rijAlg.IV = pitUot;
+            // the explicit key and IV, so the values used for decryption come from keyBytes and
+            // ivBytes either way.
+            rijAlg.Key = keyBytes;
+            rijAlg.IV = ivBytes;
             rijAlg.Mode = CipherMode.CBC;
             rijAlg.BlockSize = 128;
             rijAlg.KeySize = 256;
             using (var mem = new MemoryStream(Convert.FromBase64String(cipherText)))
             {
-                using (var dp = new CryptoStream(mem, rijAlg.CreateDecryptor(fkeyt, pitUot), CryptoStreamMode.Read))
+                using (var decryptStream = new CryptoStream(mem, rijAlg.CreateDecryptor(keyBytes, ivBytes), CryptoStreamMode.Read))
                 {
                     // The input must be valid Base64 and must decrypt with correct padding, or
                     // FromBase64String or ReadToEnd throws.
-                    return new StreamReader(dp).ReadToEnd();
+                    return new StreamReader(decryptStream).ReadToEnd();
                 }
             }
         }
