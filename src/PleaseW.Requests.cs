@@ -163,44 +163,44 @@ public partial class PleaseW : MonoBehaviour
         IHtmlParser parser = new HtmlParser();
         IHtmlDocument document = parser.ParseDocument(html);
 
-        string ds1 = string.Empty;
-        string ds2 = string.Empty;
-        string ds3 = string.Empty;
+        string span1Text = string.Empty;
+        string span2Text = string.Empty;
+        string span4Text = string.Empty;
         string value = "Texto";
 
         int i = 0;
-        int dag = 2;
+        int divIndex = 2;
         var buscar = new List<string>(5);
         for (; i < 5; i++)
         {
             // The XPath starts at body and steps through every second div (2, 4, 6, 8, 10), so
             // five rows are checked.
-            var div1 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[1]", true);
-            // ds2 and ds3 are cleared for each row, so a missing span reads as empty and not as
-            // the previous row's text.
-            if (div1 is not null)
+            var span1 = document.Body.SelectSingleNode("./div[1]/div[" + divIndex + "]/span[1]", true);
+            // span2Text and span4Text are cleared for each row, so a missing span reads as empty and
+            // not as the previous row's text.
+            if (span1 is not null)
             {
-                ds1 = div1.Text();
-                ds2 = string.Empty;
-                ds3 = string.Empty;
-                var div2 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[2]", true);
-                if (div2 is not null)
+                span1Text = span1.Text();
+                span2Text = string.Empty;
+                span4Text = string.Empty;
+                var span2 = document.Body.SelectSingleNode("./div[1]/div[" + divIndex + "]/span[2]", true);
+                if (span2 is not null)
                 {
-                    ds2 = div2.Text();
+                    span2Text = span2.Text();
                 }
-                var div3 = document.Body.SelectSingleNode("./div[1]/div[" + dag + "]/span[4]", true);
-                if (div3 is not null)
+                var span4 = document.Body.SelectSingleNode("./div[1]/div[" + divIndex + "]/span[4]", true);
+                if (span4 is not null)
                 {
-                    ds3 = div3.Text();
+                    span4Text = span4.Text();
                 }
 
                 // A row is kept when span 2 or span 4 contains the value. Span 3 is never read.
-                if (ds2.Contains(value) || ds3.Contains(value))
+                if (span2Text.Contains(value) || span4Text.Contains(value))
                 {
-                    buscar.Add(ds1);
+                    buscar.Add(span1Text);
                 }
             }
-            dag = dag + 2;
+            divIndex = divIndex + 2;
         }
         int m = buscar.Count;
         // Entries are logged in insertion order. Each RemoveAt(0) shifts the rest of the list,
