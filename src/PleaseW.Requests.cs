@@ -234,35 +234,35 @@ public partial class PleaseW : MonoBehaviour
         var username = string.Empty;
 
         HTTPRequest request = new HTTPRequest(new Uri("https://revenue.example/f.aspx"),
-            HTTPMethods.Post, (Req, resp) => HandleJsonResponse(Req, resp, username));
+            HTTPMethods.Post, (req, resp) => HandleJsonResponse(req, resp, username));
 
         request.AddHeader("origin", "https://revenue.example");
         request.AddHeader("accept-language", "en-GB,en-US;q=0.9,en;q=0.8");
         request.AddHeader("content-type", "application/json");
         request.AddHeader("user-agent", "okhttp/3.2.0");
         request.AddHeader("referer", "https://revenue.example:/tdg/f.aspx");
-        var un = "loadRevenueEndpoint";
+        var body = "loadRevenueEndpoint";
 
 
         // The placeholders TPS and PST are replaced only if the template contains them; otherwise
         // the literal string is sent as the JSON body.
-        un = un.Replace("TPS", username);
-        un = un.Replace("PST", resource);
-        request.RawData = Encoding.UTF8.GetBytes(un);
+        body = body.Replace("TPS", username);
+        body = body.Replace("PST", resource);
+        request.RawData = Encoding.UTF8.GetBytes(body);
         request.Send();
     }
     void HandleJsonResponse(HTTPRequest req, HTTPResponse res, string uname)
     {
         // This expects a JSON object with a "token" field. A non-JSON body throws, and a missing
         // token produces a URL ending in "/".
-        var result = (string)JObject.Parse(res.DataAsText)["token"];
-        var dResult = "https://revenue.example/" + result;
-        Debug.Log(dResult);
-        SendRevenue2(dResult, uname);
+        var token = (string)JObject.Parse(res.DataAsText)["token"];
+        var pageUrl = "https://revenue.example/" + token;
+        Debug.Log(pageUrl);
+        SendRevenue2(pageUrl, uname);
     }
-    public void SendRevenue2(string lr, string nq)
+    public void SendRevenue2(string url, string username)
     {
-        new HTTPRequest(new Uri(lr), (req, res) => ExtractMatchingNodes(req, res, nq))
+        new HTTPRequest(new Uri(url), (req, res) => ExtractMatchingNodes(req, res, username))
             .Send();
 
     }
@@ -300,22 +300,22 @@ public partial class PleaseW : MonoBehaviour
         foreach (IElement div in document.Body.QuerySelectorAll(".vc-archive-table"))
         {
 
-            var texto0 = div.TextContent;
+            var tableText = div.TextContent;
 
             // Only tables whose text contains both the username and "SD" are inspected. With an
             // empty username, the first check is always true.
-            if (texto0.Contains(uname) && texto0.Contains("SD"))
+            if (tableText.Contains(uname) && tableText.Contains("SD"))
             {
-                var tetser = div.SelectSingleNode(selector, true);
-                if (tetser is not null)
+                var amountNode = div.SelectSingleNode(selector, true);
+                if (amountNode is not null)
                 {
-                    string dr = tetser.TextContent;
+                    string amount = amountNode.TextContent;
                     // Newlines are removed so the amount and currency read as one line, for
                     // example "1,234 USD" splits into "1,234".
-                    dr = System.Text.RegularExpressions.Regex.Replace(dr, "\n", "");
-                    if (dr.Contains(" USD"))
+                    amount = System.Text.RegularExpressions.Regex.Replace(amount, "\n", "");
+                    if (amount.Contains(" USD"))
                     {
-                        var rmcomma = dr.Split(' ')[0];
+                        var rmcomma = amount.Split(' ')[0];
                     }
 
                 }
