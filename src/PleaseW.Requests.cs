@@ -463,23 +463,23 @@ public partial class PleaseW : MonoBehaviour
 
         // At most 100 rows are taken per run. Because matched rows are set to state 4, they drop
         // out of "state < 4" on the next run.
-        using SqliteCommand se = new SqliteCommand("select * from table1 where state < 4 limit 100", sqliteConnection);
+        using SqliteCommand selectCommand = new SqliteCommand("select * from table1 where state < 4 limit 100", sqliteConnection);
 
-        using SqliteDataReader re = se.ExecuteReader();
-        string gt = string.Empty;
-        string to = string.Empty;
+        using SqliteDataReader reader = selectCommand.ExecuteReader();
+        string id = string.Empty;
+        string server = string.Empty;
         // Each row is updated to state 4 while the reader is still open, so the updates share the
         // connection with the pending select.
-        while (re.Read())
+        while (reader.Read())
         {
 
-            gt = re["id"].ToString();
-            to = re["server"].ToString();
-            var ld = "update table1 set state = 4 where id = @id and server = @server";
+            id = reader["id"].ToString();
+            server = reader["server"].ToString();
+            var updateSql = "update table1 set state = 4 where id = @id and server = @server";
             using SqliteCommand command = sqliteConnection.CreateCommand();
-            command.CommandText = ld;
-            command.Parameters.AddWithValue("@id", gt);
-            command.Parameters.AddWithValue("@server", to);
+            command.CommandText = updateSql;
+            command.Parameters.AddWithValue("@id", id);
+            command.Parameters.AddWithValue("@server", server);
             command.ExecuteNonQuery();
         }
         // The using declarations also release the reader, select command and connection when the
