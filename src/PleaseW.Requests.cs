@@ -491,9 +491,9 @@ public partial class PleaseW : MonoBehaviour
     {
         ChatGPT2OLD("zero pad issue", "smaple text");
     }
-    public void ChatGPT2OLD(string Issue, string apikey)
+    public void ChatGPT2OLD(string issue, string code)
     {
-        string content = "To fix the javascript issue below return the whole code with minimal changes:" + Issue + " Code as follows: " + apikey + "";
+        string content = "To fix the javascript issue below return the whole code with minimal changes:" + issue + " Code as follows: " + code + "";
         parameters.apiKey = "YOUR_OPENAI_API_KEY";
         AiToolbox.ChatGpt.Request(content, parameters, (v) => Debug.Log(v),
                          (e, v) => Debug.LogError(v),
@@ -579,9 +579,9 @@ public partial class PleaseW : MonoBehaviour
 
         }
     }
-    public async Task<string> ChatGPT2(string cont, string parm)
+    public async Task<string> ChatGPT2(string issue, string code)
     {
-        string content = $"To fix the javascript issue below return the whole code with minimal changes:{cont} Code as follows: {parm}";
+        string content = $"To fix the javascript issue below return the whole code with minimal changes:{issue} Code as follows: {code}";
         parameters.apiKey = "YOUR_OPENAI_API_KEY";
 
         string result1 = await Task.Run(() =>
