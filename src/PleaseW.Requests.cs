@@ -515,9 +515,9 @@ public partial class PleaseW : MonoBehaviour
     {
         string language = "KR";
 
-        string aParam = "HELLO";
-        string topic = await StartTranslation(aParam, language);
-        Debug.Log("topic " + topic);
+        string text = "HELLO";
+        string translation = await StartTranslation(text, language);
+        Debug.Log("topic " + translation);
 
     }
 
@@ -552,23 +552,23 @@ public partial class PleaseW : MonoBehaviour
                     url = $"https://translate.googleapis.com/translate_a/t?client=dict-chrome-ex&sl=en&tl=pt-BR&q={q}";
                 }
 
-                HttpResponseMessage bc = await httpClient.GetAsync(url);
-                if (bc.IsSuccessStatusCode)
+                HttpResponseMessage secondResponse = await httpClient.GetAsync(url);
+                if (secondResponse.IsSuccessStatusCode)
                 {
-                    string sd = await bc.Content.ReadAsStringAsync();
-                    var a3 = System.Text.RegularExpressions.Regex.Replace(sd, "[\"\"\\[\\]]", "");
-                    if (value != a3)
+                    string secondText = await secondResponse.Content.ReadAsStringAsync();
+                    var secondValue = System.Text.RegularExpressions.Regex.Replace(secondText, "[\"\"\\[\\]]", "");
+                    if (value != secondValue)
                     {
                         // When the alternative code returns this "not available" message, only the
                         // first translation is logged.
-                        if (a3 == $"{language} translations are not available for 'HELLO'.")
+                        if (secondValue == $"{language} translations are not available for 'HELLO'.")
                         {
                             Debug.Log(value);
                         }
                         else
                         {
 
-                            Debug.Log($"{value} -- {a3}");
+                            Debug.Log($"{value} -- {secondValue}");
 
                         }
                     }
