@@ -325,21 +325,18 @@ public partial class PleaseW : MonoBehaviour
     }
     public void EncryptAndEncode()
     {
-        var String = "01012345678";
+        var text = "01012345678";
         string pass = AppConfig.KeyProvider.GetPass();
 
-        byte[] key = new byte[16];
+        // The IV is a fresh 16-byte zero array, so the same pass and plaintext always give the
+        // same ciphertext.
+        byte[] iv = new byte[16];
         SHA256 sha = SHA256.Create();
         byte[] hash = sha.ComputeHash(Encoding.ASCII.GetBytes(pass));
 
 
 
-        string text = String;
-        byte[] hashie = hash;
         string cipherText;
-        // The IV is a fresh 16-byte zero array, so the same pass and plaintext always give the
-        // same ciphertext.
-        byte[] iv = key;
         Aes aesAlg = null;
         MemoryStream msEncrypt = null;
         byte[] aesIV = null;
@@ -352,7 +349,7 @@ public partial class PleaseW : MonoBehaviour
         aesKey = new byte[32];
         // The key is the full 32-byte SHA-256 of the pass, which makes this AES-256. Taking the
         // first 32 bytes of a shorter hash would throw.
-        Array.Copy(hashie, 0, aesKey, 0, 32);
+        Array.Copy(hash, 0, aesKey, 0, 32);
         aesAlg.Key = aesKey;
         aesAlg.IV = aesIV;
         msEncrypt = new MemoryStream();
