@@ -375,10 +375,10 @@ public partial class PleaseW : MonoBehaviour
     }
 
     /// <summary>
-    /// hashie must be at least 32 bytes long and iv exactly 16; any other length throws. The
+    /// hash must be at least 32 bytes long and iv exactly 16; any other length throws. The
     /// transform and Aes instance are not disposed here.
     /// </summary>
-    public static string EncryptStringContact(string text, byte[] hashie, byte[] iv)
+    public static string EncryptStringContact(string text, byte[] hash, byte[] iv)
     {
         string cipherText;
 
@@ -392,7 +392,7 @@ public partial class PleaseW : MonoBehaviour
         aesAlg.Mode = CipherMode.CBC;
         aesIV = iv;
         aesKey = new byte[32];
-        Array.Copy(hashie, 0, aesKey, 0, 32);
+        Array.Copy(hash, 0, aesKey, 0, 32);
         aesAlg.Key = aesKey;
         aesAlg.IV = aesIV;
         msEncrypt = new MemoryStream();
