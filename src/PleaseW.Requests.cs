@@ -65,15 +65,15 @@ public partial class PleaseW : MonoBehaviour
 
     public void TestGm()
     {
-        JArray sa = JArray.Parse(File.ReadAllText("s.json"));
-        int count = sa.Count();
+        JArray places = JArray.Parse(File.ReadAllText("s.json"));
+        int count = places.Count();
         // Each element is reparsed from its string form, so every element must be a JSON object
         // with "place_id".
         for (int i = 0; i < count; i++)
         {
-            var aa = sa[i].ToString();
-            dynamic d = JObject.Parse(aa);
-            Debug.Log((string)d["place_id"]);
+            var placeJson = places[i].ToString();
+            dynamic place = JObject.Parse(placeJson);
+            Debug.Log((string)place["place_id"]);
         }
     }
 
@@ -82,8 +82,8 @@ public partial class PleaseW : MonoBehaviour
         Debug.Log("Response:               " + res.DataAsText);
         // This assumes the body is a JSON array with at least one object; otherwise parsing
         // throws.
-        JArray s = JArray.Parse(res.DataAsText);
-        JObject sq = JObject.Parse(s[0].ToString());
+        JArray places = JArray.Parse(res.DataAsText);
+        JObject firstPlace = JObject.Parse(places[0].ToString());
     }
     public void ReadGmString(string g)
     {
