@@ -581,7 +581,7 @@ public partial class PleaseW : MonoBehaviour
         string content = $"To fix the javascript issue below return the whole code with minimal changes:{issue} Code as follows: {code}";
         parameters.apiKey = "YOUR_OPENAI_API_KEY";
 
-        string result1 = await Task.Run(() =>
+        return await Task.Run(() =>
         {
             string result = null;
             bool failed = false;
@@ -598,8 +598,6 @@ public partial class PleaseW : MonoBehaviour
 
             return result;
         });
-
-        return result1;
     }
     public void UpdateFullnames()
     {
