@@ -82,7 +82,7 @@ public partial class PleaseW : MonoBehaviour
 
     public void EBdeals()
     {
-        string rfp = "";
+        string body = "";
 
         // The callback runs later, after Send returns, so EBdeals itself never sees the outcome.
         var request = new BestHTTP.HTTPRequest(new Uri("https://gateway-api.example/api/flaggedforbilling?c=CBD"), BestHTTP.HTTPMethods.Post, OnRequestFinished);
@@ -92,11 +92,11 @@ public partial class PleaseW : MonoBehaviour
         request.AddHeader("X-ED-API-KEY", "YOUR_API_KEY");
 
         //if post request, add raw data to body for example:
-        rfp = @"{**REDACTED**}";
+        body = @"{**REDACTED**}";
 
 
         //posting
-        request.RawData = System.Text.Encoding.UTF8.GetBytes(rfp);
+        request.RawData = System.Text.Encoding.UTF8.GetBytes(body);
 
         //sends off post request
         request.Send();
