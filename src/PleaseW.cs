@@ -157,28 +157,28 @@ public partial class PleaseW : MonoBehaviour
         string result = string.Empty;
 
         dynamic root = JObject.Parse(File.ReadAllText(@"C:\Users\sampleuser\OneDrive\JogoQualidade\QualityProject\watertower.json"));
-        foreach (dynamic predsList in root.response.predictions)
+        foreach (dynamic prediction in root.response.predictions)
         {
 
             // Any prediction missing type, terms, title, brand or items makes the dynamic lookup
             // throw, and the empty catch skips that entry and moves on to the next.
             try
             {
-                if (predsList.type.value != "category")
+                if (prediction.type.value != "category")
                 {
-                    string title = predsList.terms.title;
+                    string title = prediction.terms.title;
 
-                    string brand = predsList.terms.brand.value;
+                    string brand = prediction.terms.brand.value;
 
                     // Reset for each prediction so terms from earlier entries are not carried
                     // over; after the loop, result holds only the last non-category entry.
                     result = string.Empty;
 
-                    foreach (dynamic pred in predsList.terms.items)
+                    foreach (dynamic item in prediction.terms.items)
                     {
                         // Each term is followed by one space, so the string always ends in a
                         // trailing space.
-                        result = result + pred.term.value + " ";
+                        result = result + item.term.value + " ";
                     }
 
                     if (result != string.Empty)
