@@ -64,7 +64,7 @@ public partial class PleaseW : MonoBehaviour
 
             // y starts at 25 and drops by one per pass, so y*2 equals 50 only on the first pass,
             // where x is 0; the loop logs 0 once and runs 50 times in all.
-            if (Convert.ToInt32(y  *2) == 50)
+            if (y * 2 == 50)
             {
 
 
