@@ -15,9 +15,9 @@ using AngleSharp.XPath;
 
 public partial class TestScraping : MonoBehaviour
 {
-    internal void ParseCoordinatesFromHtml(string website, string id)
+    internal void ParseCoordinatesFromHtml(string responseText, string id)
     {
-        if (website.Contains("globalrwa.org"))
+        if (responseText.Contains("globalrwa.org"))
         {
             MarkNotFound(id);
             return;
@@ -28,7 +28,7 @@ public partial class TestScraping : MonoBehaviour
         try
         {
             HtmlDocument document = new HtmlDocument();
-            MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.Default.GetBytes(website));
+            MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.Default.GetBytes(responseText));
             myarr = memoryStream;
 
             document.Load(myarr);
@@ -78,18 +78,18 @@ public partial class TestScraping : MonoBehaviour
         catch { }
     }
 
-    internal void ScrapePeople(string website, string id)
+    internal void ScrapePeople(string responseText, string id)
     {
         string p;
 
-        if (website.Contains("doctorswithoutborders.org"))
+        if (responseText.Contains("doctorswithoutborders.org"))
         {
             MarkBlocked(id);
             return;
         }
         try
         {
-            var nodes = new HtmlParser().ParseDocument(website).Body.SelectNodes("//p", true);
+            var nodes = new HtmlParser().ParseDocument(responseText).Body.SelectNodes("//p", true);
             foreach (IElement provile in nodes)
             {
                 AllPeoplePerson person = new AllPeoplePerson();
@@ -139,17 +139,17 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");
     }
 
-    internal void ParseEmailRecords(string website, string id)
+    internal void ParseEmailRecords(string responseText, string id)
     {
-        if (website.Contains(StringTable.Get(177030036)))
+        if (responseText.Contains(StringTable.Get(177030036)))
         {
             MarkNotFound(id);
             return;
         }
         UpdateRecordStatus(id, "4");
-        if (website.Contains(StringTable.Get(177203654)))
+        if (responseText.Contains(StringTable.Get(177203654)))
         {
-            website = website.Replace(StringTable.Get(177203654), string.Empty);
+            responseText = responseText.Replace(StringTable.Get(177203654), string.Empty);
         }
         string firstName = string.Empty;
         string lastName = string.Empty;
@@ -166,7 +166,7 @@ public partial class TestScraping : MonoBehaviour
         {
             country = country.Split(' ')[0];
         }
-        string[] rows = website.Split(new string[] { StringTable.Get(177178407) }, StringSplitOptions.None);
+        string[] rows = responseText.Split(new string[] { StringTable.Get(177178407) }, StringSplitOptions.None);
         try
         {
             for (int row = 0; row < rows.Length - 1; row++)
@@ -212,9 +212,9 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");
     }
 
-    internal void ParsePipeRecord(string website, string id)
+    internal void ParsePipeRecord(string responseText, string id)
     {
-        if (website.Contains(StringTable.Get(177203654)))
+        if (responseText.Contains(StringTable.Get(177203654)))
         {
             MarkBlocked(id);
             return;
@@ -223,23 +223,23 @@ public partial class TestScraping : MonoBehaviour
         string title, sub;
         title = string.Empty;
         sub = string.Empty;
-        if (website.Split('|').Length < 12)
+        if (responseText.Split('|').Length < 12)
         {
             MarkNotFound(id);
             return;
         }
-        title = website.Split('|')[1].Trim();
-        sub = website.Split('|')[2].Trim();
-        string purl = website.Split('|')[10].Trim();
-        string emails1 = website.Split('|')[11].Trim();
+        title = responseText.Split('|')[1].Trim();
+        sub = responseText.Split('|')[2].Trim();
+        string purl = responseText.Split('|')[10].Trim();
+        string emails1 = responseText.Split('|')[11].Trim();
         string res = String.Concat(new string[] { ",{\"Title\":", JsonConvert.ToString(title), ",\"Job\":", JsonConvert.ToString(sub), ",\"Location\":\" \",\"Url\":", JsonConvert.ToString(purl), ",\"ContactInfo\":", JsonConvert.ToString(emails1), "}" });
 
         InsertData(res);
     }
 
-    internal void ParseJsonNumbers(string website, string id)
+    internal void ParseJsonNumbers(string responseText, string id)
     {
-        var values = Newtonsoft.Json.Linq.JObject.Parse(website);
+        var values = Newtonsoft.Json.Linq.JObject.Parse(responseText);
         string or_output = (string)values["content"]["lat"];
         decimal d;
 
@@ -270,9 +270,9 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");// update complete status
     }
 
-    internal void ParseHtmlNumbers(string website, string id)
+    internal void ParseHtmlNumbers(string responseText, string id)
     {
-        var document = new HtmlParser().ParseDocument(website);
+        var document = new HtmlParser().ParseDocument(responseText);
         string first = string.Empty;
         string second = string.Empty;
         string third = string.Empty;
@@ -324,14 +324,14 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");
     }
 
-    internal void ParseCountsWithCheck(string website, string id)
+    internal void ParseCountsWithCheck(string responseText, string id)
     {
-        if (website.Contains(StringTable.Get(177029420)))
+        if (responseText.Contains(StringTable.Get(177029420)))
         {
             MarkNotFound(id);
             return;
         }
-        var document = new HtmlParser().ParseDocument(website);
+        var document = new HtmlParser().ParseDocument(responseText);
         string first = string.Empty;
         string second = string.Empty;
         string third = string.Empty;
@@ -410,19 +410,19 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");
     }
 
-    internal void ScrapeAddresses(string website, string id)
+    internal void ScrapeAddresses(string responseText, string id)
     {
-        if (website.Contains(StringTable.Get(177036905)))
+        if (responseText.Contains(StringTable.Get(177036905)))
         {
             UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.Get(177036921)))
+        if (responseText.Contains(StringTable.Get(177036921)))
         {
             UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.Get(177036883)))
+        if (responseText.Contains(StringTable.Get(177036883)))
         {
             MarkNotFound(id);
             return;
@@ -433,7 +433,7 @@ public partial class TestScraping : MonoBehaviour
         sub = string.Empty;
         title_email = string.Empty;
 
-        var nodes = new HtmlParser().ParseDocument(website).DocumentElement.SelectNodes(StringTable.Get(177086920), true);
+        var nodes = new HtmlParser().ParseDocument(responseText).DocumentElement.SelectNodes(StringTable.Get(177086920), true);
         if (nodes != null)
         {
             foreach (IElement provile in nodes)
@@ -502,14 +502,14 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");//update complete status
     }
 
-    internal void ScrapeListings(string website, string id)
+    internal void ScrapeListings(string responseText, string id)
     {
-        if (website.Contains(StringTable.Get(177036905)))
+        if (responseText.Contains(StringTable.Get(177036905)))
         {
             UpdateRecordStatus(id, "NA");
             return;
         }
-        if (website.Contains(StringTable.Get(177036362)))
+        if (responseText.Contains(StringTable.Get(177036362)))
         {
             UpdateRecordStatus(id, "NA");
             return;
@@ -518,7 +518,7 @@ public partial class TestScraping : MonoBehaviour
         string title_email = "NA";
         string title_email1, title_email2;
 
-        var document = new HtmlParser().ParseDocument(website);
+        var document = new HtmlParser().ParseDocument(responseText);
         try
         {
             var nodes = document.DocumentElement.SelectNodes("//div[@class='image-list']", true);
@@ -550,8 +550,8 @@ public partial class TestScraping : MonoBehaviour
                 }
 
             }
-            title_email1 = getBetween(website, @"href=""mailto:", @",");
-            title_email2 = getBetween(website, StringTable.Get(177094291), ",");
+            title_email1 = getBetween(responseText, @"href=""mailto:", @",");
+            title_email2 = getBetween(responseText, StringTable.Get(177094291), ",");
 
             if (title == string.Empty)
                 title = null;
@@ -595,24 +595,24 @@ public partial class TestScraping : MonoBehaviour
 
     }
 
-    internal void ParseRegexCounts(string website, string id)
+    internal void ParseRegexCounts(string responseText, string id)
     {
         int first = 0;
         int second = 0;
         int third = 0;
         try
         {
-            first = int.Parse(new Regex(StringTable.Get(177035994)).Match(website).Groups[1].Value);
+            first = int.Parse(new Regex(StringTable.Get(177035994)).Match(responseText).Groups[1].Value);
         }
         catch { }
         try
         {
-            second = int.Parse(new Regex(StringTable.Get(177035962)).Match(website).Groups[1].Value);
+            second = int.Parse(new Regex(StringTable.Get(177035962)).Match(responseText).Groups[1].Value);
         }
         catch { }
         try
         {
-            third = int.Parse(new Regex(StringTable.Get(177035928)).Match(website).Groups[1].Value);
+            third = int.Parse(new Regex(StringTable.Get(177035928)).Match(responseText).Groups[1].Value);
         }
         catch { }
 
@@ -622,9 +622,9 @@ public partial class TestScraping : MonoBehaviour
         UpdateRecordStatus(id, "4");
     }
 
-    internal void EmitFixedMessages(string website, string id)
+    internal void EmitFixedMessages(string responseText, string id)
     {
-        if (website == StringTable.Get(177208337))
+        if (responseText == StringTable.Get(177208337))
         {
             string record = StringTable.Get(177035836) + id + StringTable.Get(177155891);
             InsertData(record);
