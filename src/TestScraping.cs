@@ -41,7 +41,7 @@ public partial class TestScraping : MonoBehaviour
         catch (Exception)
         { }
         string js = null;
-        Coordinate locationDataObjs = null;
+        Coordinate coordinate = null;
 
         try
         {
@@ -58,16 +58,16 @@ public partial class TestScraping : MonoBehaviour
             var jarraylist = jarray.ToList();
             foreach (var item in jarraylist)
             {
-                locationDataObjs = item.ToObject<Coordinate>();
+                coordinate = item.ToObject<Coordinate>();
 
-                if (!String.IsNullOrEmpty(locationDataObjs.Lat) && !String.IsNullOrEmpty(locationDataObjs.Lon))
+                if (!String.IsNullOrEmpty(coordinate.Lat) && !String.IsNullOrEmpty(coordinate.Lon))
                 {
-                    string Lat = locationDataObjs.Lat;
-                    string Lon = locationDataObjs.Lon;
+                    string Lat = coordinate.Lat;
+                    string Lon = coordinate.Lon;
 
-                    string myString = StringTable.Get(177029705) + Lat + StringTable.Get(177133287) + Lon
+                    string record = StringTable.Get(177029705) + Lat + StringTable.Get(177133287) + Lon
                             + StringTable.Get(177029668) + id + StringTable.Get(177155891);
-                    InsertData(myString);
+                    InsertData(record);
 
                     UpdateRecordStatus(id, "4");
                     break;
@@ -80,7 +80,7 @@ public partial class TestScraping : MonoBehaviour
 
     internal void ScrapePeople(string responseText, string id)
     {
-        string p;
+        string fieldClass;
 
         if (responseText.Contains("doctorswithoutborders.org"))
         {
@@ -90,7 +90,7 @@ public partial class TestScraping : MonoBehaviour
         try
         {
             var nodes = new HtmlParser().ParseDocument(responseText).Body.SelectNodes("//p", true);
-            foreach (IElement provile in nodes)
+            foreach (IElement profile in nodes)
             {
                 AllPeoplePerson person = new AllPeoplePerson();
                 person.LEmail = new List<string>();
@@ -98,30 +98,30 @@ public partial class TestScraping : MonoBehaviour
                 string role = string.Empty;
                 string email = string.Empty;
                 string location = string.Empty;
-                foreach (IElement field in provile.SelectNodes(StringTable.Get(177088823), true))
+                foreach (IElement field in profile.SelectNodes(StringTable.Get(177088823), true))
                 {
-                    p = string.Empty;
+                    fieldClass = string.Empty;
                     IAttr attribute = field.Attributes.FirstOrDefault(c => c.Name == "class");
                     if (attribute != null)
                     {
-                        p = attribute.Value;
+                        fieldClass = attribute.Value;
                     }
-                    if (p == StringTable.Get(177088779))
+                    if (fieldClass == StringTable.Get(177088779))
                     {
                         person.Name = field.Text().Trim();
                         name = field.Text().Trim();
                     }
-                    if (p == StringTable.Get(177088790))
+                    if (fieldClass == StringTable.Get(177088790))
                     {
                         person.Location = field.Text().Trim();
                         location = field.Text().Trim();
                     }
-                    else if (p == StringTable.Get(177088225))
+                    else if (fieldClass == StringTable.Get(177088225))
                     {
                         person.Role = field.Text();
                         role = field.Text();
                     }
-                    else if (p == string.Empty)
+                    else if (fieldClass == string.Empty)
                     {
                         INode link = field.SelectSingleNode(StringTable.Get(177088247), true);
                         if (link != null)
@@ -220,21 +220,21 @@ public partial class TestScraping : MonoBehaviour
             return;
         }
         UpdateRecordStatus(id, "4");
-        string title, sub;
+        string title, job;
         title = string.Empty;
-        sub = string.Empty;
+        job = string.Empty;
         if (responseText.Split('|').Length < 12)
         {
             MarkNotFound(id);
             return;
         }
         title = responseText.Split('|')[1].Trim();
-        sub = responseText.Split('|')[2].Trim();
-        string purl = responseText.Split('|')[10].Trim();
-        string emails1 = responseText.Split('|')[11].Trim();
-        string res = String.Concat(new string[] { ",{\"Title\":", JsonConvert.ToString(title), ",\"Job\":", JsonConvert.ToString(sub), ",\"Location\":\" \",\"Url\":", JsonConvert.ToString(purl), ",\"ContactInfo\":", JsonConvert.ToString(emails1), "}" });
+        job = responseText.Split('|')[2].Trim();
+        string url = responseText.Split('|')[10].Trim();
+        string contactInfo = responseText.Split('|')[11].Trim();
+        string record = String.Concat(new string[] { ",{\"Title\":", JsonConvert.ToString(title), ",\"Job\":", JsonConvert.ToString(job), ",\"Location\":\" \",\"Url\":", JsonConvert.ToString(url), ",\"ContactInfo\":", JsonConvert.ToString(contactInfo), "}" });
 
-        InsertData(res);
+        InsertData(record);
     }
 
     internal void ParseJsonNumbers(string responseText, string id)
@@ -243,29 +243,29 @@ public partial class TestScraping : MonoBehaviour
         string or_output = (string)values["content"]["lat"];
         decimal d;
 
-        string Lat = or_output;
-        if (!decimal.TryParse(Lat, out d))
+        string latitude = or_output;
+        if (!decimal.TryParse(latitude, out d))
         {
-            Lat = null;
+            latitude = null;
         }
 
         string long_put = (string)values["content"]["lon"];
-        string Long = long_put;
-        if (!decimal.TryParse(Long, out d))
+        string longitude = long_put;
+        if (!decimal.TryParse(longitude, out d))
         {
-            Long = null;
+            longitude = null;
         }
 
         string output = (string)values["content"]["zoom"];
-        string Level = output;
-        if (!decimal.TryParse(Level, out d))
+        string zoom = output;
+        if (!decimal.TryParse(zoom, out d))
         {
-            Level = null;
+            zoom = null;
         }
 
-        string Lat2 = "{\"SubmissionIDRef\":\"" + id + "\",\"Latitude\":\"" + Lat + "\",\"Longitude\":\""
-                   + Long + "\",\"LocationType\":\"1\"}";
-        InsertData(Lat2);
+        string record = "{\"SubmissionIDRef\":\"" + id + "\",\"Latitude\":\"" + latitude + "\",\"Longitude\":\""
+                   + longitude + "\",\"LocationType\":\"1\"}";
+        InsertData(record);
 
         UpdateRecordStatus(id, "4");// update complete status
     }
@@ -279,10 +279,10 @@ public partial class TestScraping : MonoBehaviour
 
         try
         {
-            INode Name = document.Body.SelectSingleNode("//h2", true);
-            if (Name != null)
+            INode headingNode = document.Body.SelectSingleNode("//h2", true);
+            if (headingNode != null)
             {
-                first = Name.Text().Trim();
+                first = headingNode.Text().Trim();
                 first = first.Replace(StringTable.Get(177029143), string.Empty);
             }
         }
@@ -428,63 +428,63 @@ public partial class TestScraping : MonoBehaviour
             return;
         }
 
-        string title, sub, title_email;
+        string title, region, cellText;
         title = string.Empty;
-        sub = string.Empty;
-        title_email = string.Empty;
+        region = string.Empty;
+        cellText = string.Empty;
 
         var nodes = new HtmlParser().ParseDocument(responseText).DocumentElement.SelectNodes(StringTable.Get(177086920), true);
         if (nodes != null)
         {
-            foreach (IElement provile in nodes)
+            foreach (IElement row in nodes)
             {
-                INode jebo = provile.SelectSingleNode(".//td[@data-title='Title']", true);
+                INode titleCell = row.SelectSingleNode(".//td[@data-title='Title']", true);
 
-                if (jebo != null)
+                if (titleCell != null)
                 {
-                    title = jebo.Text();
+                    title = titleCell.Text();
                     title = title.Trim();
                 }
 
-                INode jebo2 = provile.SelectSingleNode(".//td[@data-title='Region']", true);
+                INode regionCell = row.SelectSingleNode(".//td[@data-title='Region']", true);
 
-                if (jebo2 != null)
+                if (regionCell != null)
                 {
-                    sub = jebo2.Text();
-                    sub = sub.Trim();
+                    region = regionCell.Text();
+                    region = region.Trim();
                 }
 
-                INode Email = provile.SelectSingleNode(".//td[@data-title='Date']", true);
+                INode cell = row.SelectSingleNode(".//td[@data-title='Date']", true);
 
-                if (Email != null)
+                if (cell != null)
                 {
-                    title_email = title_email + "," + Email.Text();
-                    title_email = title_email.Trim();
+                    cellText = cellText + "," + cell.Text();
+                    cellText = cellText.Trim();
                 }
 
-                Email = provile.SelectSingleNode(StringTable.Get(177037194), true);
+                cell = row.SelectSingleNode(StringTable.Get(177037194), true);
 
-                if (Email != null)
+                if (cell != null)
                 {
-                    title_email = title_email + "," + Email.Text();
-                    title_email = title_email.Trim();
+                    cellText = cellText + "," + cell.Text();
+                    cellText = cellText.Trim();
                 }
 
-                Email = provile.SelectSingleNode(StringTable.Get(177037061), true);
+                cell = row.SelectSingleNode(StringTable.Get(177037061), true);
 
-                if (Email != null)
+                if (cell != null)
                 {
-                    title_email = title_email + "," + Email.Text();
-                    title_email = title_email.Trim();
+                    cellText = cellText + "," + cell.Text();
+                    cellText = cellText.Trim();
                 }
 
-                if (!string.IsNullOrEmpty(title_email) && title_email[0] == ',')
-                    title_email = title_email.Remove(0, 1);
-                if (title_email.Contains(","))
+                if (!string.IsNullOrEmpty(cellText) && cellText[0] == ',')
+                    cellText = cellText.Remove(0, 1);
+                if (cellText.Contains(","))
                 {
-                    title_email = title_email.Replace(",", string.Empty);
+                    cellText = cellText.Replace(",", string.Empty);
                 }
-                title_email = title_email.Replace("\r\n", string.Empty);
+                cellText = cellText.Replace("\r\n", string.Empty);
 
 
             }
@@ -493,9 +493,9 @@ public partial class TestScraping : MonoBehaviour
 
         if (title == string.Empty || title == null)
             title = "NA";
-        if (sub == string.Empty || sub == null)
-            sub = "NA";
-        string value = String.Concat(new string[] { "{\"SubmissionIDRef\":", JsonConvert.ToString(title), ",\"CompetitorSubsidiaryRef\":", JsonConvert.ToString(sub), ",\"SubordinateIDRef\":", JsonConvert.ToString(title_email), ",\"LocationType\":\"", id, "\"}," });
+        if (region == string.Empty || region == null)
+            region = "NA";
+        string value = String.Concat(new string[] { "{\"SubmissionIDRef\":", JsonConvert.ToString(title), ",\"CompetitorSubsidiaryRef\":", JsonConvert.ToString(region), ",\"SubordinateIDRef\":", JsonConvert.ToString(cellText), ",\"LocationType\":\"", id, "\"}," });
 
         InsertData(value);
 
@@ -524,21 +524,21 @@ public partial class TestScraping : MonoBehaviour
             var nodes = document.DocumentElement.SelectNodes("//div[@class='image-list']", true);
             if (nodes != null)
             {
-                foreach (IElement provile in nodes)
+                foreach (IElement listing in nodes)
                 {
-                    INode jebo = provile.SelectSingleNode(".//div[@class='image-list-content']/h3", true);
-                    if (jebo == null)
-                        jebo = provile.SelectSingleNode(StringTable.Get(177086823), true);
+                    INode titleNode = listing.SelectSingleNode(".//div[@class='image-list-content']/h3", true);
+                    if (titleNode == null)
+                        titleNode = listing.SelectSingleNode(StringTable.Get(177086823), true);
 
-                    if (jebo != null)
+                    if (titleNode != null)
                     {
 
-                        title = jebo.Text();
+                        title = titleNode.Text();
                         title = title.Replace(",", string.Empty);
                         title = title.Trim();
 
                     }
-                    INode title_phone1 = provile.SelectSingleNode(".//li[@class='and']", true);
+                    INode title_phone1 = listing.SelectSingleNode(".//li[@class='and']", true);
 
                     if (title_phone1 != null)
                     {
