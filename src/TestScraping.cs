@@ -23,16 +23,14 @@ public partial class TestScraping : MonoBehaviour
             return;
         }
 
-        Stream myarr=null;
         HtmlNode jsArrayScript = null;
         try
         {
             HtmlDocument document = new HtmlDocument();
             MemoryStream memoryStream = new MemoryStream(System.Text.Encoding.Default.GetBytes(responseText));
-            myarr = memoryStream;
 
-            document.Load(myarr);
-            myarr.Close();
+            document.Load(memoryStream);
+            memoryStream.Close();
             var jsArray = document.DocumentNode.SelectNodes("//script");
             jsArrayScript = jsArray.Where(x => x.InnerHtml.Contains(@"google.maps.LatLng")).First();
 
@@ -240,24 +238,21 @@ public partial class TestScraping : MonoBehaviour
     internal void ParseJsonNumbers(string responseText, string id)
     {
         var values = Newtonsoft.Json.Linq.JObject.Parse(responseText);
-        string or_output = (string)values["content"]["lat"];
+        string latitude = (string)values["content"]["lat"];
         decimal d;
 
-        string latitude = or_output;
         if (!decimal.TryParse(latitude, out d))
         {
             latitude = null;
         }
 
-        string long_put = (string)values["content"]["lon"];
-        string longitude = long_put;
+        string longitude = (string)values["content"]["lon"];
         if (!decimal.TryParse(longitude, out d))
         {
             longitude = null;
         }
 
-        string output = (string)values["content"]["zoom"];
-        string zoom = output;
+        string zoom = (string)values["content"]["zoom"];
         if (!decimal.TryParse(zoom, out d))
         {
             zoom = null;
