@@ -21,7 +21,7 @@ public partial class TestScraping : MonoBehaviour
 		JArray array = JArray.Parse(responseText);
 
 		string streetaddress = string.Empty;
-		string freezip = string.Empty;
+		string postcode = string.Empty;
 		string street = string.Empty;
 		string city = string.Empty;
 		string owner = string.Empty;
@@ -39,7 +39,7 @@ public partial class TestScraping : MonoBehaviour
 
 		if (responseText.Contains(StringTable.Get(177093484)))
 		{
-			freezip = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093484)];
+			postcode = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093484)];
 			street = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093503)];
 			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177204544)];
 			owner = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177093490)];
@@ -71,19 +71,19 @@ public partial class TestScraping : MonoBehaviour
 			city = (string)array[0][StringTable.Get(177198279)][StringTable.Get(177128141)];
 		}
 
-		if (freezip == null || freezip == string.Empty)
+		if (postcode == null || postcode == string.Empty)
 		{
 			string zip = id.Split(new char[] { '+' })[0];
 
 			if (IsAllDigits(zip))
 			{
-				freezip = zip;
+				postcode = zip;
 			}
 		}
 
-		if (freezip != null)
+		if (postcode != null)
 		{
-			freezip = freezip.Trim();
+			postcode = postcode.Trim();
 		}
 
 		if (street != null)
@@ -106,9 +106,9 @@ public partial class TestScraping : MonoBehaviour
 			state = state.Trim();
 		}
 
-		if (!string.IsNullOrEmpty(freezip))
+		if (!string.IsNullOrEmpty(postcode))
 		{
-			address = freezip.Trim() + StringTable.Get(177149554) + street.Trim();
+			address = postcode.Trim() + StringTable.Get(177149554) + street.Trim();
 		}
 		else
 		{
@@ -166,41 +166,41 @@ public partial class TestScraping : MonoBehaviour
 
 		var document = new HtmlParser().ParseDocument(responseText);
 
-		INode node = document.Body.SelectSingleNode(StringTable.Get(177017401), true);
+		INode phoneNode = document.Body.SelectSingleNode(StringTable.Get(177017401), true);
 
-		if (node != null)
+		if (phoneNode != null)
 		{
-			phone = node.Text();
-		}
-
-		INode node1 = document.Body.SelectSingleNode(StringTable.Get(177017846), true);
-
-		if (node1 != null)
-		{
-			telephone = node1.Text();
+			phone = phoneNode.Text();
 		}
 
-		INode node2 = document.Body.SelectSingleNode(StringTable.Get(177017759), true);
-		if (node2 == null)
+		INode telephoneNode = document.Body.SelectSingleNode(StringTable.Get(177017846), true);
+
+		if (telephoneNode != null)
 		{
-			node2 = document.Body.SelectSingleNode(StringTable.Get(177017714), true);
-		}
-		if (node2 == null)
-		{
-			node2 = document.Body.SelectSingleNode(StringTable.Get(177017637), true);
-		}
-		if (node2 == null)
-		{
-			node2 = document.Body.SelectSingleNode(StringTable.Get(177017625), true);
-		}
-		if (node2 == null)
-		{
-			node2 = document.Body.SelectSingleNode(StringTable.Get(177017037), true);
+			telephone = telephoneNode.Text();
 		}
 
-		if (node2 != null)
+		INode zipNode = document.Body.SelectSingleNode(StringTable.Get(177017759), true);
+		if (zipNode == null)
 		{
-			zip = node2.Text().Trim();
+			zipNode = document.Body.SelectSingleNode(StringTable.Get(177017714), true);
+		}
+		if (zipNode == null)
+		{
+			zipNode = document.Body.SelectSingleNode(StringTable.Get(177017637), true);
+		}
+		if (zipNode == null)
+		{
+			zipNode = document.Body.SelectSingleNode(StringTable.Get(177017625), true);
+		}
+		if (zipNode == null)
+		{
+			zipNode = document.Body.SelectSingleNode(StringTable.Get(177017037), true);
+		}
+
+		if (zipNode != null)
+		{
+			zip = zipNode.Text().Trim();
 
 			if (zip.Contains(StringTable.Get(177149554)))
 			{
@@ -498,51 +498,51 @@ public partial class TestScraping : MonoBehaviour
 
 				try
 				{
-					var node = item.SelectSingleNode(StringTable.Get(177040404), true);
+					var nameNode = item.SelectSingleNode(StringTable.Get(177040404), true);
 
-					if (node != null)
+					if (nameNode != null)
 					{
-						name = node.Text();
+						name = nameNode.Text();
 						name = name.Trim();
 					}
 
-					var node1 = item.SelectSingleNode(StringTable.Get(177040808), true);
+					var phoneNode = item.SelectSingleNode(StringTable.Get(177040808), true);
 
-					if (node1 != null)
+					if (phoneNode != null)
 					{
-						phone = node1.Text();
+						phone = phoneNode.Text();
 						phone = phone.Trim();
 					}
 
-					var node2 = item.SelectSingleNode(StringTable.Get(177040740), true);
+					var addressNode = item.SelectSingleNode(StringTable.Get(177040740), true);
 
-					if (node2 != null)
+					if (addressNode != null)
 					{
-						address = node2.Text();
+						address = addressNode.Text();
 						address = address.Trim();
 					}
 
-					var node3 = item.SelectSingleNode(StringTable.Get(177040672), true);
+					var cityNode = item.SelectSingleNode(StringTable.Get(177040672), true);
 
-					if (node3 != null)
+					if (cityNode != null)
 					{
-						city = node3.Text();
+						city = cityNode.Text();
 						city = city.Trim();
 					}
 
-					var node4 = item.SelectSingleNode(StringTable.Get(177040124), true);
+					var zipNode = item.SelectSingleNode(StringTable.Get(177040124), true);
 
-					if (node4 != null)
+					if (zipNode != null)
 					{
-						zip = node4.Text();
+						zip = zipNode.Text();
 						zip = zip.Trim();
 					}
 
-					var node5 = item.SelectSingleNode(StringTable.Get(177040056), true);
+					var extraNode = item.SelectSingleNode(StringTable.Get(177040056), true);
 
-					if (node5 != null)
+					if (extraNode != null)
 					{
-						extra = node5.Text();
+						extra = extraNode.Text();
 						extra = extra.Trim();
 					}
 				}
